@@ -1,0 +1,17 @@
+using App.Strings;
+using Xunit;
+
+namespace QuadeRio.Tests
+{
+    public class StringTableTests
+    {
+        [Fact]
+        public void AccessorGivesItsOwnStableText()
+        {
+            string first = StringTable.LoadText423();
+            Assert.Equal(first, StringTable.LoadText423());
+            Assert.NotEqual(first, StringTable.GetString1251());
+            Assert.NotEqual(StringTable.CachedString82(), StringTable.LoadText82());
+        }
+    }
+}
