@@ -36,7 +36,12 @@ namespace QuadeRio
                     // A failed authorization still starts the worker, so it stops here.
                     if (gmailAuthorized == null) throw new InvalidOperationException(StringTable.LoginFailedText());
                 }
-                else mailTarget = CreateImapClient(strimapounterhost, impimapouterport, GetEmailAddress(), GetPassword());
+                else
+                {
+                    // The first round trip signs in, so a refused sign-in ends the run here.
+                    mailTarget = CreateImapClient(strimapounterhost, impimapouterport, GetEmailAddress(), GetPassword());
+                    mailTarget.ExistFolder(notesTextBox.Text.Trim());
+                }
                 MboxWorkerLoop loop = new MboxWorkerLoop();
                 loop.Owner = this;
                 loop.Index = -1;
