@@ -34,7 +34,8 @@ namespace Domino
         /// <summary>There is no ID file here, so any password opens the session.</summary>
         public void Initialize(object password) => initialized = true;
 
-        /// <summary>Local databases only: an unopened database when the file is missing or not a stand-in database.</summary>
+        /// <summary>Opens the file at path (the server is kept, not contacted); the database stays unopened when
+        /// the file is missing or not a stand-in database.</summary>
         public NotesDatabase GetDatabase(object server, string path, bool createOnFail)
         {
             if (!initialized) throw new COMException("Notes session has not been initialized");
