@@ -4,6 +4,15 @@ namespace QuadeRio
 	public partial class frmMainControl : global::System.Windows.Forms.Form
 	{
 		
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && components != null)
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
 		private void InitializeComponent()
 		{
 			components = new global::System.ComponentModel.Container();
@@ -1344,5 +1353,116 @@ namespace QuadeRio
 			ResumeLayout(false);
 			PerformLayout();
 		}
+
+		private global::System.ComponentModel.IContainer components;
+		private global::System.Windows.Forms.Button hiddenButton;
+		private global::System.Windows.Forms.Label leftStatusLabel;
+		private global::System.Windows.Forms.FolderBrowserDialog folderBrowserDialog;
+		private global::System.Windows.Forms.TextBox hiddenPathTextBox;
+		private global::System.Windows.Forms.ProgressBar hiddenProgressBar;
+		private global::System.Windows.Forms.Label rightStatusLabel;
+		private global::System.Windows.Forms.GroupBox hiddenGroupBox;
+		private global::System.Windows.Forms.RadioButton hiddenRadioButton;
+		private global::System.Windows.Forms.OpenFileDialog openFileDialog;
+		private global::System.Windows.Forms.Label infoLabel;
+		private global::System.Windows.Forms.DataGridView resultGrid;
+		private global::System.Windows.Forms.SaveFileDialog saveFileDialog;
+		private global::System.Windows.Forms.PictureBox hiddenPictureBox;
+		private global::System.Windows.Forms.PictureBox startPictureBox;
+		private global::System.Windows.Forms.Button actionButton;
+		private global::System.Windows.Forms.TabControl mainTabControl;
+		private global::System.Windows.Forms.TabPage settingsTabPage;
+		private global::System.Windows.Forms.Panel settingsPanel;
+		private global::System.Windows.Forms.Label noticeLabel;
+		private global::System.Windows.Forms.Label providerHelpLabel;
+		private global::System.Windows.Forms.CheckBox credentialsCheckBox;
+		private global::System.Windows.Forms.CheckBox detailsReverseCheckBox;
+		private global::System.Windows.Forms.CheckBox detailsCheckBox;
+		private global::System.Windows.Forms.CheckBox extraOptionCheckBox;
+		private global::System.Windows.Forms.Panel footerPanel;
+		private global::System.Windows.Forms.Button linkButton;
+		private global::System.Windows.Forms.Button nextButton;
+		private global::System.Windows.Forms.Button backButton;
+		private global::System.Windows.Forms.TextBox portTextBox;
+		private global::System.Windows.Forms.Label portLabel;
+		private global::System.Windows.Forms.TextBox hostTextBox;
+		private global::System.Windows.Forms.Label hostLabel;
+		private global::System.Windows.Forms.Label passwordLabel;
+		private global::System.Windows.Forms.TextBox PasswordTextBox;
+		private global::System.Windows.Forms.Label emailLabel;
+		private global::System.Windows.Forms.TextBox EmailTextBox;
+		private global::System.Windows.Forms.Label progressLabel;
+		private global::System.Windows.Forms.ProgressBar progressBar;
+		private global::System.Windows.Forms.Label hintLabel;
+		private global::System.Windows.Forms.ComboBox subOptionComboBox;
+		private global::System.Windows.Forms.CheckBox enableSubOptionCheckBox;
+		private global::System.Windows.Forms.ComboBox optionComboBox;
+		private global::System.Windows.Forms.RadioButton singleModeRadioButton;
+		private global::System.Windows.Forms.RadioButton folderModeRadioButton;
+		private global::System.Windows.Forms.RadioButton fileSaveModeRadioButton;
+		private global::System.Windows.Forms.Label descriptionLabel;
+		private global::System.Windows.Forms.Button browseButton;
+		private global::System.Windows.Forms.Label outputPathLabel;
+		private global::System.Windows.Forms.Label formatLabel;
+		private global::System.Windows.Forms.Label listLabel;
+		private global::System.Windows.Forms.ComboBox listComboBox;
+		private global::System.Windows.Forms.ComboBox formatComboBox;
+		private global::System.Windows.Forms.TextBox notesTextBox;
+		private global::System.Windows.Forms.Label pathInfoLabel;
+		private global::System.Windows.Forms.TabPage scheduleTabPage;
+		private global::System.Windows.Forms.CheckBox scheduleCheckBox;
+		private global::System.Windows.Forms.Panel filterPanel;
+		private global::System.Windows.Forms.CheckBox mailboxCheckBox;
+		private global::System.Windows.Forms.Label skipLabel;
+		private global::System.Windows.Forms.CheckBox skipCheckBox;
+		private global::System.Windows.Forms.CheckBox singleItemCheckBox;
+		private global::System.Windows.Forms.CheckBox folderItemCheckBox;
+		private global::System.Windows.Forms.CheckBox optionCheckBox;
+		private global::System.Windows.Forms.Button saveSettingsButton;
+		private global::System.Windows.Forms.Button loadSettingsButton;
+		private global::System.Windows.Forms.TextBox keywordFilterTextBox;
+		private global::System.Windows.Forms.CheckBox keywordFilterCheckBox;
+		private global::System.Windows.Forms.Label folderFilterHintLabel;
+		private global::System.Windows.Forms.TextBox folderFilterTextBox;
+		private global::System.Windows.Forms.CheckBox folderFilterCheckBox;
+		private global::System.Windows.Forms.Label noteHintLabel;
+		private global::System.Windows.Forms.Button clearNoteButton;
+		private global::System.Windows.Forms.TextBox noteTextBox;
+		private global::System.Windows.Forms.CheckBox noteCheckBox;
+		private global::System.Windows.Forms.Label helpLinkLabel;
+		private global::System.Windows.Forms.CheckBox senderFilterCheckBox;
+		private global::System.Windows.Forms.Label dateSeparatorLabel;
+		private global::System.Windows.Forms.TextBox senderFilterTextBox;
+		private global::System.Windows.Forms.CheckBox dateFilterCheckBox;
+		private global::System.Windows.Forms.TextBox recipientFilterTextBox;
+		private global::System.Windows.Forms.DateTimePicker endDatePicker;
+		private global::System.Windows.Forms.TextBox subjectFilterTextBox;
+		private global::System.Windows.Forms.DateTimePicker startDatePicker;
+		private global::System.Windows.Forms.CheckBox subjectFilterCheckBox;
+		private global::System.Windows.Forms.CheckBox recipientFilterCheckBox;
+		private global::System.Windows.Forms.TabPage mailboxesTabPage;
+		private global::System.Windows.Forms.Panel mailboxesPanel;
+		private global::System.Windows.Forms.Panel mailboxesFooterPanel;
+		private global::System.Windows.Forms.Button proceedButton;
+		private global::System.Windows.Forms.Button resetButton;
+		private global::System.Windows.Forms.GroupBox mailboxesGroupBox;
+		private global::System.Windows.Forms.DataGridView mailboxesGrid;
+		private global::System.Windows.Forms.TabPage aboutTabPage;
+		private global::System.Windows.Forms.Label contactCaptionLabel;
+		private global::System.Windows.Forms.LinkLabel contactLinkLabel;
+		private global::System.Windows.Forms.Label siteCaptionLabel;
+		private global::System.Windows.Forms.LinkLabel siteLinkLabel;
+		private global::System.Windows.Forms.Label altContactCaptionLabel;
+		private global::System.Windows.Forms.LinkLabel altContactLinkLabel;
+		private global::System.Windows.Forms.Label aboutDetailLabel;
+		private global::System.Windows.Forms.Label aboutSubtitleLabel;
+		private global::System.Windows.Forms.Label aboutTitleLabel;
+		private global::System.Windows.Forms.DataGridViewTextBoxColumn nameColumn;
+		private global::System.Windows.Forms.DataGridViewTextBoxColumn addressColumn;
+		private global::System.Windows.Forms.DataGridViewButtonColumn actionColumn;
+		private global::System.Windows.Forms.ContextMenuStrip rowContextMenu;
+		private global::System.ComponentModel.BackgroundWorker optionWorker;
+		private global::System.Windows.Forms.OpenFileDialog settingsOpenFileDialog;
+		private global::System.Windows.Forms.SaveFileDialog settingsSaveFileDialog;
 	}
 }
