@@ -37,15 +37,15 @@ namespace QuadeRio
                 {
                     // Cleared first so entries from an earlier lock are not re-enabled later.
                     bht.Clear();
-                    DisableEditableControls(awv);
+                    DisableEditableControls(mainTabControl);
                     bfg = false;
                     Be();
-                    if (ayn != null)
+                    if (startPictureBox != null)
                     {
                         // The label text is saved so unlock can restore it. Unlock restores it
                         // only when the saved text is non-empty.
-                        bhu = ayn.Text;
-                        ayn.Text = StringTable.wR();
+                        bhu = startPictureBox.Text;
+                        startPictureBox.Text = StringTable.wR();
                     }
                     // Locking starts polling every 1.5 seconds.
                     StartTimer();
@@ -60,9 +60,9 @@ namespace QuadeRio
                         try { bht[inx].Enabled = true; } catch { }
                     }
                     bht.Clear();
-                    if (ayn != null && bhu.Length > 0)
+                    if (startPictureBox != null && bhu.Length > 0)
                     {
-                        ayn.Text = bhu;
+                        startPictureBox.Text = bhu;
                         bhu = string.Empty;
                     }
                 }
@@ -104,8 +104,8 @@ namespace QuadeRio
                     return;
                 }
 
-                if (ayn == null) return;
-                if (ayn.Text == StringTable.wR()) return;
+                if (startPictureBox == null) return;
+                if (startPictureBox.Text == StringTable.wR()) return;
 
                 var first = 0;
                 var second = 0;
@@ -227,7 +227,7 @@ namespace QuadeRio
                 {
                     // True only in the legacy format with the second choice (index 1) selected. It
                     // later chooses the link wording and which folder the link opens.
-                    biq = bil != null && IsLegacyFormat() && bil.SelectedIndex == 1;
+                    biq = storageModeComboBox != null && IsLegacyFormat() && storageModeComboBox.SelectedIndex == 1;
                 }
                 catch { biq = false; }
                 try { bi(); } catch { }
@@ -299,16 +299,16 @@ namespace QuadeRio
                 progressTracker.A(files, new Func<string, string>(ResolveFileTitle));
                 try
                 {
-                    if (axw != null)
+                    if (progressBar != null)
                     {
                         // Marquee style animates without a percentage. The speed is the delay in
                         // milliseconds between animation updates.
-                        axw.Style = ProgressBarStyle.Marquee;
-                        axw.MarqueeAnimationSpeed = 30;
-                        axw.Maximum = 100;
-                        axw.Visible = true;
+                        progressBar.Style = ProgressBarStyle.Marquee;
+                        progressBar.MarqueeAnimationSpeed = 30;
+                        progressBar.Maximum = 100;
+                        progressBar.Visible = true;
                     }
-                    if (axv != null) axv.Visible = true;
+                    if (progressLabel != null) progressLabel.Visible = true;
                     PositionStatusControls();
                 }
                 catch { }
@@ -335,7 +335,7 @@ namespace QuadeRio
                 bho = true;
                 if (progressTracker != null) progressTracker.cel = true;
                 RefreshActionButton();
-                if (bhb == null) return;
+                if (footerPanel == null) return;
                 if (bhy == null)
                 {
                     bhy = new LinkLabel();
@@ -344,12 +344,12 @@ namespace QuadeRio
                     bhy.Dock = DockStyle.Bottom;
                     bhy.Text = StringTable.wy();
                     bhy.LinkClicked += new LinkLabelLinkClickedEventHandler(OnDetailLinkClicked);
-                    bhb.Controls.Add(bhy);
+                    footerPanel.Controls.Add(bhy);
                     try
                     {
                         // The panel grows by one line plus 6 pixels, only when the link is
                         // created, so repeated runs do not keep enlarging it.
-                        bhb.Height += MeasureLineHeight(bhb.Font) + 6;
+                        footerPanel.Height += MeasureLineHeight(footerPanel.Font) + 6;
                     }
                     catch { }
                 }
@@ -412,7 +412,7 @@ namespace QuadeRio
                     BeginInvoke(new StatusMessageHandler(SetStatusMessage), new object[] { text, hide });
                     return;
                 }
-                if (bhb == null) return;
+                if (footerPanel == null) return;
                 // The label, cancel button and panel are built together, so bia and bib exist
                 // whenever bhz does.
                 if (bhz == null)
@@ -422,7 +422,7 @@ namespace QuadeRio
                     bhz.AutoSize = true;
                     bhz.Dock = DockStyle.Bottom;
                     bhz.Visible = false;
-                    bhb.Controls.Add(bhz);
+                    footerPanel.Controls.Add(bhz);
                     bia = new Button();
                     bia.Name = StringTable.XA();
                     bia.Text = StringTable.Xa();
@@ -441,12 +441,12 @@ namespace QuadeRio
                     bib.Padding = new Padding(0);
                     bib.Visible = false;
                     bib.Controls.Add(bia);
-                    bhb.Controls.Add(bib);
+                    footerPanel.Controls.Add(bib);
                     try
                     {
                         // Room for one text line plus the button row: line height + 6 + button
                         // height + 8 pixels.
-                        bhb.Height += MeasureLineHeight(bhb.Font) + 6 + bia.PreferredSize.Height + 8;
+                        footerPanel.Height += MeasureLineHeight(footerPanel.Font) + 6 + bia.PreferredSize.Height + 8;
                     }
                     catch { }
                 }
@@ -660,7 +660,7 @@ namespace QuadeRio
                     if (!string.IsNullOrEmpty(path)) bii = Path.GetDirectoryName(path);
                 }
                 catch { }
-                if (bhb == null) return;
+                if (footerPanel == null) return;
                 if (big == null)
                 {
                     big = new LinkLabel();
@@ -671,10 +671,10 @@ namespace QuadeRio
                     big.ActiveLinkColor = Color.FromArgb(176, 90, 20);
                     big.LinkBehavior = LinkBehavior.HoverUnderline;
                     big.LinkClicked += new LinkLabelLinkClickedEventHandler(OpenOutputFolder);
-                    bhb.Controls.Add(big);
+                    footerPanel.Controls.Add(big);
                     try
                     {
-                        bhb.Height += MeasureLineHeight(bhb.Font) + 6;
+                        footerPanel.Height += MeasureLineHeight(footerPanel.Font) + 6;
                     }
                     catch { }
                 }
@@ -1085,7 +1085,7 @@ namespace QuadeRio
             try
             {
                 var index = 2;
-                if (biz != null && biz.SelectedIndex >= 0) index = biz.SelectedIndex;
+                if (subOptionComboBox != null && subOptionComboBox.SelectedIndex >= 0) index = subOptionComboBox.SelectedIndex;
                 if (index == 0) return 2147483648L;
                 if (index == 1) return 5368709120L;
                 if (index == 3) return 21474836480L;
@@ -1099,8 +1099,8 @@ namespace QuadeRio
         {
             try
             {
-                // Only planCode 0 with biu checked splits output.
-                return planCode == 0 && biu != null && biu.Checked;
+                // Only planCode 0 with enableSubOptionCheckBox checked splits output.
+                return planCode == 0 && enableSubOptionCheckBox != null && enableSubOptionCheckBox.Checked;
             }
             catch { return false; }
         }

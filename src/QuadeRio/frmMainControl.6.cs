@@ -289,11 +289,11 @@ namespace QuadeRio
         {
             try
             {
-                if (openLinkButton != null || usersReferenceButton == null) return;
-                Control host = usersReferenceButton.Parent;
+                if (openLinkButton != null || resetButton == null) return;
+                Control host = resetButton.Parent;
                 if (host == null) return;
 
-                Control reference = usersReferenceButton;
+                Control reference = resetButton;
                 int top = reference.Top;
 
                 openLinkButton = new Button();
@@ -330,8 +330,8 @@ namespace QuadeRio
         {
             try
             {
-                if (mainTabControl == null || usersTabPage == null) return;
-                if (mainTabControl.SelectedTab != usersTabPage) return;
+                if (mainTabControl == null || mailboxesTabPage == null) return;
+                if (mainTabControl.SelectedTab != mailboxesTabPage) return;
                 ConfigureUsersGrid();
                 UpdateSummaryText();
             }
@@ -352,7 +352,7 @@ namespace QuadeRio
             try
             {
                 if (e.RowIndex < 0 || e.ColumnIndex != 2) return;
-                if (usersGrid == null || usersGrid.Columns.Count <= 2) return;
+                if (mailboxesGrid == null || mailboxesGrid.Columns.Count <= 2) return;
 
                 e.PaintBackground(e.ClipBounds, false);
 
@@ -361,7 +361,7 @@ namespace QuadeRio
                 Padding padding = new Padding(6, 5, 20, 5);
                 try
                 {
-                    DataGridViewButtonColumn buttonColumn = usersGrid.Columns[2] as DataGridViewButtonColumn;
+                    DataGridViewButtonColumn buttonColumn = mailboxesGrid.Columns[2] as DataGridViewButtonColumn;
                     if (buttonColumn != null && buttonColumn.DefaultCellStyle != null) padding = buttonColumn.DefaultCellStyle.Padding;
                     else if (e.CellStyle != null) padding = e.CellStyle.Padding;
                 }
@@ -390,11 +390,11 @@ namespace QuadeRio
                 // to show it as pressed.
                 if (pressedButtonRow == e.RowIndex) textRect.Offset(1, 1);
 
-                Font font = e.CellStyle != null && e.CellStyle.Font != null ? e.CellStyle.Font : usersGrid.Font;
+                Font font = e.CellStyle != null && e.CellStyle.Font != null ? e.CellStyle.Font : mailboxesGrid.Font;
                 string caption = StringTable.Ec();
                 try
                 {
-                    DataGridViewButtonColumn textColumn = usersGrid.Columns[2] as DataGridViewButtonColumn;
+                    DataGridViewButtonColumn textColumn = mailboxesGrid.Columns[2] as DataGridViewButtonColumn;
                     if (textColumn != null && !string.IsNullOrEmpty(textColumn.Text)) caption = textColumn.Text;
                 }
                 catch { }
@@ -413,7 +413,7 @@ namespace QuadeRio
                 if (e.RowIndex < 0 || e.ColumnIndex != 2) return;
                 if (e.Button != MouseButtons.Left) return;
                 pressedButtonRow = e.RowIndex;
-                usersGrid.InvalidateCell(e.ColumnIndex, e.RowIndex);
+                mailboxesGrid.InvalidateCell(e.ColumnIndex, e.RowIndex);
             }
             catch { }
         }
@@ -428,9 +428,9 @@ namespace QuadeRio
                 // old row is repainted only if it still exists.
                 int row = pressedButtonRow;
                 pressedButtonRow = -1;
-                if (row < 0 || usersGrid == null) return;
-                if (row >= usersGrid.Rows.Count || usersGrid.Columns.Count <= 2) return;
-                usersGrid.InvalidateCell(2, row);
+                if (row < 0 || mailboxesGrid == null) return;
+                if (row >= mailboxesGrid.Rows.Count || mailboxesGrid.Columns.Count <= 2) return;
+                mailboxesGrid.InvalidateCell(2, row);
             }
             catch { }
         }
@@ -465,8 +465,8 @@ namespace QuadeRio
             {
                 if (e.RowIndex < 0) return;
                 // The menu's click handler reads the target row from Tag.
-                addressMenu.Tag = e.RowIndex;
-                addressMenu.Show(Cursor.Position);
+                rowContextMenu.Tag = e.RowIndex;
+                rowContextMenu.Show(Cursor.Position);
             }
             catch { }
         }
@@ -477,12 +477,12 @@ namespace QuadeRio
         {
             try
             {
-                if (usersSummaryLabel != null || usersGridPanel == null || usersGrid == null) return;
+                if (usersSummaryLabel != null || mailboxesGroupBox == null || mailboxesGrid == null) return;
 
                 usersSummaryLabel = new System.Windows.Forms.Label();
                 usersSummaryLabel.Name = StringTable.Ya();
                 usersSummaryLabel.AutoSize = false;
-                usersSummaryLabel.Font = usersGrid.Font;
+                usersSummaryLabel.Font = mailboxesGrid.Font;
                 usersSummaryLabel.ForeColor = FormTheme.SecondaryTextColor;
                 usersSummaryLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 
@@ -490,14 +490,14 @@ namespace QuadeRio
                 // The grid shrinks by the label height plus a 6-pixel gap. For example, a 15-pixel
                 // line gives a 25-pixel label and a grid 31 pixels shorter. The guard above makes
                 // this happen once.
-                usersGrid.Height = usersGrid.Height - (labelHeight + 6);
+                mailboxesGrid.Height = mailboxesGrid.Height - (labelHeight + 6);
 
-                usersSummaryLabel.SetBounds(usersGrid.Left, usersGrid.Bottom + 6, usersGrid.Width, labelHeight);
+                usersSummaryLabel.SetBounds(mailboxesGrid.Left, mailboxesGrid.Bottom + 6, mailboxesGrid.Width, labelHeight);
                 usersSummaryLabel.Anchor = System.Windows.Forms.AnchorStyles.Bottom
                     | System.Windows.Forms.AnchorStyles.Left
                     | System.Windows.Forms.AnchorStyles.Right;
 
-                usersGridPanel.Controls.Add(usersSummaryLabel);
+                mailboxesGroupBox.Controls.Add(usersSummaryLabel);
                 usersSummaryLabel.BringToFront();
             }
             catch { }
@@ -507,12 +507,12 @@ namespace QuadeRio
         {
             try
             {
-                if (usersSummaryLabel == null || usersGrid == null) return;
+                if (usersSummaryLabel == null || mailboxesGrid == null) return;
 
                 int total = 0;
                 int resolved = 0;
                 string text;
-                foreach (System.Windows.Forms.DataGridViewRow row in usersGrid.Rows)
+                foreach (System.Windows.Forms.DataGridViewRow row in mailboxesGrid.Rows)
                 {
                     if (row.IsNewRow) continue;
                     total++;
@@ -545,15 +545,15 @@ namespace QuadeRio
         {
             try
             {
-                if (usersGrid == null || usersGrid.Columns.Count < 3) return;
+                if (mailboxesGrid == null || mailboxesGrid.Columns.Count < 3) return;
 
-                usersGrid.ShowCellToolTips = true;
-                usersGrid.Columns[0].ToolTipText = StringTable.YE();
-                usersGrid.Columns[1].ToolTipText = StringTable.Ye();
-                usersGrid.Columns[2].ToolTipText = StringTable.YF();
+                mailboxesGrid.ShowCellToolTips = true;
+                mailboxesGrid.Columns[0].ToolTipText = StringTable.YE();
+                mailboxesGrid.Columns[1].ToolTipText = StringTable.Ye();
+                mailboxesGrid.Columns[2].ToolTipText = StringTable.YF();
 
-                SetToolTipText(usersProceedButton, StringTable.Yf());
-                SetToolTipText(usersReferenceButton, StringTable.YG());
+                SetToolTipText(proceedButton, StringTable.Yf());
+                SetToolTipText(resetButton, StringTable.YG());
                 SetToolTipText(openLinkButton, StringTable.wP());
                 SetToolTipText(detailsButton, StringTable.wp());
                 SetToolTipText(usersSummaryLabel, StringTable.Yg());
@@ -565,9 +565,9 @@ namespace QuadeRio
         {
             try
             {
-                if (usersGrid == null) return;
+                if (mailboxesGrid == null) return;
 
-                FormStyler.Apply(usersPanel);
+                FormStyler.Apply(mailboxesPanel);
                 AddUserButtons();
                 AddSummaryLabel();
                 // This method runs on every switch to the users tab and on every load. The flag
@@ -576,45 +576,45 @@ namespace QuadeRio
                 if (!usersGridHooked)
                 {
                     usersGridHooked = true;
-                    usersGrid.CellPainting += new DataGridViewCellPaintingEventHandler(PaintButtonCell);
-                    usersGrid.CellMouseDown += new DataGridViewCellMouseEventHandler(TrackButtonPress);
-                    usersGrid.CellMouseUp += new DataGridViewCellMouseEventHandler(OnButtonMouseUp);
-                    usersGrid.MouseLeave += new EventHandler(OnUsersMouseLeave);
-                    usersGrid.CellFormatting += new DataGridViewCellFormattingEventHandler(FormatAddressCell);
-                    usersGrid.CellDoubleClick += new DataGridViewCellEventHandler(ShowRowMenu);
-                    usersGrid.CellValueChanged += new DataGridViewCellEventHandler(OnUserValueChanged);
+                    mailboxesGrid.CellPainting += new DataGridViewCellPaintingEventHandler(PaintButtonCell);
+                    mailboxesGrid.CellMouseDown += new DataGridViewCellMouseEventHandler(TrackButtonPress);
+                    mailboxesGrid.CellMouseUp += new DataGridViewCellMouseEventHandler(OnButtonMouseUp);
+                    mailboxesGrid.MouseLeave += new EventHandler(OnUsersMouseLeave);
+                    mailboxesGrid.CellFormatting += new DataGridViewCellFormattingEventHandler(FormatAddressCell);
+                    mailboxesGrid.CellDoubleClick += new DataGridViewCellEventHandler(ShowRowMenu);
+                    mailboxesGrid.CellValueChanged += new DataGridViewCellEventHandler(OnUserValueChanged);
                 }
 
-                FormTheme.StyleDataGridView(usersGrid);
-                usersGrid.AllowUserToResizeColumns = false;
-                usersGrid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
-                for (int i = 0; i < usersGrid.Columns.Count; i++)
-                    usersGrid.Columns[i].SortMode = DataGridViewColumnSortMode.NotSortable;
+                FormTheme.StyleDataGridView(mailboxesGrid);
+                mailboxesGrid.AllowUserToResizeColumns = false;
+                mailboxesGrid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
+                for (int i = 0; i < mailboxesGrid.Columns.Count; i++)
+                    mailboxesGrid.Columns[i].SortMode = DataGridViewColumnSortMode.NotSortable;
 
-                if (usersGrid.Columns.Count >= 3)
+                if (mailboxesGrid.Columns.Count >= 3)
                 {
-                    usersGrid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
-                    usersGrid.Columns[0].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-                    usersGrid.Columns[0].FillWeight = 40f;
-                    usersGrid.Columns[1].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-                    usersGrid.Columns[1].FillWeight = 60f;
+                    mailboxesGrid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
+                    mailboxesGrid.Columns[0].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+                    mailboxesGrid.Columns[0].FillWeight = 40f;
+                    mailboxesGrid.Columns[1].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+                    mailboxesGrid.Columns[1].FillWeight = 60f;
 
                     int buttonWidth = 124;
                     try
                     {
-                        Font cellFont = usersGrid.DefaultCellStyle.Font != null ? usersGrid.DefaultCellStyle.Font : usersGrid.Font;
+                        Font cellFont = mailboxesGrid.DefaultCellStyle.Font != null ? mailboxesGrid.DefaultCellStyle.Font : mailboxesGrid.Font;
                         // The column width is the caption width plus 46 and 14 pixels. For
                         // example, a 60-pixel caption gives 120. The 124 default stays if
                         // measuring fails.
                         buttonWidth = TextRenderer.MeasureText(StringTable.Ec(), cellFont).Width + 46 + 14;
                     }
                     catch { }
-                    usersGrid.Columns[2].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
-                    usersGrid.Columns[2].MinimumWidth = buttonWidth;
-                    usersGrid.Columns[2].Width = buttonWidth;
-                    usersGrid.Columns[2].HeaderText = string.Empty;
+                    mailboxesGrid.Columns[2].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+                    mailboxesGrid.Columns[2].MinimumWidth = buttonWidth;
+                    mailboxesGrid.Columns[2].Width = buttonWidth;
+                    mailboxesGrid.Columns[2].HeaderText = string.Empty;
 
-                    DataGridViewButtonColumn buttonColumn = usersGrid.Columns[2] as DataGridViewButtonColumn;
+                    DataGridViewButtonColumn buttonColumn = mailboxesGrid.Columns[2] as DataGridViewButtonColumn;
                     if (buttonColumn != null)
                     {
                         buttonColumn.FlatStyle = FlatStyle.Flat;
@@ -630,13 +630,13 @@ namespace QuadeRio
                     }
                 }
 
-                if (usersGridPanel != null)
+                if (mailboxesGroupBox != null)
                 {
-                    usersGridPanel.BackColor = FormTheme.BaseBackground;
-                    usersGridPanel.ForeColor = FormTheme.SecondaryTextColor;
-                    usersGridPanel.Font = new Font(usersGrid.Font.FontFamily, 9f, FontStyle.Regular, GraphicsUnit.Point, 0);
+                    mailboxesGroupBox.BackColor = FormTheme.BaseBackground;
+                    mailboxesGroupBox.ForeColor = FormTheme.SecondaryTextColor;
+                    mailboxesGroupBox.Font = new Font(mailboxesGrid.Font.FontFamily, 9f, FontStyle.Regular, GraphicsUnit.Point, 0);
                 }
-                if (usersPanel != null) usersPanel.BackColor = FormTheme.BaseBackground;
+                if (mailboxesPanel != null) mailboxesPanel.BackColor = FormTheme.BaseBackground;
 
                 SetToolTips();
             }
@@ -648,20 +648,20 @@ namespace QuadeRio
             ConfigureUsersGrid();
             // Clear the rows and the menu first so a reload does not duplicate rows or stack Click
             // handlers on menu items.
-            usersGrid.Rows.Clear();
-            addressMenu.Items.Clear();
-            usersGrid.Columns[1].HeaderText = StringTable.YH();
+            mailboxesGrid.Rows.Clear();
+            rowContextMenu.Items.Clear();
+            mailboxesGrid.Columns[1].HeaderText = StringTable.YH();
 
             for (int row = 0; row < MdaemonUsers.Count; row++)
             {
                 try
                 {
-                    usersGrid.Rows.Add();
-                    usersGrid.Rows[row].Cells[0].Value = MdaemonUsers[row];
+                    mailboxesGrid.Rows.Add();
+                    mailboxesGrid.Rows[row].Cells[0].Value = MdaemonUsers[row];
                     // Unmatched rows keep this placeholder. IsBlankValue treats it as empty, so
                     // the row counts as unresolved.
-                    usersGrid.Rows[row].Cells[1].Value = StringTable.aK();
-                    usersGrid.Rows[row].Cells[2].Value = StringTable.Ec();
+                    mailboxesGrid.Rows[row].Cells[1].Value = StringTable.aK();
+                    mailboxesGrid.Rows[row].Cells[2].Value = StringTable.Ec();
                 }
                 catch { }
             }
@@ -670,7 +670,7 @@ namespace QuadeRio
             {
                 try
                 {
-                    addressMenu.Items.Add(targetAddresses[item]).Click += new EventHandler(OnAddressMenuItemClick);
+                    rowContextMenu.Items.Add(targetAddresses[item]).Click += new EventHandler(OnAddressMenuItemClick);
                 }
                 catch { }
             }
@@ -679,7 +679,7 @@ namespace QuadeRio
 
             // Auto-match pass: each user row takes the first target address whose local part
             // equals the user name.
-            for (int row = 0; row < MdaemonUsers.Count && row < usersGrid.Rows.Count; row++)
+            for (int row = 0; row < MdaemonUsers.Count && row < mailboxesGrid.Rows.Count; row++)
             {
                 try
                 {
@@ -696,7 +696,7 @@ namespace QuadeRio
                         if (at > 0) localPart = localPart.Substring(0, at);
                         if (string.Compare(userName, localPart, StringComparison.OrdinalIgnoreCase) == 0)
                         {
-                            usersGrid.Rows[row].Cells[1].Value = address;
+                            mailboxesGrid.Rows[row].Cells[1].Value = address;
                             break;
                         }
                     }
@@ -707,28 +707,28 @@ namespace QuadeRio
             ApplyButtonPadding();
             // Removing and reinserting the page puts the users tab third wherever it was.
             // Selecting it raises OnTabSelectedChanged, which configures the grid again.
-            mainTabControl.TabPages.Remove(usersTabPage);
-            mainTabControl.TabPages.Insert(2, usersTabPage);
+            mainTabControl.TabPages.Remove(mailboxesTabPage);
+            mainTabControl.TabPages.Insert(2, mailboxesTabPage);
             mainTabControl.SelectedIndex = 2;
-            usersProceedButton.Enabled = true;
+            proceedButton.Enabled = true;
         }
 
         private void ApplyButtonPadding()
         {
             try
             {
-                if (usersGrid == null || usersGrid.Columns.Count <= 2) return;
-                DataGridViewButtonColumn buttonColumn = usersGrid.Columns[2] as DataGridViewButtonColumn;
+                if (mailboxesGrid == null || mailboxesGrid.Columns.Count <= 2) return;
+                DataGridViewButtonColumn buttonColumn = mailboxesGrid.Columns[2] as DataGridViewButtonColumn;
                 if (buttonColumn == null || buttonColumn.DefaultCellStyle == null) return;
 
                 Padding padding = buttonColumn.DefaultCellStyle.Padding;
                 // Padding is copied to each cell's own style so every cell uses the column's
                 // padding.
-                for (int row = 0; row < usersGrid.Rows.Count; row++)
+                for (int row = 0; row < mailboxesGrid.Rows.Count; row++)
                 {
                     try
                     {
-                        DataGridViewCell cell = usersGrid.Rows[row].Cells[2];
+                        DataGridViewCell cell = mailboxesGrid.Rows[row].Cells[2];
                         if (cell != null) cell.Style.Padding = padding;
                     }
                     catch { }
@@ -753,7 +753,7 @@ namespace QuadeRio
                 }
                 catch { }
 
-                foreach (DataGridViewRow row in usersGrid.Rows)
+                foreach (DataGridViewRow row in mailboxesGrid.Rows)
                 {
                     if (row.Cells[0].Value == null || row.Cells[1].Value == null) continue;
                     string userName = row.Cells[0].Value.ToString();
@@ -851,20 +851,20 @@ namespace QuadeRio
                 }
                 else
                 {
-                    startButton.Enabled = true; stopButton.Enabled = true;
+                    startPictureBox.Enabled = true; stopButton.Enabled = true;
                     ShowStatusDetail(StringTable.Eb());
                     Mailboxes = null;
                     this.logTextBox.Clear();
-                    this.sourceTextBox.Focus();
+                    this.hiddenPathTextBox.Focus();
                     statusLabel.Text = String.Empty;
                     progressBar.Value = 0; progressBar.Visible = false; progressLabel.Visible = false; elapsedLabel.Visible = false; remainingLabel.Visible = false;
-                    currentItemLabel.Text = string.Empty; sourceTextBox.Text = string.Empty; countLabel.Text = string.Empty;
-                    startButton.Text = StringTable.TR();
+                    currentItemLabel.Text = string.Empty; hiddenPathTextBox.Text = string.Empty; countLabel.Text = string.Empty;
+                    startPictureBox.Text = StringTable.TR();
                     stopButton.Text = StringTable.rx();
                     SetBusyIndicators(false);
                     listComboBox.Enabled = true;
                     // With admin mode checked, plan codes 29 to 31 use a different start caption.
-                    if (planCode == 29 || planCode == 30 || planCode == 31) { if (AdminModeCheckBox.Checked == true) startButton.Text = StringTable.Ym(); }
+                    if (planCode == 29 || planCode == 30 || planCode == 31) { if (AdminModeCheckBox.Checked == true) startPictureBox.Text = StringTable.Ym(); }
                     if (planCode == 0 || planCode == 5 || planCode == 12 || planCode == 19 || planCode == 20 || planCode == 22 || planCode == 23 || planCode == 24 || planCode == 25) { accountsListBox.Enabled = false; accountsListBox.Visible = false; accountsLabel.Visible = false; }
                     else { accountsListBox.Visible = true; accountsLabel.Visible = true; accountsListBox.Enabled = true; }
                     sourceBrowseButton.Enabled = true;
@@ -877,8 +877,8 @@ namespace QuadeRio
                         try { if (Client != null) ((IDisposable)Client).Dispose(); } catch { }
                         Client = null;
                         outputKind = StringTable.YN();
-                        accountsListBox.Visible = false; accountsLabel.Visible = false; outputLabel.Visible = false;
-                        notesTextBox.Visible = false; outputBrowseLink.Visible = false;
+                        accountsListBox.Visible = false; accountsLabel.Visible = false; outputPathLabel.Visible = false;
+                        notesTextBox.Visible = false; browseButton.Visible = false;
                         emailLabel.Visible = true; EmailTextBox.Visible = true;
                         // Plan codes 27 and 29 never show the password field.
                         if (planCode == 27 || planCode == 29)
@@ -900,7 +900,7 @@ namespace QuadeRio
                     targetGroupBox.Enabled = true;
                     optionsGroupBox.Enabled = true;
                     notesTextBox.Enabled = true;
-                    outputBrowseLink.Enabled = true;
+                    browseButton.Enabled = true;
                     currentFolder = string.Empty;
                     currentFolderIndex = 0;
                     SetInputLocked(false);

@@ -16,7 +16,7 @@ namespace QuadeRio
                 // The start button's caption doubles as the running flag. It gets this text only
                 // when a worker thread is started, so a click while it shows this text is a
                 // request to stop, not to start.
-                if (startButton.Text == StringTable.wR())
+                if (startPictureBox.Text == StringTable.wR())
                 {
                     // The worker is paused before the dialog opens and unpaused only after the
                     // cancel flag is written, so it resumes with the answer already recorded. A No
@@ -97,7 +97,7 @@ namespace QuadeRio
                             // exists, so they cannot be changed while the job runs.
                             if (workerThread != null)
                             {
-                                startButton.Text = StringTable.wR();
+                                startPictureBox.Text = StringTable.wR();
                                 notesTextBox.Enabled = false;
                                 browseButton.Enabled = false;
                                 formatComboBox.Enabled = false;
@@ -111,15 +111,15 @@ namespace QuadeRio
                             workerThread = new System.Threading.Thread(exportToFile);
                             if (workerThread != null)
                             {
-                                startButton.Text = StringTable.wR();
+                                startPictureBox.Text = StringTable.wR();
                                 notesTextBox.Enabled = false;
                                 browseButton.Enabled = false;
                                 formatComboBox.Enabled = false;
                                 listComboBox.Enabled = false;
                                 // File output also locks the layout controls, which the folder
                                 // route leaves enabled.
-                                layoutCheckBox.Enabled = false;
-                                layoutComboBox.Enabled = false;
+                                enableSubOptionCheckBox.Enabled = false;
+                                subOptionComboBox.Enabled = false;
                             }
                             workerThread.Start();
                             return;
@@ -262,7 +262,7 @@ namespace QuadeRio
         {
             try
             {
-                if (startButton.Text == StringTable.wR())
+                if (startPictureBox.Text == StringTable.wR())
                 {
                     this.SetPaused(true);
                     string text = StringTable.YP();
@@ -302,9 +302,9 @@ namespace QuadeRio
                             workerThread = new System.Threading.Thread(exportMailboxFolders);
                             if (workerThread != null)
                             {
-                                startButton.Text = StringTable.wR();
+                                startPictureBox.Text = StringTable.wR();
                                 browseButton.Enabled = false;
-                                fileModeRadioButton.Enabled = false;
+                                fileSaveModeRadioButton.Enabled = false;
                                 folderModeRadioButton.Enabled = false;
                                 singleModeRadioButton.Enabled = false;
                                 formatComboBox.Enabled = false;
@@ -364,9 +364,9 @@ namespace QuadeRio
                             }
                             if (workerThread != null)
                             {
-                                startButton.Text = StringTable.wR();
+                                startPictureBox.Text = StringTable.wR();
                                 browseButton.Enabled = false;
-                                fileModeRadioButton.Enabled = false;
+                                fileSaveModeRadioButton.Enabled = false;
                                 folderModeRadioButton.Enabled = false;
                                 singleModeRadioButton.Enabled = false;
                                 formatComboBox.Enabled = false;
@@ -380,14 +380,14 @@ namespace QuadeRio
                             workerThread = new System.Threading.Thread(exportToFile);
                             if (workerThread != null)
                             {
-                                startButton.Text = StringTable.wR();
-                                fileModeRadioButton.Enabled = false;
+                                startPictureBox.Text = StringTable.wR();
+                                fileSaveModeRadioButton.Enabled = false;
                                 folderModeRadioButton.Enabled = false;
                                 singleModeRadioButton.Enabled = false;
                                 formatComboBox.Enabled = false;
                                 listComboBox.Enabled = false;
-                                layoutCheckBox.Enabled = false;
-                                layoutComboBox.Enabled = false;
+                                enableSubOptionCheckBox.Enabled = false;
+                                subOptionComboBox.Enabled = false;
                             }
                             workerThread.Start();
                             return;
@@ -427,7 +427,7 @@ namespace QuadeRio
         /// </summary>
         private void ConfirmCancel(object sender, EventArgs e)
         {
-            if (startButton.Text == StringTable.wR())
+            if (startPictureBox.Text == StringTable.wR())
             {
                 this.SetPaused(true);
                 string text = StringTable.YP();
@@ -459,8 +459,8 @@ namespace QuadeRio
             // the start handlers depends on the order of the list items, so reordering them
             // changes which worker and which layout each entry gets.
             planCode = listComboBox.SelectedIndex;
-            startButton.Text = StringTable.ED();
-            serverLabel.Visible = false;
+            startPictureBox.Text = StringTable.ED();
+            hostLabel.Visible = false;
             hostTextBox.Visible = false;
             portLabel.Visible = false;
             portTextBox.Visible = false;
@@ -470,34 +470,34 @@ namespace QuadeRio
             browseButton.Enabled = true;
             optionsPanel.Visible = false;
             passwordLabel.Text = StringTable.LoadText428();
-            passwordTextBox.UseSystemPasswordChar = true;
-            oauthCheckBox.Visible = false;
-            oauthCheckBox.Checked = false;
+            PasswordTextBox.UseSystemPasswordChar = true;
+            credentialsCheckBox.Visible = false;
+            credentialsCheckBox.Checked = false;
             browseButton.Enabled = true;
             optionsPanel.Visible = false;
             primaryRadioButton.Visible = false;
             secondaryRadioButton.Visible = false;
-            authLinkLabel.Visible = false;
-            authInfoLabel.Visible = false;
-            authInfoLabel.Text = StringTable.rr();
-            authLinkLabel.Text = StringTable.rR();
+            providerHelpLabel.Visible = false;
+            noticeLabel.Visible = false;
+            noticeLabel.Text = StringTable.rr();
+            providerHelpLabel.Text = StringTable.rR();
             // The users tab is removed for every plan, and nothing in this method adds it back.
-            mainTabControl.TabPages.Remove(usersTabPage);
+            mainTabControl.TabPages.Remove(mailboxesTabPage);
             if (planCode == 0)
             {
-                targetLabel.Visible = true;
+                outputPathLabel.Visible = true;
                 notesTextBox.Visible = true;
                 browseButton.Visible = true;
-                accountLabel.Visible = false;
-                emailTextBox.Visible = false;
+                emailLabel.Visible = false;
+                EmailTextBox.Visible = false;
                 passwordLabel.Visible = false;
-                passwordTextBox.Visible = false;
-                serverLabel.Visible = false;
+                PasswordTextBox.Visible = false;
+                hostLabel.Visible = false;
                 portLabel.Visible = false;
                 hostTextBox.Visible = false;
                 portTextBox.Visible = false;
-                layoutCheckBox.Visible = true;
-                layoutComboBox.Visible = true;
+                enableSubOptionCheckBox.Visible = true;
+                subOptionComboBox.Visible = true;
                 formatComboBox.Enabled = false;
                 formatComboBox.Visible = false;
                 formatLabel.Visible = false;
@@ -531,24 +531,24 @@ namespace QuadeRio
             }
             else
             {
-                layoutCheckBox.Visible = false;
-                layoutComboBox.Visible = false;
+                enableSubOptionCheckBox.Visible = false;
+                subOptionComboBox.Visible = false;
                 fileOptionLabel.Visible = false;
                 // Plans 26 to 36 target accounts rather than paths. The account and e-mail fields
                 // are shown, the path box is hidden, and it carries only a timestamp.
                 if (planCode == 26 || planCode == 27 || planCode == 28 || planCode == 29 || planCode == 30 || planCode == 31 || planCode == 32 || planCode == 33 || planCode == 34 || planCode == 35 || planCode == 36)
                 {
                     optionsPanel.Visible = true;
-                    layoutCheckBox.Visible = true;
-                    layoutComboBox.Visible = true;
-                    layoutCheckBox.Enabled = true;
-                    if (layoutCheckBox.Checked)
+                    enableSubOptionCheckBox.Visible = true;
+                    subOptionComboBox.Visible = true;
+                    enableSubOptionCheckBox.Enabled = true;
+                    if (enableSubOptionCheckBox.Checked)
                     {
-                        layoutComboBox.Enabled = true;
+                        subOptionComboBox.Enabled = true;
                     }
                     else
                     {
-                        layoutComboBox.Enabled = false;
+                        subOptionComboBox.Enabled = false;
                     }
                     if (planCode == 26)
                     {
@@ -557,85 +557,85 @@ namespace QuadeRio
                         // in the same pass.
                         if (AdminModeCheckBox == null || !AdminModeCheckBox.Checked)
                         {
-                            oauthCheckBox.Visible = true;
-                            oauthCheckBox.Checked = true;
-                            authLinkLabel.Visible = true;
-                            authInfoLabel.Visible = true;
+                            credentialsCheckBox.Visible = true;
+                            credentialsCheckBox.Checked = true;
+                            providerHelpLabel.Visible = true;
+                            noticeLabel.Visible = true;
                         }
-                        accountLabel.Text = StringTable.LoadText429();
+                        emailLabel.Text = StringTable.LoadText429();
                         AdminModeCheckBox.Visible = true;
                         adminModeLabel.Visible = true;
                         adminModeLabel.Text = StringTable.YR();
                         if (AdminModeCheckBox.Checked)
                         {
-                            startButton.Text = StringTable.Ym();
+                            startPictureBox.Text = StringTable.Ym();
                         }
                         optionsPanel.Visible = true;
-                        layoutCheckBox.Visible = true;
-                        layoutComboBox.Visible = true;
-                        layoutCheckBox.Enabled = true;
-                        if (layoutCheckBox.Checked)
+                        enableSubOptionCheckBox.Visible = true;
+                        subOptionComboBox.Visible = true;
+                        enableSubOptionCheckBox.Enabled = true;
+                        if (enableSubOptionCheckBox.Checked)
                         {
-                            layoutComboBox.Enabled = true;
+                            subOptionComboBox.Enabled = true;
                         }
                         else
                         {
-                            layoutComboBox.Enabled = false;
+                            subOptionComboBox.Enabled = false;
                         }
-                        // With admin mode off, oauthCheckBox was set checked just above, so this
+                        // With admin mode off, credentialsCheckBox was set checked just above, so this
                         // branch always runs in that case.
-                        if (oauthCheckBox.Checked && !AdminModeCheckBox.Checked)
+                        if (credentialsCheckBox.Checked && !AdminModeCheckBox.Checked)
                         {
                             passwordLabel.Visible = false;
-                            passwordTextBox.Visible = false;
-                            authInfoLabel.Visible = false;
-                            authLinkLabel.Visible = false;
+                            PasswordTextBox.Visible = false;
+                            noticeLabel.Visible = false;
+                            providerHelpLabel.Visible = false;
                         }
                         // With more than one domain only the link is shown again, with new text.
                         // The info label gets new text but stays hidden.
                         if (!SingleDomain() && !AdminModeCheckBox.Checked)
                         {
-                            authInfoLabel.Text = StringTable.Yr();
-                            authLinkLabel.Visible = true;
-                            authLinkLabel.Text = StringTable.YS();
+                            noticeLabel.Text = StringTable.Yr();
+                            providerHelpLabel.Visible = true;
+                            providerHelpLabel.Text = StringTable.YS();
                         }
                     }
                     else if (planCode == 27)
                     {
-                        accountLabel.Text = StringTable.Ys();
+                        emailLabel.Text = StringTable.Ys();
                         optionsPanel.Visible = true;
                     }
                     else if (planCode == 28)
                     {
-                        authLinkLabel.Visible = true;
-                        authInfoLabel.Visible = true;
-                        authInfoLabel.Text = StringTable.YT();
-                        authLinkLabel.Text = StringTable.YS();
-                        accountLabel.Text = StringTable.Yt();
+                        providerHelpLabel.Visible = true;
+                        noticeLabel.Visible = true;
+                        noticeLabel.Text = StringTable.YT();
+                        providerHelpLabel.Text = StringTable.YS();
+                        emailLabel.Text = StringTable.Yt();
                     }
                     else if (planCode == 29)
                     {
-                        usersTabPage.Text = StringTable.TP();
-                        usersHeaderLabel.Text = StringTable.Ts();
-                        accountLabel.Text = StringTable.YU();
+                        mailboxesTabPage.Text = StringTable.TP();
+                        mailboxesGroupBox.Text = StringTable.Ts();
+                        emailLabel.Text = StringTable.YU();
                         optionsPanel.Visible = true;
-                        layoutCheckBox.Visible = true;
-                        layoutComboBox.Visible = true;
-                        layoutCheckBox.Enabled = true;
-                        if (layoutCheckBox.Checked)
+                        enableSubOptionCheckBox.Visible = true;
+                        subOptionComboBox.Visible = true;
+                        enableSubOptionCheckBox.Enabled = true;
+                        if (enableSubOptionCheckBox.Checked)
                         {
-                            layoutComboBox.Enabled = true;
+                            subOptionComboBox.Enabled = true;
                         }
                         else
                         {
-                            layoutComboBox.Enabled = false;
+                            subOptionComboBox.Enabled = false;
                         }
                         AdminModeCheckBox.Visible = true;
                         adminModeLabel.Visible = true;
                         adminModeLabel.Text = StringTable.Yu();
                         if (AdminModeCheckBox.Checked)
                         {
-                            startButton.Text = StringTable.Ym();
+                            startPictureBox.Text = StringTable.Ym();
                         }
                         // Plan 29 shows the primary and secondary choice only when optionCheckBox
                         // is off; plans 30 and 31 always show it. All three reset the choice to
@@ -650,27 +650,27 @@ namespace QuadeRio
                     }
                     else if (planCode == 30)
                     {
-                        usersTabPage.Text = StringTable.TP();
-                        usersHeaderLabel.Text = StringTable.Ts();
-                        accountLabel.Text = StringTable.YV();
+                        mailboxesTabPage.Text = StringTable.TP();
+                        mailboxesGroupBox.Text = StringTable.Ts();
+                        emailLabel.Text = StringTable.YV();
                         optionsPanel.Visible = true;
-                        layoutCheckBox.Visible = true;
-                        layoutComboBox.Visible = true;
-                        layoutCheckBox.Enabled = true;
-                        if (layoutCheckBox.Checked)
+                        enableSubOptionCheckBox.Visible = true;
+                        subOptionComboBox.Visible = true;
+                        enableSubOptionCheckBox.Enabled = true;
+                        if (enableSubOptionCheckBox.Checked)
                         {
-                            layoutComboBox.Enabled = true;
+                            subOptionComboBox.Enabled = true;
                         }
                         else
                         {
-                            layoutComboBox.Enabled = false;
+                            subOptionComboBox.Enabled = false;
                         }
                         AdminModeCheckBox.Visible = true;
                         adminModeLabel.Visible = true;
                         adminModeLabel.Text = StringTable.Sg();
                         if (AdminModeCheckBox.Checked)
                         {
-                            startButton.Text = StringTable.Ym();
+                            startPictureBox.Text = StringTable.Ym();
                         }
                         primaryRadioButton.Visible = true;
                         secondaryRadioButton.Visible = true;
@@ -679,27 +679,27 @@ namespace QuadeRio
                     }
                     else if (planCode == 31)
                     {
-                        usersTabPage.Text = StringTable.TP();
-                        usersHeaderLabel.Text = StringTable.Ts();
-                        accountLabel.Text = StringTable.Yv();
+                        mailboxesTabPage.Text = StringTable.TP();
+                        mailboxesGroupBox.Text = StringTable.Ts();
+                        emailLabel.Text = StringTable.Yv();
                         optionsPanel.Visible = true;
-                        layoutCheckBox.Visible = true;
-                        layoutComboBox.Visible = true;
-                        layoutCheckBox.Enabled = true;
-                        if (layoutCheckBox.Checked)
+                        enableSubOptionCheckBox.Visible = true;
+                        subOptionComboBox.Visible = true;
+                        enableSubOptionCheckBox.Enabled = true;
+                        if (enableSubOptionCheckBox.Checked)
                         {
-                            layoutComboBox.Enabled = true;
+                            subOptionComboBox.Enabled = true;
                         }
                         else
                         {
-                            layoutComboBox.Enabled = false;
+                            subOptionComboBox.Enabled = false;
                         }
                         AdminModeCheckBox.Visible = true;
                         adminModeLabel.Visible = true;
                         adminModeLabel.Text = StringTable.Sg();
                         if (AdminModeCheckBox.Checked)
                         {
-                             startButton.Text = StringTable.Ym();
+                             startPictureBox.Text = StringTable.Ym();
                         }
                         primaryRadioButton.Visible = true;
                         secondaryRadioButton.Visible = true;
@@ -710,106 +710,106 @@ namespace QuadeRio
                     {
                         if (AdminModeCheckBox == null || !AdminModeCheckBox.Checked)
                         {
-                            oauthCheckBox.Visible = true;
-                            oauthCheckBox.Checked = true;
-                            authLinkLabel.Visible = true;
-                            authInfoLabel.Visible = true;
+                            credentialsCheckBox.Visible = true;
+                            credentialsCheckBox.Checked = true;
+                            providerHelpLabel.Visible = true;
+                            noticeLabel.Visible = true;
                         }
-                        accountLabel.Text = StringTable.LoadText430();
+                        emailLabel.Text = StringTable.LoadText430();
                         AdminModeCheckBox.Visible = true;
                         adminModeLabel.Visible = true;
                         adminModeLabel.Text = StringTable.YR();
                         if (AdminModeCheckBox.Checked)
                         {
-                            startButton.Text = StringTable.Ym();
+                            startPictureBox.Text = StringTable.Ym();
                         }
                         optionsPanel.Visible = true;
-                        layoutCheckBox.Visible = true;
-                        layoutComboBox.Visible = true;
-                        layoutCheckBox.Enabled = true;
-                        if (layoutCheckBox.Checked)
+                        enableSubOptionCheckBox.Visible = true;
+                        subOptionComboBox.Visible = true;
+                        enableSubOptionCheckBox.Enabled = true;
+                        if (enableSubOptionCheckBox.Checked)
                         {
-                            layoutComboBox.Enabled = true;
+                            subOptionComboBox.Enabled = true;
                         }
                         else
                         {
-                            layoutComboBox.Enabled = false;
+                            subOptionComboBox.Enabled = false;
                         }
-                        if (oauthCheckBox.Checked && !AdminModeCheckBox.Checked)
+                        if (credentialsCheckBox.Checked && !AdminModeCheckBox.Checked)
                         {
                             passwordLabel.Visible = false;
-                            passwordTextBox.Visible = false;
-                            authInfoLabel.Visible = false;
-                            authLinkLabel.Visible = false;
+                            PasswordTextBox.Visible = false;
+                            noticeLabel.Visible = false;
+                            providerHelpLabel.Visible = false;
                         }
                         if (!SingleDomain() && !AdminModeCheckBox.Checked)
                         {
-                            authInfoLabel.Text = StringTable.YW();
-                            authLinkLabel.Visible = true;
-                            authLinkLabel.Text = StringTable.YS();
+                            noticeLabel.Text = StringTable.YW();
+                            providerHelpLabel.Visible = true;
+                            providerHelpLabel.Text = StringTable.YS();
                         }
                     }
                     else if (planCode == 33)
                     {
-                        accountLabel.Text = StringTable.Yw();
+                        emailLabel.Text = StringTable.Yw();
                     }
                     else if (planCode == 34)
                     {
-                        accountLabel.Text = StringTable.YX();
+                        emailLabel.Text = StringTable.YX();
                     }
                     else if (planCode == 36)
                     {
-                        accountLabel.Text = StringTable.Yx();
+                        emailLabel.Text = StringTable.Yx();
                         optionsPanel.Visible = true;
-                        layoutCheckBox.Visible = true;
-                        layoutComboBox.Visible = true;
-                        layoutCheckBox.Enabled = true;
-                        if (layoutCheckBox.Checked)
+                        enableSubOptionCheckBox.Visible = true;
+                        subOptionComboBox.Visible = true;
+                        enableSubOptionCheckBox.Enabled = true;
+                        if (enableSubOptionCheckBox.Checked)
                         {
-                            layoutComboBox.Enabled = true;
+                            subOptionComboBox.Enabled = true;
                         }
                         else
                         {
-                            layoutComboBox.Enabled = false;
+                            subOptionComboBox.Enabled = false;
                         }
                     }
                     else if (planCode == 35)
                     {
-                        accountLabel.Text = StringTable.YY();
+                        emailLabel.Text = StringTable.YY();
                         optionsPanel.Visible = true;
-                        layoutCheckBox.Visible = true;
-                        layoutComboBox.Visible = true;
-                        layoutCheckBox.Enabled = true;
-                        if (layoutCheckBox.Checked)
+                        enableSubOptionCheckBox.Visible = true;
+                        subOptionComboBox.Visible = true;
+                        enableSubOptionCheckBox.Enabled = true;
+                        if (enableSubOptionCheckBox.Checked)
                         {
-                            layoutComboBox.Enabled = true;
+                            subOptionComboBox.Enabled = true;
                         }
                         else
                         {
-                            layoutComboBox.Enabled = false;
+                            subOptionComboBox.Enabled = false;
                         }
                     }
                     saveMode = StringTable.YN();
                     formatComboBox.Enabled = false;
                     formatComboBox.Visible = false;
                     formatLabel.Visible = false;
-                    targetLabel.Visible = false;
+                    outputPathLabel.Visible = false;
                     notesTextBox.Visible = false;
                     browseButton.Visible = false;
-                    accountLabel.Visible = true;
-                    emailTextBox.Visible = true;
+                    emailLabel.Visible = true;
+                    EmailTextBox.Visible = true;
                     // This runs after the plan blocks. For plans 26 and 32 it shows the password
                     // box again when SingleDomain() is false, which undoes the hiding done in the
                     // OAuth check. Plans 27 and 29 never show it.
                     if (planCode == 27 || planCode == 29)
                     {
                         passwordLabel.Visible = false;
-                        passwordTextBox.Visible = false;
+                        PasswordTextBox.Visible = false;
                     }
                     else if(!SingleDomain())
                     {
                         passwordLabel.Visible = true;
-                        passwordTextBox.Visible = true;
+                        PasswordTextBox.Visible = true;
                     }
                     string text3 = DateTime.Now.ToString(StringTable.LoadText615());
                     notesTextBox.Text = text3;
@@ -819,8 +819,8 @@ namespace QuadeRio
                     }
                     else if (planCode == 30 || planCode == 31)
                     {
-                        serverLabel.Visible = true;
-                        serverLabel.Text = StringTable.Yy();
+                        hostLabel.Visible = true;
+                        hostLabel.Text = StringTable.Yy();
                         hostTextBox.Visible = true;
                         portLabel.Visible = false;
                         portTextBox.Visible = false;
@@ -828,16 +828,16 @@ namespace QuadeRio
                     }
                     else if (planCode == 35)
                     {
-                        serverLabel.Visible = true;
-                        serverLabel.Text = StringTable.YZ();
+                        hostLabel.Visible = true;
+                        hostLabel.Text = StringTable.YZ();
                         portLabel.Visible = true;
                         hostTextBox.Visible = true;
                         portTextBox.Visible = true;
                     }
                     else if (planCode == 36)
                     {
-                        serverLabel.Visible = true;
-                        serverLabel.Text = StringTable.Yz();
+                        hostLabel.Visible = true;
+                        hostLabel.Text = StringTable.Yz();
                         portLabel.Visible = true;
                         hostTextBox.Visible = true;
                         portTextBox.Visible = true;
@@ -862,7 +862,7 @@ namespace QuadeRio
                     }
                     else
                     {
-                        serverLabel.Visible = false;
+                        hostLabel.Visible = false;
                         portLabel.Visible = false;
                         hostTextBox.Visible = false;
                         portTextBox.Visible = false;
@@ -873,14 +873,14 @@ namespace QuadeRio
                     formatComboBox.Enabled = true;
                     formatComboBox.Visible = true;
                     formatLabel.Visible = true;
-                    targetLabel.Visible = true;
+                    outputPathLabel.Visible = true;
                     notesTextBox.Visible = true;
                     browseButton.Visible = true;
-                    accountLabel.Visible = false;
-                    emailTextBox.Visible = false;
+                    emailLabel.Visible = false;
+                    EmailTextBox.Visible = false;
                     passwordLabel.Visible = false;
-                    passwordTextBox.Visible = false;
-                    serverLabel.Visible = false;
+                    PasswordTextBox.Visible = false;
+                    hostLabel.Visible = false;
                     portLabel.Visible = false;
                     hostTextBox.Visible = false;
                     portTextBox.Visible = false;
@@ -1047,20 +1047,20 @@ namespace QuadeRio
             listComboBox.Enabled = true;
             optionComboBox.Visible = false;
             listComboBox.SelectedIndex = 0;
-            mainTabControl.TabPages.Remove(usersTabPage);
-            targetLabel.Visible = true;
+            mainTabControl.TabPages.Remove(mailboxesTabPage);
+            outputPathLabel.Visible = true;
             notesTextBox.Visible = true;
             browseButton.Visible = true;
-            accountLabel.Visible = false;
-            emailTextBox.Visible = false;
+            emailLabel.Visible = false;
+            EmailTextBox.Visible = false;
             passwordLabel.Visible = false;
-            passwordTextBox.Visible = false;
-            serverLabel.Visible = false;
+            PasswordTextBox.Visible = false;
+            hostLabel.Visible = false;
             portLabel.Visible = false;
             hostTextBox.Visible = false;
             portTextBox.Visible = false;
-            layoutCheckBox.Visible = true;
-            layoutComboBox.Visible = true;
+            enableSubOptionCheckBox.Visible = true;
+            subOptionComboBox.Visible = true;
             formatComboBox.Enabled = false;
             formatComboBox.Visible = false;
             formatLabel.Visible = false;
@@ -1094,24 +1094,24 @@ namespace QuadeRio
 
         private void ShowFolderModeOptions(object sender, EventArgs e)
         {
-            mainTabControl.TabPages.Remove(usersTabPage);
-            startButton.Text = StringTable.ED();
+            mainTabControl.TabPages.Remove(mailboxesTabPage);
+            startPictureBox.Text = StringTable.ED();
             adminModeLabel.Visible = false;
             AdminModeCheckBox.Visible = false;
             listComboBox.Visible = false;
-            serverLabel.Visible = false;
+            hostLabel.Visible = false;
             portLabel.Visible = false;
             hostTextBox.Visible = false;
             portTextBox.Visible = false;
-            targetLabel.Visible = true;
+            outputPathLabel.Visible = true;
             notesTextBox.Visible = true;
             browseButton.Visible = true;
-            accountLabel.Visible = false;
-            emailTextBox.Visible = false;
+            emailLabel.Visible = false;
+            EmailTextBox.Visible = false;
             passwordLabel.Visible = false;
-            passwordTextBox.Visible = false;
-            layoutCheckBox.Visible = false;
-            layoutComboBox.Visible = false;
+            PasswordTextBox.Visible = false;
+            enableSubOptionCheckBox.Visible = false;
+            subOptionComboBox.Visible = false;
             fileOptionLabel.Visible = false;
             formatComboBox.Enabled = false;
             formatComboBox.Visible = false;
@@ -1136,24 +1136,24 @@ namespace QuadeRio
 
         private void ShowSingleModeOptions(object sender, EventArgs e)
         {
-            mainTabControl.TabPages.Remove(usersTabPage);
-            startButton.Text = StringTable.ED();
+            mainTabControl.TabPages.Remove(mailboxesTabPage);
+            startPictureBox.Text = StringTable.ED();
             adminModeLabel.Visible = false;
             AdminModeCheckBox.Visible = false;
             listComboBox.Visible = false;
-            serverLabel.Visible = false;
+            hostLabel.Visible = false;
             portLabel.Visible = false;
             hostTextBox.Visible = false;
             portTextBox.Visible = false;
-            targetLabel.Visible = true;
+            outputPathLabel.Visible = true;
             notesTextBox.Visible = true;
             browseButton.Visible = true;
-            accountLabel.Visible = false;
-            emailTextBox.Visible = false;
+            emailLabel.Visible = false;
+            EmailTextBox.Visible = false;
             passwordLabel.Visible = false;
-            passwordTextBox.Visible = false;
-            layoutCheckBox.Visible = false;
-            layoutComboBox.Visible = false;
+            PasswordTextBox.Visible = false;
+            enableSubOptionCheckBox.Visible = false;
+            subOptionComboBox.Visible = false;
             fileOptionLabel.Visible = false;
             formatComboBox.Enabled = false;
             formatComboBox.Visible = false;
@@ -1178,17 +1178,17 @@ namespace QuadeRio
         
         private void SyncCheckedEnabled(object sender, EventArgs e)
         {
-            if (layoutCheckBox.Checked)
+            if (enableSubOptionCheckBox.Checked)
             {
-                layoutComboBox.Enabled = true;
+                subOptionComboBox.Enabled = true;
                 return;
             }
-            layoutComboBox.Enabled = false;
+            subOptionComboBox.Enabled = false;
         }
         
         private void RememberSelectedSubOption(object sender, EventArgs e)
         {
-            layoutIndex = layoutComboBox.SelectedIndex;
+            layoutIndex = subOptionComboBox.SelectedIndex;
         }
         
         /// <summary>
@@ -1203,7 +1203,7 @@ namespace QuadeRio
             List<string> list = new List<string>();
             // userAddresses is rebuilt on every attempt, blank entries included.
             userAddresses.Clear();
-            foreach (DataGridViewRow dataGridViewRow in mailboxGrid.Rows)
+            foreach (DataGridViewRow dataGridViewRow in mailboxesGrid.Rows)
             {
                 try
                 {
@@ -1314,7 +1314,7 @@ namespace QuadeRio
         private void ResetAfterCompletion(object sender, EventArgs e)
         {
             mainTabControl.SelectedIndex = 0;
-            statusIcon.Visible = false;
+            hiddenPictureBox.Visible = false;
             statusLabel.Visible = false;
             statusLabel.Text = StringTable.Eb();
             saveMode = StringTable.YN();
@@ -1325,24 +1325,24 @@ namespace QuadeRio
             progressPanel.Visible = false;
             notesTextBox.Visible = false;
             browseButton.Visible = false;
-            accountLabel.Visible = true;
-            emailTextBox.Visible = true;
+            emailLabel.Visible = true;
+            EmailTextBox.Visible = true;
             if (planCode == 29)
             {
                 passwordLabel.Visible = false;
-                passwordTextBox.Visible = false;
+                PasswordTextBox.Visible = false;
             }
             else
             {
                 passwordLabel.Visible = true;
-                passwordTextBox.Visible = true;
+                PasswordTextBox.Visible = true;
             }
-            emailTextBox.Enabled = true;
-            passwordTextBox.Enabled = true;
+            EmailTextBox.Enabled = true;
+            PasswordTextBox.Enabled = true;
             hostTextBox.Enabled = true;
             portTextBox.Enabled = true;
-            startButton.Text = StringTable.Ym();
-            startButton.Enabled = true;
+            startPictureBox.Text = StringTable.Ym();
+            startPictureBox.Enabled = true;
         }
 
         private void OpenLink(object sender, EventArgs e)

@@ -18,7 +18,7 @@ namespace QuadeRio
             {
                 // Whitespace-only input counts as empty. The password is still passed untrimmed to
                 // the client at 71.
-                if (EmailTextBox.Text.Trim() == string.Empty || PasswordTextBox.Text.Trim() == string.Empty || txtServer.Text.Trim() == string.Empty)
+                if (EmailTextBox.Text.Trim() == string.Empty || PasswordTextBox.Text.Trim() == string.Empty || hostTextBox.Text.Trim() == string.Empty)
                 {
                     string strErrorMsg = StringTable.ExchangeFieldsRequiredText();
                     MessageBoxButtons buttons = MessageBoxButtons.OK;
@@ -45,7 +45,7 @@ namespace QuadeRio
                     }
                     catch { }
 
-                    serverUrl = StringTable.ExchangeUrlPrefix() + txtServer.Text + StringTable.ExchangeServicePath();
+                    serverUrl = StringTable.ExchangeUrlPrefix() + hostTextBox.Text + StringTable.ExchangeServicePath();
                     // Text before the first separator is taken as the domain and the rest as the
                     // user name. For example, a separator at index 4 in a 10-character entry gives
                     // a domain of characters 0–3 and a user of characters 5–9. LoadText589 is
@@ -154,16 +154,16 @@ namespace QuadeRio
         {
             try
             {
-                if (!dgvUser.InvokeRequired)
+                if (!mailboxesGrid.InvokeRequired)
                 {
                     // No InvokeRequired necessary
-                    pgrImportStatus.Enabled = true;
+                    progressLabel.Enabled = true;
                     testThread = new Thread(new ThreadStart(LoadMailboxUsers));
                     if (testThread != null)
                     {
-                        pgrImportStatus.Text = StringTable.LoadingUserDetailsText();
+                        progressLabel.Text = StringTable.LoadingUserDetailsText();
                         tlpnlMode.Enabled = false;
-                        chkUserMapping.Enabled = false;
+                        AdminModeCheckBox.Enabled = false;
                         EmailTextBox.Enabled = false;
                         PasswordTextBox.Enabled = false;
                     }
@@ -270,11 +270,11 @@ namespace QuadeRio
                             else if (planCode == 34) { ltrmailDomain = StringTable.EmptyText(); strimapounterhost = StringTable.ICloudImapHost(); impimapouterport = 993; }
                             else if (planCode == 35)
                             {
-                                if (txtServer.Text.Trim() == string.Empty || txtPort.Text.Trim() == string.Empty)
+                                if (hostTextBox.Text.Trim() == string.Empty || portTextBox.Text.Trim() == string.Empty)
                                 {
 
                                     string strErrorMsg = string.Empty;
-                                    if (txtServer.Text.Trim() == string.Empty) { strErrorMsg = StringTable.HostRequiredText(); }
+                                    if (hostTextBox.Text.Trim() == string.Empty) { strErrorMsg = StringTable.HostRequiredText(); }
                                     else { strErrorMsg = StringTable.PortRequiredText(); }
                                     MessageBoxButtons buttons = MessageBoxButtons.OK;
                                     MessageBox.Show(strErrorMsg, strMessageBoxCaption, buttons, MessageBoxIcon.Warning);
@@ -283,20 +283,20 @@ namespace QuadeRio
                                     return;
                                 }
                                 ltrmailDomain = StringTable.EmptyText();
-                                strimapounterhost = txtServer.Text;
+                                strimapounterhost = hostTextBox.Text;
                                 // A non-numeric port leaves impimapouterport at 0, since TryParse
                                 // sets its out value to 0 on failure.
-                                Int32.TryParse(txtPort.Text, out impimapouterport);
+                                Int32.TryParse(portTextBox.Text, out impimapouterport);
                             }
                             else if (planCode == 36)
                             {
                                 ltrmailDomain = StringTable.EmptyText();
-                                strimapounterhost = txtServer.Text.Trim();
+                                strimapounterhost = hostTextBox.Text.Trim();
                                 if (strimapounterhost.Length == 0) strimapounterhost = StringTable.DefaultDominoHost();
                                 // The port becomes 1143 when it is empty, non-numeric, zero or
                                 // negative, and the host becomes DefaultDominoHost when it is
                                 // blank.
-                                if (!Int32.TryParse(txtPort.Text.Trim(), out impimapouterport) || impimapouterport <= 0) impimapouterport = 1143;
+                                if (!Int32.TryParse(portTextBox.Text.Trim(), out impimapouterport) || impimapouterport <= 0) impimapouterport = 1143;
                                 // Reachability is checked before any IMAP sign-in, so an
                                 // unreachable Domino server gives a direct message instead of a
                                 // timeout.
@@ -471,19 +471,19 @@ namespace QuadeRio
         {
             try
             {
-                if (!dgvUser.InvokeRequired)
+                if (!mailboxesGrid.InvokeRequired)
                 {
                     // No InvokeRequired necessary
-                    pgrImportStatus.Enabled = true;
+                    progressLabel.Enabled = true;
                     testThread = new Thread(new ThreadStart(RunMailWorker));
                     if (testThread != null)
                     {
-                        pgrImportStatus.Text = StringTable.LoadingUserDetailsText();
-                        chkUserMapping.Enabled = false;
+                        progressLabel.Text = StringTable.LoadingUserDetailsText();
+                        AdminModeCheckBox.Enabled = false;
                         EmailTextBox.Enabled = false;
                         PasswordTextBox.Enabled = false;
-                        txtServer.Enabled = false;
-                        txtPort.Enabled = false;
+                        hostTextBox.Enabled = false;
+                        portTextBox.Enabled = false;
                     }
                     testThread.Start();
                 }
@@ -521,19 +521,19 @@ namespace QuadeRio
         {
             try
             {
-                if (!dgvUser.InvokeRequired)
+                if (!mailboxesGrid.InvokeRequired)
                 {
                     // No InvokeRequired necessary
-                    pgrImportStatus.Enabled = true;
+                    progressLabel.Enabled = true;
                     testThread = new Thread(new ThreadStart(RunMailWorker));
                     if (testThread != null)
                     {
-                        pgrImportStatus.Text = StringTable.LoadingUserDetailsText();
-                        chkUserMapping.Enabled = false;
+                        progressLabel.Text = StringTable.LoadingUserDetailsText();
+                        AdminModeCheckBox.Enabled = false;
                         EmailTextBox.Enabled = false;
                         PasswordTextBox.Enabled = false;
-                        txtServer.Enabled = false;
-                        txtPort.Enabled = false;
+                        hostTextBox.Enabled = false;
+                        portTextBox.Enabled = false;
                     }
                     testThread.Start();
                 }
@@ -564,7 +564,7 @@ namespace QuadeRio
 
         private void RefreshOptionState(object sender, EventArgs e)
         {
-            if (AdminModeCheckBox.Checked) pgrImportStatus.Text = StringTable.AdminModeStatusText(); else pgrImportStatus.Text = StringTable.SingleUserStatusText();
+            if (AdminModeCheckBox.Checked) progressLabel.Text = StringTable.AdminModeStatusText(); else progressLabel.Text = StringTable.SingleUserStatusText();
             disableImportBtns();
             // Each refresh step has its own try so that a failure in one does not stop the next.
             try
@@ -580,52 +580,52 @@ namespace QuadeRio
             catch { }
             try
             {
-                if (btnSelectAll != null && !selectAllSuppressed) btnSelectAll.Visible = ShouldShowSelectAll();
+                if (selectAllCheckBox != null && !selectAllSuppressed) selectAllCheckBox.Visible = ShouldShowSelectAll();
             }
             catch { }
         }
 
         private void SetScheduleControlsVisible(object sender, EventArgs e)
         {
-            if (chkbFilters.Checked)
+            if (scheduleCheckBox.Checked)
             {
-                chkbexcludemssgdate.Visible = true;
-                chkbinclspclabel.Visible = true;
-                chkbinclspcfolder.Visible = true;
-                chkbexclspclabel.Visible = true;
-                chkbexplfrom.Visible = true;
-                chkbexpldomain.Visible = true;
+                dateFilterCheckBox.Visible = true;
+                senderFilterCheckBox.Visible = true;
+                subjectFilterCheckBox.Visible = true;
+                recipientFilterCheckBox.Visible = true;
+                folderFilterCheckBox.Visible = true;
+                keywordFilterCheckBox.Visible = true;
                 lblDateFrom.Visible = true;
-                dtpfrom.Visible = true;
-                dtpto.Visible = true;
-                lblDateTo.Visible = true;
-                txtslflabel.Visible = true;
-                txtslpolabel.Visible = true;
-                txtslfname.Visible = true;
-                txtslexplfrom.Visible = true;
-                txtslexpldomain.Visible = true;
-                chkbruleforward.Visible = true;
-                lblForwardRule.Visible = true;
+                startDatePicker.Visible = true;
+                endDatePicker.Visible = true;
+                dateSeparatorLabel.Visible = true;
+                senderFilterTextBox.Visible = true;
+                recipientFilterTextBox.Visible = true;
+                subjectFilterTextBox.Visible = true;
+                folderFilterTextBox.Visible = true;
+                keywordFilterTextBox.Visible = true;
+                skipCheckBox.Visible = true;
+                skipLabel.Visible = true;
             }
             else
             {
-                chkbexcludemssgdate.Visible = false;
-                chkbinclspclabel.Visible = false;
-                chkbinclspcfolder.Visible = false;
-                chkbexclspclabel.Visible = false;
-                chkbexplfrom.Visible = false;
-                chkbexpldomain.Visible = false;
+                dateFilterCheckBox.Visible = false;
+                senderFilterCheckBox.Visible = false;
+                subjectFilterCheckBox.Visible = false;
+                recipientFilterCheckBox.Visible = false;
+                folderFilterCheckBox.Visible = false;
+                keywordFilterCheckBox.Visible = false;
                 lblDateFrom.Visible = false;
-                dtpfrom.Visible = false;
-                dtpto.Visible = false;
-                lblDateTo.Visible = false;
-                txtslflabel.Visible = false;
-                txtslpolabel.Visible = false;
-                txtslfname.Visible = false;
-                txtslexplfrom.Visible = false;
-                txtslexpldomain.Visible = false;
-                chkbruleforward.Visible = false;
-                lblForwardRule.Visible = false;
+                startDatePicker.Visible = false;
+                endDatePicker.Visible = false;
+                dateSeparatorLabel.Visible = false;
+                senderFilterTextBox.Visible = false;
+                recipientFilterTextBox.Visible = false;
+                subjectFilterTextBox.Visible = false;
+                folderFilterTextBox.Visible = false;
+                keywordFilterTextBox.Visible = false;
+                skipCheckBox.Visible = false;
+                skipLabel.Visible = false;
             }
         }
 
@@ -636,7 +636,7 @@ namespace QuadeRio
 
         private void ClearNoteText(object sender, EventArgs e)
         {
-            txtslfolder.Text = string.Empty;
+            noteTextBox.Text = string.Empty;
         }
 
         /// <summary>
@@ -644,12 +644,12 @@ namespace QuadeRio
         /// </summary>
         private void LoadSettingsFile(object sender, EventArgs e)
         {
-            if (openFileDialog1.ShowDialog() != DialogResult.Cancel)
+            if (settingsOpenFileDialog.ShowDialog() != DialogResult.Cancel)
             {
                 try
                 {
 
-                    byte[] fileBytes = System.IO.File.ReadAllBytes(openFileDialog1.FileName);
+                    byte[] fileBytes = System.IO.File.ReadAllBytes(settingsOpenFileDialog.FileName);
                     // The file holds Base64 text in UTF-8 that decodes to the UTF-8 settings text.
                     // Bad Base64 throws FormatException and ends in the invalid-file message.
                     byte[] decodeBS64 = Convert.FromBase64String(System.Text.Encoding.UTF8.GetString(fileBytes));
@@ -676,7 +676,7 @@ namespace QuadeRio
                         // A true flag is followed by its values, while a false flag takes a single
                         // slot.
                         count++;
-                        chkbexcludemssgdate.Checked = true;
+                        dateFilterCheckBox.Checked = true;
                         // Dates are parsed with the current culture, matching DateTime.ToString()
                         // on save, so a file read under other regional settings may not parse.
                         DateTime fromDateLine = Convert.ToDateTime(info[count]);
@@ -685,41 +685,41 @@ namespace QuadeRio
                         DateTime toDateLine = Convert.ToDateTime(info[count]);
                         count++;
                         DateTime todate = toDateLine;
-                        dtpfrom.Value = fromdate;
-                        dtpto.Value = todate;
+                        startDatePicker.Value = fromdate;
+                        endDatePicker.Value = todate;
                     }
                     else
                     {
                         count++;
-                        chkbexcludemssgdate.Checked = false;
+                        dateFilterCheckBox.Checked = false;
                     }
                     // If include specific label is selected
                     if (info[count] == StringTable.TrueMarker())
                     {
                         count++;
-                        chkbinclspclabel.Checked = true;
+                        senderFilterCheckBox.Checked = true;
                         string label = info[count];
                         count++;
-                        txtslflabel.Text = label;
+                        senderFilterTextBox.Text = label;
                     }
                     else
                     {
                         count++;
-                        chkbinclspclabel.Checked = false;
+                        senderFilterCheckBox.Checked = false;
                     }
 
                     // If exclude specific label is selected
                     if (info[count] == StringTable.TrueMarker())
                     {
                         count++;
-                        chkbexclspclabel.Checked = true;
+                        recipientFilterCheckBox.Checked = true;
                         string label = info[count];
                         count++;
-                        txtslpolabel.Text = label;
+                        recipientFilterTextBox.Text = label;
                     }
                     else
                     {
-                        chkbexclspclabel.Checked = false;
+                        recipientFilterCheckBox.Checked = false;
                         count++;
                     }
 
@@ -727,14 +727,14 @@ namespace QuadeRio
                     if (info[count] == StringTable.TrueMarker())
                     {
                         count++;
-                        chkbinclspcfolder.Checked = true;
+                        subjectFilterCheckBox.Checked = true;
                         string fname = info[count];
                         count++;
-                        txtslfname.Text = fname;
+                        subjectFilterTextBox.Text = fname;
                     }
                     else
                     {
-                        chkbinclspcfolder.Checked = false;
+                        subjectFilterCheckBox.Checked = false;
                         count++;
                     }
 
@@ -742,14 +742,14 @@ namespace QuadeRio
                     if (info[count] == StringTable.TrueMarker())
                     {
                         count++;
-                        chkbexclfolder.Checked = true;
+                        noteCheckBox.Checked = true;
                         string fname = info[count];
                         count++;
-                        txtslfolder.Text = fname;
+                        noteTextBox.Text = fname;
                     }
                     else
                     {
-                        chkbexclfolder.Checked = false;
+                        noteCheckBox.Checked = false;
                         count++;
                     }
 
@@ -757,14 +757,14 @@ namespace QuadeRio
                     if (info[count] == StringTable.TrueMarker())
                     {
                         count++;
-                        chkbexplfrom.Checked = true;
+                        folderFilterCheckBox.Checked = true;
                         string frommailid = info[count];
                         count++;
-                        txtslexplfrom.Text = frommailid;
+                        folderFilterTextBox.Text = frommailid;
                     }
                     else
                     {
-                        chkbexplfrom.Checked = false;
+                        folderFilterCheckBox.Checked = false;
                         count++;
                     }
 
@@ -772,26 +772,26 @@ namespace QuadeRio
                     if (info[count] == StringTable.TrueMarker())
                     {
                         count++;
-                        chkbexpldomain.Checked = true;
+                        keywordFilterCheckBox.Checked = true;
                         string domainName = info[count];
                         count++;
-                        txtslexpldomain.Text = domainName;
+                        keywordFilterTextBox.Text = domainName;
                     }
                     else
                     {
-                        chkbexpldomain.Checked = false;
+                        keywordFilterCheckBox.Checked = false;
                         count++;
                     }
 
                     if (info[count] == StringTable.TrueMarker())
                     {
                         count++;
-                        chkbruleforward.Checked = true;
+                        skipCheckBox.Checked = true;
                     }
                     else
                     {
                         count++;
-                        chkbruleforward.Checked = false;
+                        skipCheckBox.Checked = false;
                     }
 
                     if (info[count] == StringTable.TrueMarker())
@@ -808,23 +808,23 @@ namespace QuadeRio
                     if (info[count] == StringTable.TrueMarker())
                     {
                         count++;
-                        chkbskipnoofcategory.Checked = true;
+                        singleItemCheckBox.Checked = true;
                     }
                     else
                     {
                         count++;
-                        chkbskipnoofcategory.Checked = false;
+                        singleItemCheckBox.Checked = false;
                     }
 
                     if (info[count] == StringTable.TrueMarker())
                     {
                         count++;
-                        chksethigherversion.Checked = true;
+                        folderItemCheckBox.Checked = true;
                     }
                     else
                     {
                         count++;
-                        chksethigherversion.Checked = false;
+                        folderItemCheckBox.Checked = false;
                     }
 
                     MessageBox.Show(StringTable.SettingsLoadedText(), strMessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -848,11 +848,11 @@ namespace QuadeRio
                 // The default name is the current local time in the LoadText615 format plus the
                 // settings extension.
                 string defultFilename = DateTime.Now.ToString(StringTable.LoadText615()) + StringTable.SettingsFileExtension();
-                saveFileDialog1.FileName = defultFilename;
+                settingsSaveFileDialog.FileName = defultFilename;
 
-                if (saveFileDialog1.ShowDialog() == DialogResult.OK)
+                if (settingsSaveFileDialog.ShowDialog() == DialogResult.OK)
                 {
-                    string filePath = saveFileDialog1.FileName;
+                    string filePath = settingsSaveFileDialog.FileName;
                     // The header comes first, then each field followed by the separator. This
                     // layout must stay in step with LoadSettingsFile.
                     string plainText = StringTable.SettingsFileHeader();
@@ -861,11 +861,11 @@ namespace QuadeRio
                     // and the later slots move up.
                     try
                     {
-                        if (chkbexcludemssgdate.Checked)
+                        if (dateFilterCheckBox.Checked)
                         {
                             plainText += StringTable.TrueMarker(); plainText += StringTable.LoadText568();
-                            DateTime fromdatetime = dtpfrom.Value;
-                            DateTime todatetime = dtpto.Value;
+                            DateTime fromdatetime = startDatePicker.Value;
+                            DateTime todatetime = endDatePicker.Value;
                             // DateTime.ToString() uses the current culture, and LoadSettingsFile
                             // reads it back with Convert.ToDateTime under the same rule.
                             plainText += fromdatetime.ToString(); plainText += StringTable.LoadText568();
@@ -877,10 +877,10 @@ namespace QuadeRio
                     // Insert Include specific label as true
                     try
                     {
-                        if (chkbinclspclabel.Checked)
+                        if (senderFilterCheckBox.Checked)
                         {
                             plainText += StringTable.TrueMarker(); plainText += StringTable.LoadText568();
-                            string getIncludedLabel = txtslflabel.Text.ToString();
+                            string getIncludedLabel = senderFilterTextBox.Text.ToString();
                             plainText += getIncludedLabel.ToString();
                             plainText += StringTable.LoadText568();
                         }
@@ -891,10 +891,10 @@ namespace QuadeRio
                     // Insert Exclude specific label as true
                     try
                     {
-                        if (chkbexclspclabel.Checked)
+                        if (recipientFilterCheckBox.Checked)
                         {
                             plainText += StringTable.TrueMarker(); plainText += StringTable.LoadText568();
-                            string getexcludelabel = txtslpolabel.Text.ToString();
+                            string getexcludelabel = recipientFilterTextBox.Text.ToString();
                             plainText += getexcludelabel.ToString();
                             plainText += StringTable.LoadText568();
                         }
@@ -905,10 +905,10 @@ namespace QuadeRio
                     // Insert Include specific folder as true
                     try
                     {
-                        if (chkbinclspcfolder.Checked)
+                        if (subjectFilterCheckBox.Checked)
                         {
                             plainText += StringTable.TrueMarker(); plainText += StringTable.LoadText568();
-                            string getInclspcfolder = txtslfname.Text.ToString();
+                            string getInclspcfolder = subjectFilterTextBox.Text.ToString();
                             plainText += getInclspcfolder.ToString();
                             plainText += StringTable.LoadText568();
                         }
@@ -919,10 +919,10 @@ namespace QuadeRio
                     // Insert Exclude specific folder as true
                     try
                     {
-                        if (chkbexclfolder.Checked)
+                        if (noteCheckBox.Checked)
                         {
                             plainText += StringTable.TrueMarker(); plainText += StringTable.LoadText568();
-                            string getExclfolder = txtslfolder.Text.ToString();
+                            string getExclfolder = noteTextBox.Text.ToString();
                             plainText += getExclfolder.ToString();
                             plainText += StringTable.LoadText568();
                         }
@@ -933,10 +933,10 @@ namespace QuadeRio
                     // Insert From Email Address as true
                     try
                     {
-                        if (chkbexplfrom.Checked)
+                        if (folderFilterCheckBox.Checked)
                         {
                             plainText += StringTable.TrueMarker(); plainText += StringTable.LoadText568();
-                            string getFrommailId = txtslexplfrom.Text.ToString();
+                            string getFrommailId = folderFilterTextBox.Text.ToString();
                             plainText += getFrommailId.ToString();
                             plainText += StringTable.LoadText568();
                         }
@@ -948,10 +948,10 @@ namespace QuadeRio
                     // Insert domain name as true
                     try
                     {
-                        if (chkbexpldomain.Checked)
+                        if (keywordFilterCheckBox.Checked)
                         {
                             plainText += StringTable.TrueMarker(); plainText += StringTable.LoadText568();
-                            string getdomainnme = txtslexpldomain.Text.ToString();
+                            string getdomainnme = keywordFilterTextBox.Text.ToString();
                             plainText += getdomainnme.ToString();
                             plainText += StringTable.LoadText568();
                         }
@@ -960,7 +960,7 @@ namespace QuadeRio
                     catch { }
                     try
                     {
-                        if (chkbruleforward.Checked) { plainText += StringTable.TrueMarker(); plainText += StringTable.LoadText568(); }
+                        if (skipCheckBox.Checked) { plainText += StringTable.TrueMarker(); plainText += StringTable.LoadText568(); }
                         else { plainText += StringTable.FalseMarker(); plainText += StringTable.LoadText568(); }
                     }
                     catch { }
@@ -972,13 +972,13 @@ namespace QuadeRio
                     catch { }
                     try
                     {
-                        if (chkbskipnoofcategory.Checked) { plainText += StringTable.TrueMarker(); plainText += StringTable.LoadText568(); }
+                        if (singleItemCheckBox.Checked) { plainText += StringTable.TrueMarker(); plainText += StringTable.LoadText568(); }
                         else { plainText += StringTable.FalseMarker(); plainText += StringTable.LoadText568(); }
                     }
                     catch { }
                     try
                     {
-                        if (chksethigherversion.Checked) { plainText += StringTable.TrueMarker(); plainText += StringTable.LoadText568(); }
+                        if (folderItemCheckBox.Checked) { plainText += StringTable.TrueMarker(); plainText += StringTable.LoadText568(); }
                         else { plainText += StringTable.FalseMarker(); plainText += StringTable.LoadText568(); }
                     }
                     catch { }
@@ -1000,39 +1000,39 @@ namespace QuadeRio
         }
 
         /// <summary>
-        /// Together with ToggleDetailsPanelReverse, this keeps exactly one of chkruleforward and
-        /// chkskipnoofcategory checked. Clearing forward while skip is clear checks forward again.
+        /// Together with ToggleDetailsPanelReverse, this keeps exactly one of detailsCheckBox and
+        /// detailsReverseCheckBox checked. Clearing forward while skip is clear checks forward again.
         /// </summary>
         private void ToggleDetailsPanel(object sender, EventArgs e)
         {
-            if (chkruleforward.Checked)
+            if (detailsCheckBox.Checked)
             {
-                chkskipnoofcategory.Checked = false;
+                detailsReverseCheckBox.Checked = false;
             }
             else
             {
-                if (!chkskipnoofcategory.Checked)
+                if (!detailsReverseCheckBox.Checked)
                 {
-                    chkruleforward.Checked = true;
-                    chkforwardemailbtn.Visible = true;
+                    detailsCheckBox.Checked = true;
+                    extraOptionCheckBox.Visible = true;
                 }
             }
         }
 
         private void ToggleDetailsPanelReverse(object sender, EventArgs e)
         {
-            // chkforwardemailbtn is also cleared when it is hidden, so a hidden forward option
+            // extraOptionCheckBox is also cleared when it is hidden, so a hidden forward option
             // never stays selected.
-            if (chkskipnoofcategory.Checked)
+            if (detailsReverseCheckBox.Checked)
             {
-                chkruleforward.Checked = false;
-                chkforwardemailbtn.Visible = false;
-                chkforwardemailbtn.Checked = false;
+                detailsCheckBox.Checked = false;
+                extraOptionCheckBox.Visible = false;
+                extraOptionCheckBox.Checked = false;
             }
             else
             {
-                chkruleforward.Checked = true;
-                chkforwardemailbtn.Visible = true;
+                detailsCheckBox.Checked = true;
+                extraOptionCheckBox.Visible = true;
             }
         }
 
@@ -1048,21 +1048,21 @@ namespace QuadeRio
 
         private void ToggleCredentialFields(object sender, EventArgs e)
         {
-            if (chkHideCredentials.Checked)
+            if (credentialsCheckBox.Checked)
             {
-                lblPassword.Visible = false;
+                passwordLabel.Visible = false;
                 PasswordTextBox.Visible = false;
-                passwordHelpLink.Visible = false;
-                passwordNoteLabel.Visible = false;
+                providerHelpLabel.Visible = false;
+                noticeLabel.Visible = false;
             }
             else
             {
-                lblPassword.Visible = true;
+                passwordLabel.Visible = true;
                 PasswordTextBox.Visible = true;
                 // The label text is set again whenever the password field is shown.
-                lblPassword.Text = StringTable.LoadText428();
-                passwordHelpLink.Visible = true;
-                passwordNoteLabel.Visible = true;
+                passwordLabel.Text = StringTable.LoadText428();
+                providerHelpLabel.Visible = true;
+                noticeLabel.Visible = true;
             }
             try
             {
@@ -1080,7 +1080,7 @@ namespace QuadeRio
             try
             {
                 // mailboxChecked follows the box unless mailboxCheckLocked is set.
-                if (!mailboxCheckLocked && chkIncludeMailbox != null) mailboxChecked = chkIncludeMailbox.Checked;
+                if (!mailboxCheckLocked && mailboxCheckBox != null) mailboxChecked = mailboxCheckBox.Checked;
             }
             catch { }
             disableImportBtns();
@@ -1088,19 +1088,19 @@ namespace QuadeRio
             // with forward chosen by default. When they are hidden, both are cleared.
             if (planCode == 29)
             {
-                if (!chkIncludeMailbox.Checked)
+                if (!mailboxCheckBox.Checked)
                 {
-                    chkruleforward.Visible = true;
-                    chkskipnoofcategory.Visible = true;
-                    chkruleforward.Checked = true;
-                    chkskipnoofcategory.Checked = false;
+                    detailsCheckBox.Visible = true;
+                    detailsReverseCheckBox.Visible = true;
+                    detailsCheckBox.Checked = true;
+                    detailsReverseCheckBox.Checked = false;
                 }
                 else
                 {
-                    chkruleforward.Visible = false;
-                    chkskipnoofcategory.Visible = false;
-                    chkruleforward.Checked = false;
-                    chkskipnoofcategory.Checked = false;
+                    detailsCheckBox.Visible = false;
+                    detailsReverseCheckBox.Visible = false;
+                    detailsCheckBox.Checked = false;
+                    detailsReverseCheckBox.Checked = false;
                 }
             }
         }

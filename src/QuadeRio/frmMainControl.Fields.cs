@@ -168,20 +168,18 @@ namespace QuadeRio
         /// <summary>Optional controls: the code checks each for null before use.</summary>
         private ComboBox storageModeComboBox;
         private Label storageModeLabel, memoryLimitLabel, memoryLimitUnitLabel;
-        private Control memoryLimitCaption, memoryLimitInput, layoutHost, btnSelectAll;
+        private Control memoryLimitCaption, memoryLimitInput, layoutHost;
         private LinkLabel baseFolderLink, storageHelpLink;
 
         // ----- Controls not yet placed -----
-        private Label adminModeLabel, fileOptionLabel, elapsedLabel, remainingLabel, countLabel, currentItemLabel, accountsLabel, lblDateFrom, ayn;
+        private Label adminModeLabel, fileOptionLabel, elapsedLabel, remainingLabel, countLabel, currentItemLabel, accountsLabel, lblDateFrom;
         private RadioButton primaryRadioButton, secondaryRadioButton;
-        private Panel optionsPanel, fileModePanel, progressPanel, bhb;
+        private Panel optionsPanel, fileModePanel, progressPanel;
         private GroupBox sourceGroupBox, targetGroupBox, optionsGroupBox, outputGroupBox;
         private Button stopButton, sourceBrowseButton, targetBrowseButton;
-        private TextBox logTextBox, sourceTextBox, keyTextBox, limitTextBox;
+        private TextBox logTextBox, keyTextBox, limitTextBox;
         private ListBox accountsListBox;
-        private PictureBox statusIcon;
-        private CheckBox ayy, biv, bah, chkUserMapping;
-        private Control awv, axv, tlpnlMode, pgrImportStatus;
-        private ProgressBar axw;
+        private CheckBox ayy, biv, bah;
+        private Control tlpnlMode;
     }
 }
