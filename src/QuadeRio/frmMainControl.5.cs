@@ -136,11 +136,11 @@ namespace QuadeRio
                 this.pathTextBox.Name = StringTable.uV();
                 this.pathTextBox.ReadOnly = true;
 
-                this.browseButton = new Button();
-                this.browseButton.Name = StringTable.uv();
-                this.browseButton.Text = StringTable.uW();
-                this.browseButton.Width = 90;
-                this.browseButton.Click += new EventHandler(OnBrowseOutputFolder);
+                this.pathBrowseButton = new Button();
+                this.pathBrowseButton.Name = StringTable.uv();
+                this.pathBrowseButton.Text = StringTable.uW();
+                this.pathBrowseButton.Width = 90;
+                this.pathBrowseButton.Click += new EventHandler(OnBrowseOutputFolder);
 
                 // ===== Free space limits (MB) =====
                 this.sizeLabel = new Label();
@@ -212,7 +212,7 @@ namespace QuadeRio
                     this.limitUnitLabel.Font = smallFont;
                     this.secondLimitUnitLabel.Font = smallFont;
                     this.pathTextBox.Font = smallFont;
-                    this.browseButton.Font = smallFont;
+                    this.pathBrowseButton.Font = smallFont;
                 }
                 catch
                 {
@@ -221,7 +221,7 @@ namespace QuadeRio
                 page.Controls.Add(this.pathLabel);
                 page.Controls.Add(this.pathStatusLabel);
                 page.Controls.Add(this.pathTextBox);
-                page.Controls.Add(this.browseButton);
+                page.Controls.Add(this.pathBrowseButton);
                 page.Controls.Add(this.sizeLabel);
                 page.Controls.Add(this.limitLabel);
                 page.Controls.Add(this.limitNumeric);
@@ -232,7 +232,7 @@ namespace QuadeRio
 
                 // the output folder row and the info line stretch to the panel width
                 this.pathTextBox.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-                this.browseButton.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+                this.pathBrowseButton.Anchor = AnchorStyles.Top | AnchorStyles.Right;
                 this.pathStatusLabel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
                 this.statusLabel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 
@@ -591,8 +591,8 @@ namespace QuadeRio
                 // hidden tabs may report a too small ClientSize at layout time; fall back to the host width
                 try
                 {
-                    if (pfw < g(300) && this.layoutHost != null && this.layoutHost.Width > g(200))
-                        pfw = this.layoutHost.Width - g(30);
+                    if (pfw < g(300) && this.mainTabControl != null && this.mainTabControl.Width > g(200))
+                        pfw = this.mainTabControl.Width - g(30);
                 }
                 catch
                 {
@@ -612,14 +612,14 @@ namespace QuadeRio
 
                 // The button is placed first at the right edge, and the text box then takes the
                 // width up to it, minus the gap.
-                this.browseButton.Location = new Point(pos + innerRightHard - this.browseButton.Width, curTop + (this.pathTextBox.Height - this.browseButton.Height) / 2);
+                this.pathBrowseButton.Location = new Point(pos + innerRightHard - this.pathBrowseButton.Width, curTop + (this.pathTextBox.Height - this.pathBrowseButton.Height) / 2);
                 this.pathTextBox.Location = new Point(pos, curTop);
-                this.pathTextBox.Width = this.browseButton.Left - pos - this.g(8);
+                this.pathTextBox.Width = this.pathBrowseButton.Left - pos - this.g(8);
 
                 // Each row starts below the lower of the previous row's controls. Rows must
                 // therefore be positioned in this order, since every Bottom read here depends on
                 // the location just set.
-                curTop = Math.Max(this.pathTextBox.Bottom, this.browseButton.Bottom) + this.g(4);
+                curTop = Math.Max(this.pathTextBox.Bottom, this.pathBrowseButton.Bottom) + this.g(4);
                 curTop = this.PlaceControl(this.pathStatusLabel, pos, curTop, innerRightHard) + gapExtra;
 
                 // --- Limits block (two numeric rows) ---

@@ -266,8 +266,8 @@ namespace QuadeRio
                 multiSourceMode = true;
                 if (withKeys)
                 {
-                    keyTextBox.Text = dialog.KeyText;
-                    limitTextBox.Text = dialog.LimitText;
+                    hostTextBox.Text = dialog.KeyText;
+                    portTextBox.Text = dialog.LimitText;
                 }
                 emailLabel.Visible = false;
                 EmailTextBox.Visible = false;
@@ -851,24 +851,24 @@ namespace QuadeRio
                 }
                 else
                 {
-                    startPictureBox.Enabled = true; stopButton.Enabled = true;
+                    startPictureBox.Enabled = true; actionButton.Enabled = true;
                     ShowStatusDetail(StringTable.Eb());
                     Mailboxes = null;
                     this.logTextBox.Clear();
                     this.hiddenPathTextBox.Focus();
                     statusLabel.Text = String.Empty;
-                    progressBar.Value = 0; progressBar.Visible = false; progressLabel.Visible = false; elapsedLabel.Visible = false; remainingLabel.Visible = false;
-                    currentItemLabel.Text = string.Empty; hiddenPathTextBox.Text = string.Empty; countLabel.Text = string.Empty;
+                    progressBar.Value = 0; progressBar.Visible = false; progressLabel.Visible = false; leftStatusLabel.Visible = false; rightStatusLabel.Visible = false;
+                    infoLabel.Text = string.Empty; hiddenPathTextBox.Text = string.Empty; pathInfoLabel.Text = string.Empty;
                     startPictureBox.Text = StringTable.TR();
-                    stopButton.Text = StringTable.rx();
+                    actionButton.Text = StringTable.rx();
                     SetBusyIndicators(false);
                     listComboBox.Enabled = true;
                     // With admin mode checked, plan codes 29 to 31 use a different start caption.
                     if (planCode == 29 || planCode == 30 || planCode == 31) { if (AdminModeCheckBox.Checked == true) startPictureBox.Text = StringTable.Ym(); }
                     if (planCode == 0 || planCode == 5 || planCode == 12 || planCode == 19 || planCode == 20 || planCode == 22 || planCode == 23 || planCode == 24 || planCode == 25) { accountsListBox.Enabled = false; accountsListBox.Visible = false; accountsLabel.Visible = false; }
                     else { accountsListBox.Visible = true; accountsLabel.Visible = true; accountsListBox.Enabled = true; }
-                    sourceBrowseButton.Enabled = true;
-                    targetBrowseButton.Enabled = true;
+                    browseButton.Enabled = true;
+                    loadSettingsButton.Enabled = true;
                     // For these plan codes the client is disposed and cleared so the next run
                     // creates a new one. Output goes back to the folder kind.
                     if (planCode == 26 || planCode == 27 || planCode == 28 || planCode == 29 || planCode == 30 || planCode == 31 || planCode == 32 || planCode == 33 || planCode == 34 || planCode == 35 || planCode == 36)
@@ -891,20 +891,20 @@ namespace QuadeRio
                         }
                         EmailTextBox.Enabled = true;
                         PasswordTextBox.Enabled = true;
-                        keyTextBox.Enabled = true;
-                        limitTextBox.Enabled = true;
+                        hostTextBox.Enabled = true;
+                        portTextBox.Enabled = true;
                     }
-                    else if (planCode == 0) fileModePanel.Visible = true;
-                    else fileModePanel.Visible = false;
-                    sourceGroupBox.Enabled = true;
-                    targetGroupBox.Enabled = true;
-                    optionsGroupBox.Enabled = true;
+                    else if (planCode == 0) descriptionLabel.Visible = true;
+                    else descriptionLabel.Visible = false;
+                    settingsTabPage.Enabled = true;
+                    settingsPanel.Enabled = true;
+                    filterPanel.Enabled = true;
                     notesTextBox.Enabled = true;
                     browseButton.Enabled = true;
                     currentFolder = string.Empty;
                     currentFolderIndex = 0;
                     SetInputLocked(false);
-                    SetRunningState(false);
+                    SetRunning(false);
                     UpdateLayoutState();
                 }
             }

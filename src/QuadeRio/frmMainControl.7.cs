@@ -464,18 +464,18 @@ namespace QuadeRio
             hostTextBox.Visible = false;
             portLabel.Visible = false;
             portTextBox.Visible = false;
-            adminModeLabel.Visible = false;
+            hintLabel.Visible = false;
             AdminModeCheckBox.Visible = false;
             notesTextBox.Text = StringTable.Eb();
             browseButton.Enabled = true;
-            optionsPanel.Visible = false;
+            filterPanel.Visible = false;
             passwordLabel.Text = StringTable.LoadText428();
             PasswordTextBox.UseSystemPasswordChar = true;
             credentialsCheckBox.Visible = false;
             credentialsCheckBox.Checked = false;
             browseButton.Enabled = true;
-            optionsPanel.Visible = false;
-            primaryRadioButton.Visible = false;
+            filterPanel.Visible = false;
+            bah.Visible = false;
             secondaryRadioButton.Visible = false;
             providerHelpLabel.Visible = false;
             noticeLabel.Visible = false;
@@ -527,18 +527,18 @@ namespace QuadeRio
                     saveFileDialog.FileName = str2;
                     notesTextBox.Text = saveFileDialog.InitialDirectory + StringTable.BQ() + str2 + StringTable.LoadText616();
                 }
-                fileOptionLabel.Visible = true;
+                descriptionLabel.Visible = true;
             }
             else
             {
                 enableSubOptionCheckBox.Visible = false;
                 subOptionComboBox.Visible = false;
-                fileOptionLabel.Visible = false;
+                descriptionLabel.Visible = false;
                 // Plans 26 to 36 target accounts rather than paths. The account and e-mail fields
                 // are shown, the path box is hidden, and it carries only a timestamp.
                 if (planCode == 26 || planCode == 27 || planCode == 28 || planCode == 29 || planCode == 30 || planCode == 31 || planCode == 32 || planCode == 33 || planCode == 34 || planCode == 35 || planCode == 36)
                 {
-                    optionsPanel.Visible = true;
+                    filterPanel.Visible = true;
                     enableSubOptionCheckBox.Visible = true;
                     subOptionComboBox.Visible = true;
                     enableSubOptionCheckBox.Enabled = true;
@@ -564,13 +564,13 @@ namespace QuadeRio
                         }
                         emailLabel.Text = StringTable.LoadText429();
                         AdminModeCheckBox.Visible = true;
-                        adminModeLabel.Visible = true;
-                        adminModeLabel.Text = StringTable.YR();
+                        hintLabel.Visible = true;
+                        hintLabel.Text = StringTable.YR();
                         if (AdminModeCheckBox.Checked)
                         {
                             startPictureBox.Text = StringTable.Ym();
                         }
-                        optionsPanel.Visible = true;
+                        filterPanel.Visible = true;
                         enableSubOptionCheckBox.Visible = true;
                         subOptionComboBox.Visible = true;
                         enableSubOptionCheckBox.Enabled = true;
@@ -603,7 +603,7 @@ namespace QuadeRio
                     else if (planCode == 27)
                     {
                         emailLabel.Text = StringTable.Ys();
-                        optionsPanel.Visible = true;
+                        filterPanel.Visible = true;
                     }
                     else if (planCode == 28)
                     {
@@ -618,7 +618,7 @@ namespace QuadeRio
                         mailboxesTabPage.Text = StringTable.TP();
                         mailboxesGroupBox.Text = StringTable.Ts();
                         emailLabel.Text = StringTable.YU();
-                        optionsPanel.Visible = true;
+                        filterPanel.Visible = true;
                         enableSubOptionCheckBox.Visible = true;
                         subOptionComboBox.Visible = true;
                         enableSubOptionCheckBox.Enabled = true;
@@ -631,8 +631,8 @@ namespace QuadeRio
                             subOptionComboBox.Enabled = false;
                         }
                         AdminModeCheckBox.Visible = true;
-                        adminModeLabel.Visible = true;
-                        adminModeLabel.Text = StringTable.Yu();
+                        hintLabel.Visible = true;
+                        hintLabel.Text = StringTable.Yu();
                         if (AdminModeCheckBox.Checked)
                         {
                             startPictureBox.Text = StringTable.Ym();
@@ -642,9 +642,9 @@ namespace QuadeRio
                         // primary.
                         if (!optionCheckBox.Checked)
                         {
-                            primaryRadioButton.Visible = true;
+                            bah.Visible = true;
                             secondaryRadioButton.Visible = true;
-                            primaryRadioButton.Checked = true;
+                            bah.Checked = true;
                             secondaryRadioButton.Checked = false;
                         }
                     }
@@ -653,7 +653,7 @@ namespace QuadeRio
                         mailboxesTabPage.Text = StringTable.TP();
                         mailboxesGroupBox.Text = StringTable.Ts();
                         emailLabel.Text = StringTable.YV();
-                        optionsPanel.Visible = true;
+                        filterPanel.Visible = true;
                         enableSubOptionCheckBox.Visible = true;
                         subOptionComboBox.Visible = true;
                         enableSubOptionCheckBox.Enabled = true;
@@ -666,15 +666,15 @@ namespace QuadeRio
                             subOptionComboBox.Enabled = false;
                         }
                         AdminModeCheckBox.Visible = true;
-                        adminModeLabel.Visible = true;
-                        adminModeLabel.Text = StringTable.Sg();
+                        hintLabel.Visible = true;
+                        hintLabel.Text = StringTable.Sg();
                         if (AdminModeCheckBox.Checked)
                         {
                             startPictureBox.Text = StringTable.Ym();
                         }
-                        primaryRadioButton.Visible = true;
+                        bah.Visible = true;
                         secondaryRadioButton.Visible = true;
-                        primaryRadioButton.Checked = true;
+                        bah.Checked = true;
                         secondaryRadioButton.Checked = false;
                     }
                     else if (planCode == 31)
@@ -682,7 +682,7 @@ namespace QuadeRio
                         mailboxesTabPage.Text = StringTable.TP();
                         mailboxesGroupBox.Text = StringTable.Ts();
                         emailLabel.Text = StringTable.Yv();
-                        optionsPanel.Visible = true;
+                        filterPanel.Visible = true;
                         enableSubOptionCheckBox.Visible = true;
                         subOptionComboBox.Visible = true;
                         enableSubOptionCheckBox.Enabled = true;
@@ -695,15 +695,15 @@ namespace QuadeRio
                             subOptionComboBox.Enabled = false;
                         }
                         AdminModeCheckBox.Visible = true;
-                        adminModeLabel.Visible = true;
-                        adminModeLabel.Text = StringTable.Sg();
+                        hintLabel.Visible = true;
+                        hintLabel.Text = StringTable.Sg();
                         if (AdminModeCheckBox.Checked)
                         {
                              startPictureBox.Text = StringTable.Ym();
                         }
-                        primaryRadioButton.Visible = true;
+                        bah.Visible = true;
                         secondaryRadioButton.Visible = true;
-                        primaryRadioButton.Checked = true;
+                        bah.Checked = true;
                         secondaryRadioButton.Checked = false;
                     }
                     else if (planCode == 32)
@@ -717,13 +717,13 @@ namespace QuadeRio
                         }
                         emailLabel.Text = StringTable.LoadText430();
                         AdminModeCheckBox.Visible = true;
-                        adminModeLabel.Visible = true;
-                        adminModeLabel.Text = StringTable.YR();
+                        hintLabel.Visible = true;
+                        hintLabel.Text = StringTable.YR();
                         if (AdminModeCheckBox.Checked)
                         {
                             startPictureBox.Text = StringTable.Ym();
                         }
-                        optionsPanel.Visible = true;
+                        filterPanel.Visible = true;
                         enableSubOptionCheckBox.Visible = true;
                         subOptionComboBox.Visible = true;
                         enableSubOptionCheckBox.Enabled = true;
@@ -760,7 +760,7 @@ namespace QuadeRio
                     else if (planCode == 36)
                     {
                         emailLabel.Text = StringTable.Yx();
-                        optionsPanel.Visible = true;
+                        filterPanel.Visible = true;
                         enableSubOptionCheckBox.Visible = true;
                         subOptionComboBox.Visible = true;
                         enableSubOptionCheckBox.Enabled = true;
@@ -776,7 +776,7 @@ namespace QuadeRio
                     else if (planCode == 35)
                     {
                         emailLabel.Text = StringTable.YY();
-                        optionsPanel.Visible = true;
+                        filterPanel.Visible = true;
                         enableSubOptionCheckBox.Visible = true;
                         subOptionComboBox.Visible = true;
                         enableSubOptionCheckBox.Enabled = true;
@@ -1088,7 +1088,7 @@ namespace QuadeRio
                 saveFileDialog.FileName = str2;
                 notesTextBox.Text = saveFileDialog.InitialDirectory + StringTable.BQ() + str2 + StringTable.LoadText616();
             }
-            fileOptionLabel.Visible = true;
+            descriptionLabel.Visible = true;
             refreshLanguage();
         }
 
@@ -1096,7 +1096,7 @@ namespace QuadeRio
         {
             mainTabControl.TabPages.Remove(mailboxesTabPage);
             startPictureBox.Text = StringTable.ED();
-            adminModeLabel.Visible = false;
+            hintLabel.Visible = false;
             AdminModeCheckBox.Visible = false;
             listComboBox.Visible = false;
             hostLabel.Visible = false;
@@ -1112,7 +1112,7 @@ namespace QuadeRio
             PasswordTextBox.Visible = false;
             enableSubOptionCheckBox.Visible = false;
             subOptionComboBox.Visible = false;
-            fileOptionLabel.Visible = false;
+            descriptionLabel.Visible = false;
             formatComboBox.Enabled = false;
             formatComboBox.Visible = false;
             formatLabel.Visible = false;
@@ -1138,7 +1138,7 @@ namespace QuadeRio
         {
             mainTabControl.TabPages.Remove(mailboxesTabPage);
             startPictureBox.Text = StringTable.ED();
-            adminModeLabel.Visible = false;
+            hintLabel.Visible = false;
             AdminModeCheckBox.Visible = false;
             listComboBox.Visible = false;
             hostLabel.Visible = false;
@@ -1154,7 +1154,7 @@ namespace QuadeRio
             PasswordTextBox.Visible = false;
             enableSubOptionCheckBox.Visible = false;
             subOptionComboBox.Visible = false;
-            fileOptionLabel.Visible = false;
+            descriptionLabel.Visible = false;
             formatComboBox.Enabled = false;
             formatComboBox.Visible = false;
             formatLabel.Visible = false;
@@ -1322,7 +1322,7 @@ namespace QuadeRio
             formatComboBox.Enabled = false;
             formatComboBox.Visible = false;
             formatLabel.Visible = false;
-            progressPanel.Visible = false;
+            hiddenGroupBox.Visible = false;
             notesTextBox.Visible = false;
             browseButton.Visible = false;
             emailLabel.Visible = true;

@@ -75,7 +75,6 @@ namespace QuadeRio
         // ----- Workers and locks -----
         internal Thread workerThread;
         private Thread testThread;
-        private Thread memoryOwnerThread;
         private readonly object syncRoot = new object();
         private readonly object syncLock = new object();
         private readonly object secretRefreshLock = new object();
@@ -92,14 +91,18 @@ namespace QuadeRio
 
         // ----- Counters of a run -----
         internal int infoCount, skippedCount, errorCount, noticeCount, failedCount, invalidCount, savedCount, activityCount;
-        internal int duplicateNoticeCount, skipNoticeCount, fallbackCount, checkCounter, rejectedEntries;
-        private int savedCount2, logLineCount, waitCount, warnGuard, warningStreak, prunePending;
+        internal int duplicateNoticeCount, skipNoticeCount, fallbackCount, checkCounter;
+        private int savedCount2, logLineCount, prunePending;
         private string reportName = string.Empty, reportTag = string.Empty, currentFolder = string.Empty;
         private int currentFolderIndex;
         internal string firstSubject = string.Empty;
         internal bool compactRequested;
-        private long lastManagedBytes, maxManagedBytes, maxPrivateBytes;
-        private bool lowMemoryMode, memoryLimitSet, layoutBusy;
+        private long maxManagedBytes;
+        private bool memoryLimitSet, layoutBusy;
+        /// <summary>Memory guard shared by all workers: the id of the thread holding the turn, and its counters.</summary>
+        private static int memoryOwnerThread, waitCount, warnGuard, warningStreak, rejectedEntries;
+        private static long lastManagedBytes, maxPrivateBytes;
+        private static bool lowMemoryMode;
         private int limitMb, secondLimitMb;
         private string watchedPath = string.Empty, lastTargetPath = string.Empty;
 
@@ -168,18 +171,11 @@ namespace QuadeRio
         /// <summary>Optional controls: the code checks each for null before use.</summary>
         private ComboBox storageModeComboBox;
         private Label storageModeLabel, memoryLimitLabel, memoryLimitUnitLabel;
-        private Control memoryLimitCaption, memoryLimitInput, layoutHost;
+        private Control memoryLimitCaption, memoryLimitInput;
         private LinkLabel baseFolderLink, storageHelpLink;
 
-        // ----- Controls not yet placed -----
-        private Label adminModeLabel, fileOptionLabel, elapsedLabel, remainingLabel, countLabel, currentItemLabel, accountsLabel, lblDateFrom;
-        private RadioButton primaryRadioButton, secondaryRadioButton;
-        private Panel optionsPanel, fileModePanel, progressPanel;
-        private GroupBox sourceGroupBox, targetGroupBox, optionsGroupBox, outputGroupBox;
-        private Button stopButton, sourceBrowseButton, targetBrowseButton;
-        private TextBox logTextBox, keyTextBox, limitTextBox;
-        private ListBox accountsListBox;
-        private CheckBox ayy, biv, bah;
-        private Control tlpnlMode;
+        /// <summary>A second check box whose state is read through A(CheckBox); it stays null when not placed.</summary>
+        private CheckBox biv;
+        private Button pathBrowseButton;
     }
 }
