@@ -1249,5 +1249,214 @@ namespace QuadeRio
             catch { }
             return current;
         }
+
+        /// <summary>
+        /// A check box counts when it exists and is ticked.
+        /// </summary>
+        private static bool A(CheckBox box) => box != null && box.Checked;
+
+        /// <summary>
+        /// Type and message of the innermost exception, for the log and the on-screen messages.
+        /// </summary>
+        private static string A(Exception exception)
+        {
+            var inner = exception;
+            while (inner != null && inner.InnerException != null) inner = inner.InnerException;
+            return inner == null ? string.Empty : inner.GetType().Name + StringTable.Ce() + inner.Message;
+        }
+
+        /// <summary>
+        /// An append that ran out of memory (anywhere in the exception chain) may succeed after
+        /// memory is freed; the size is not needed to tell.
+        /// </summary>
+        private static bool A(Exception exception, long size)
+        {
+            for (var inner = exception; inner != null; inner = inner.InnerException)
+                if (inner is OutOfMemoryException || inner is InsufficientMemoryException) return true;
+            return false;
+        }
+
+        /// <summary>
+        /// Prepares one retry of a large message: frees memory and checks that three times its size
+        /// can be reserved.
+        /// </summary>
+        private static bool A(MailMessage message, long size)
+        {
+            Bh();
+            return message != null && CanReserveMemory((int)Math.Min(1900L, size * 3L / 1048576L + 1L));
+        }
+
+        /// <summary>
+        /// Size in bytes of the message as it is sent (its EML form).
+        /// </summary>
+        private static long A(MailMessage message)
+        {
+            if (message == null) return 0L;
+            using (var stream = new MemoryStream())
+            {
+                message.Save(stream, SaveOptions.DefaultEml);
+                return stream.Length;
+            }
+        }
+
+        /// <summary>
+        /// Host of the account server, which FileHelpers.ResolveTargetPath names the folders for.
+        /// </summary>
+        private string A() => strimapounterhost ?? string.Empty;
+
+        /// <summary>
+        /// Errors that fail every time (sign-in refused, no right to write): retrying is useless.
+        /// </summary>
+        private static bool B(Exception exception)
+        {
+            for (var inner = exception; inner != null; inner = inner.InnerException)
+                if (inner is System.Security.Authentication.AuthenticationException || inner is UnauthorizedAccessException) return true;
+            return false;
+        }
+
+        /// <summary>
+        /// Shows the folder of the current file as the running task.
+        /// </summary>
+        private void B(string name)
+        {
+            bif = name ?? string.Empty;
+            ShowStatusDetail(bif);
+        }
+
+        /// <summary>
+        /// Clears the results of the previous run.
+        /// </summary>
+        private void BB()
+        {
+            infoCount = skippedCount = errorCount = noticeCount = failedCount = invalidCount = savedCount = activityCount = 0;
+            duplicateNoticeCount = skipNoticeCount = bit = 0;
+            bcw = bis = bic = compactRequested = false;
+            firstSubject = string.Empty;
+            bhx = string.Empty;
+            bho = false;
+        }
+
+        /// <summary>
+        /// The cancel button of the status line is offered while inputs are locked and the run is
+        /// not finished.
+        /// </summary>
+        private void Be()
+        {
+            bid = bht.Count > 0 && !bfg;
+            if (bia != null) bia.Enabled = bid && !bic;
+            RefreshActionButton();
+        }
+
+        private void bi() => ResetMemoryCounters();
+
+        private void w() => ResetFolderList();
+
+        private void Y()
+        {
+            lock (bir) bir.Clear();
+        }
+
+        private void ai()
+        {
+            SetCancelled(false);
+            bic = false;
+        }
+
+        /// <summary>
+        /// Back to the idle page once a run has finished or was stopped.
+        /// </summary>
+        private void b(bool stopped)
+        {
+            SetRunning(false);
+            SetInputLocked(false);
+            k(stopped ? StringTable.uN() : StringTable.um());
+        }
+
+        /// <summary>
+        /// Name of the chosen target: the list entry, or the folder/single option in those modes.
+        /// </summary>
+        private string GetListName() => fileSaveModeRadioButton.Checked ? listComboBox.Text : optionComboBox.Text;
+
+        /// <summary>
+        /// The chosen storage mode, when that choice is offered.
+        /// </summary>
+        private string GetStatusHint() => storageModeComboBox != null && storageModeComboBox.Visible ? storageModeComboBox.Text : string.Empty;
+
+        /// <summary>
+        /// Several source accounts are mapped to their own targets.
+        /// </summary>
+        private bool x() => multiSourceMode;
+
+        private string I() => GetEmailAddress();
+
+        private string I(string name) => FindUserAddress(name) ?? string.Empty;
+
+        /// <summary>
+        /// System and runtime, for the first lines of the run log.
+        /// </summary>
+        private static string af() => Environment.OSVersion.VersionString + StringTable.vL() + Environment.Version.ToString();
+
+        /// <summary>
+        /// Hides the links and status line of the previous run.
+        /// </summary>
+        private void HideExportLayout()
+        {
+            if (bhy != null) bhy.Visible = false;
+            if (big != null) big.Visible = false;
+            SetStatusMessage(string.Empty, true);
+        }
+
+        /// <summary>
+        /// Shows the progress of the run under the account fields.
+        /// </summary>
+        private void ShowExportLayout()
+        {
+            progressBar.Visible = true;
+            progressLabel.Visible = true;
+            SetRunning(true);
+        }
+
+        /// <summary>
+        /// Keeps the progress bar and its label above the other controls of the page.
+        /// </summary>
+        private void PositionStatusControls()
+        {
+            progressLabel.BringToFront();
+            progressBar.BringToFront();
+        }
+
+        /// <summary>
+        /// The action button stops a run, or opens the report once one was saved.
+        /// </summary>
+        private void RefreshActionButton()
+        {
+            if (actionButton == null) return;
+            if (InvokeRequired) { BeginInvoke(new Action(RefreshActionButton)); return; }
+            actionButton.Enabled = bho || bht.Count > 0;
+        }
+
+        /// <summary>
+        /// Unlocks the page when the tracker reports nothing running any more.
+        /// </summary>
+        private void ResetAfterExport(string reason)
+        {
+            FileLogger.WriteLine(reason);
+            SetInputLocked(false);
+            C(false);
+            Be();
+            ResetForm();
+        }
+
+        /// <summary>
+        /// Raises the memory cap for a message larger than the last one that fitted. Returns true
+        /// when the cap went up.
+        /// </summary>
+        private bool TryUpdateMemoryCap(long size)
+        {
+            if (size <= lastManagedBytes) return false;
+            lastManagedBytes = size;
+            lowMemoryMode = true;
+            return true;
+        }
     }
 }

@@ -96,7 +96,7 @@ namespace QuadeRio
             // InitializeComponent has already built labels with GetTargetTypeLabel while
             // iListViewSelectedIndex was still -1, so the default label was used.
             // ConfigureForIndex below rewrites them once the real index is set.
-            FormStyler.A(this);
+            FormTheme.ApplyTheme(this);
 
             // *******************************************************
             try

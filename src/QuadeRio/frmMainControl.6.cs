@@ -812,7 +812,7 @@ namespace QuadeRio
             {
                 // Calls from a worker thread are marshalled to the UI thread before the text box
                 // is written.
-                if (outputGroupBox.InvokeRequired)
+                if (notesTextBox.InvokeRequired)
                 {
                     TextHandler handler = new TextHandler(SetStatusText);
                     this.Invoke(handler, new object[] { text });
@@ -940,7 +940,7 @@ namespace QuadeRio
             // This blocks the UI thread until the started process exits, then refreshes the
             // options.
             System.Diagnostics.Process.Start(StringTable.Yn(), outputPath).WaitForExit();
-            RefreshOptionState();
+            RefreshOptionState(this, EventArgs.Empty);
         }
 
         private void ConfirmClose(object sender, FormClosingEventArgs e)

@@ -222,7 +222,7 @@ namespace QuadeRio
             }
             else
             {
-                UpdateStatusLabel(StringTable.EmptyText());
+                ShowStatusDetail(StringTable.EmptyText());
 
                 // Plan 36 never tries browser sign-in, because the && skips launchLoginOnBrowser
                 // for it. splitLabelState records which path was taken: 1 for browser and 0 for
@@ -506,7 +506,7 @@ namespace QuadeRio
             {
                 inUsername = GetEmailAddress();
                 inPassword = GetPassword();
-                inAccessToken = GetAccessToken();
+                inAccessToken = GetAccessToken(TenantCredentials == null ? null : TenantCredentials.TenantId);
                 FileLogger.WriteLine(StringTable.SignInLogPrefix() + (string.IsNullOrEmpty(inUsername) ? StringTable.UnknownUserText() : inUsername));
             }
             catch { }
@@ -1070,7 +1070,7 @@ namespace QuadeRio
                 UpdateLayout();
                 RefreshControls();
                 UpdateButtons();
-                UpdateStatus();
+                UpdateStatusLabel();
             }
             catch { }
         }

@@ -706,7 +706,7 @@ private void ExportEntryCore(Domino.NotesSession session, Domino.NotesViewEntry 
         );
         try
         {
-            WriteLogEntry(folderName + StringTable.cb() + (subjectPhrase.Length > 0 ? subjectPhrase : "?"), registerPath);
+            WriteLogEntry(folderName + StringTable.cb() + (subjectPhrase.Length > 0 ? subjectPhrase : "?") + StringTable.Ce() + registerPath);
         }
         catch { }
     }
@@ -891,4 +891,29 @@ private void MarkFallbackDone(string noteKey, string folderName)
     }
     catch { }
 }
-}}
+
+// Records one written item in the index of the data folder: target, kind, subject, saved file,
+// size and register line.
+private void A(string kind, string body, long size, string subject, string registerPath, string savedPath)
+{
+    try { StoragePaths.AppendDataLog(GetTargetName() ?? string.Empty, kind, subject, savedPath, size.ToString(), registerPath); }
+    catch { }
+}
+
+// Mapping file of this import: the first source file's name in the state folder of the target.
+private string L()
+{
+    try
+    {
+        if (srcMboxFiles.Count == 0) return string.Empty;
+        bool tooLong;
+        string name = StoragePaths.SanitizeFileName(Path.GetFileNameWithoutExtension(srcMboxFiles[0].ToString()));
+        return StoragePaths.ResolveInStateFolder(GetTargetName() ?? string.Empty, name, out tooLong);
+    }
+    catch { return string.Empty; }
+}
+
+// Target the exported items were written for.
+private string r() => GetTargetName() ?? string.Empty;
+}
+}
