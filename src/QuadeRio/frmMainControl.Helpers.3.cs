@@ -386,6 +386,25 @@ namespace QuadeRio
             catch { return string.Empty; }
         }
 
+        /// <summary>
+        /// Places a wrapping label at left/top with the given width and the height its text needs;
+        /// returns its bottom.
+        /// </summary>
+        private int PlaceControl(Control control, int left, int top, int width)
+        {
+            if (control == null) return top;
+            Size size = TextRenderer.MeasureText(control.Text ?? string.Empty, control.Font, new Size(width, 0), TextFormatFlags.WordBreak | TextFormatFlags.TextBoxControl);
+            control.SetBounds(left, top, width, Math.Max(size.Height, MeasureLineHeight(control.Font)) + g(2));
+            return control.Bottom;
+        }
+
+        /// <summary>A memory limit counts as set once its input holds a value above zero.</summary>
+        private void SyncMemoryLimitControl()
+        {
+            NumericUpDown input = memoryLimitInput as NumericUpDown;
+            if (input != null) memoryLimitSet = input.Value > 0;
+        }
+
         // ----- On-screen log and messages -----
 
         /// <summary>Adds a line to the on-screen log and to the log file.</summary>
