@@ -1,0 +1,48 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+using App.Strings;
+using Xunit;
+
+namespace QuadeRio.Tests
+{
+    /// <summary>Job 14: choosing target, format and mode on the conversion window.</summary>
+    public class ConversionWindowTests
+    {
+        private static T Field<T>(frmMainControl form, string name) =>
+            (T)typeof(frmMainControl).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+
+        [Fact]
+        public void SingleFileTargetSuggestsNameFromTheOnlySource()
+        {
+            using (var form = new frmMainControl())
+            {
+                form.srcMboxFiles.Add(@"C:\in\alice.nsf");
+                form.Show();
+                var list = Field<ComboBox>(form, "listComboBox");
+                list.SelectedIndex = 1;
+                list.SelectedIndex = 0;
+                Assert.Equal(0, form.planCode);
+                Assert.Equal(StringTable.LoadText614(), form.saveMode);
+                Assert.EndsWith(StringTable.LoadText583() + "alice" + StringTable.LoadText616(), Field<TextBox>(form, "notesTextBox").Text);
+                Assert.False(Field<ComboBox>(form, "formatComboBox").Visible);
+                Assert.True(Field<CheckBox>(form, "enableSubOptionCheckBox").Visible);
+            }
+        }
+
+        [Fact]
+        public void DominoImapTargetShowsServerFieldsWithDefaults()
+        {
+            using (var form = new frmMainControl())
+            {
+                form.Show();
+                Field<ComboBox>(form, "listComboBox").SelectedIndex = 36;
+                Assert.Equal(StringTable.YN(), form.saveMode);
+                Assert.True(Field<TextBox>(form, "hostTextBox").Visible);
+                Assert.Equal(StringTable.yA(), Field<TextBox>(form, "hostTextBox").Text);
+                Assert.Equal("1143", Field<TextBox>(form, "portTextBox").Text);
+                Assert.False(Field<TextBox>(form, "notesTextBox").Visible);
+            }
+        }
+    }
+}
