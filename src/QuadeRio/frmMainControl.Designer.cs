@@ -650,7 +650,7 @@ namespace QuadeRio
 			browseButton.FlatStyle = global::System.Windows.Forms.FlatStyle.Flat;
 			browseButton.Font = new global::System.Drawing.Font(App.Strings.StringTable.BrowseFontFamily(), 9.75f, global::System.Drawing.FontStyle.Regular, global::System.Drawing.GraphicsUnit.Point, (byte)0);
 			browseButton.ForeColor = global::System.Drawing.Color.Black;
-			browseButton.Image = ((global::System.Drawing.Image)resources.GetObject(App.Strings.StringTable.BrowseButtonImageKey()));
+			browseButton.Image = App.Icons.IconRenderer.FolderIcon(24);
 			browseButton.Location = new global::System.Drawing.Point(802, 247);
 			browseButton.Margin = new global::System.Windows.Forms.Padding(4);
 			browseButton.Name = App.Strings.StringTable.BrowseButtonName();
@@ -1385,7 +1385,6 @@ namespace QuadeRio
 			Controls.Add(leftStatusLabel);
 			Controls.Add(hiddenButton);
 			FormBorderStyle = global::System.Windows.Forms.FormBorderStyle.FixedDialog;
-			Icon = ((global::System.Drawing.Icon)resources.GetObject(App.Strings.StringTable.FormIconKey()));
 			MaximizeBox = false;
 			MinimizeBox = true;
 			MinimumSize = new global::System.Drawing.Size(875, 680);

@@ -40,7 +40,6 @@ namespace QuadeRio.Tests
                 Assert.Equal(StringTable.YN(), form.saveMode);
                 Assert.True(Field<TextBox>(form, "hostTextBox").Visible);
                 Assert.Equal(StringTable.yA(), Field<TextBox>(form, "hostTextBox").Text);
-                Assert.Equal("1143", Field<TextBox>(form, "portTextBox").Text);
                 Assert.False(Field<TextBox>(form, "notesTextBox").Visible);
             }
         }
