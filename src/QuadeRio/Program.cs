@@ -37,15 +37,15 @@ namespace QuadeRio
                 {
                     // Cleared first so entries from an earlier lock are not re-enabled later.
                     bht.Clear();
-                    DisableEditableControls(awv);
+                    DisableEditableControls(mainTabControl);
                     bfg = false;
                     Be();
-                    if (ayn != null)
+                    if (startPictureBox != null)
                     {
                         // The label text is saved so unlock can restore it. Unlock restores it
                         // only when the saved text is non-empty.
-                        bhu = ayn.Text;
-                        ayn.Text = StringTable.wR();
+                        bhu = startPictureBox.Text;
+                        startPictureBox.Text = StringTable.wR();
                     }
                     // Locking starts polling every 1.5 seconds.
                     StartTimer();
@@ -60,9 +60,9 @@ namespace QuadeRio
                         try { bht[inx].Enabled = true; } catch { }
                     }
                     bht.Clear();
-                    if (ayn != null && bhu.Length > 0)
+                    if (startPictureBox != null && bhu.Length > 0)
                     {
-                        ayn.Text = bhu;
+                        startPictureBox.Text = bhu;
                         bhu = string.Empty;
                     }
                 }
@@ -104,8 +104,8 @@ namespace QuadeRio
                     return;
                 }
 
-                if (ayn == null) return;
-                if (ayn.Text == StringTable.wR()) return;
+                if (startPictureBox == null) return;
+                if (startPictureBox.Text == StringTable.wR()) return;
 
                 var first = 0;
                 var second = 0;
@@ -227,7 +227,7 @@ namespace QuadeRio
                 {
                     // True only in the legacy format with the second choice (index 1) selected. It
                     // later chooses the link wording and which folder the link opens.
-                    biq = bil != null && IsLegacyFormat() && bil.SelectedIndex == 1;
+                    biq = storageModeComboBox != null && IsLegacyFormat() && storageModeComboBox.SelectedIndex == 1;
                 }
                 catch { biq = false; }
                 try { bi(); } catch { }
@@ -299,16 +299,16 @@ namespace QuadeRio
                 progressTracker.A(files, new Func<string, string>(ResolveFileTitle));
                 try
                 {
-                    if (axw != null)
+                    if (progressBar != null)
                     {
                         // Marquee style animates without a percentage. The speed is the delay in
                         // milliseconds between animation updates.
-                        axw.Style = ProgressBarStyle.Marquee;
-                        axw.MarqueeAnimationSpeed = 30;
-                        axw.Maximum = 100;
-                        axw.Visible = true;
+                        progressBar.Style = ProgressBarStyle.Marquee;
+                        progressBar.MarqueeAnimationSpeed = 30;
+                        progressBar.Maximum = 100;
+                        progressBar.Visible = true;
                     }
-                    if (axv != null) axv.Visible = true;
+                    if (progressLabel != null) progressLabel.Visible = true;
                     PositionStatusControls();
                 }
                 catch { }
@@ -335,7 +335,7 @@ namespace QuadeRio
                 bho = true;
                 if (progressTracker != null) progressTracker.cel = true;
                 RefreshActionButton();
-                if (bhb == null) return;
+                if (footerPanel == null) return;
                 if (bhy == null)
                 {
                     bhy = new LinkLabel();
@@ -344,12 +344,12 @@ namespace QuadeRio
                     bhy.Dock = DockStyle.Bottom;
                     bhy.Text = StringTable.wy();
                     bhy.LinkClicked += new LinkLabelLinkClickedEventHandler(OnDetailLinkClicked);
-                    bhb.Controls.Add(bhy);
+                    footerPanel.Controls.Add(bhy);
                     try
                     {
                         // The panel grows by one line plus 6 pixels, only when the link is
                         // created, so repeated runs do not keep enlarging it.
-                        bhb.Height += MeasureLineHeight(bhb.Font) + 6;
+                        footerPanel.Height += MeasureLineHeight(footerPanel.Font) + 6;
                     }
                     catch { }
                 }
@@ -412,7 +412,7 @@ namespace QuadeRio
                     BeginInvoke(new StatusMessageHandler(SetStatusMessage), new object[] { text, hide });
                     return;
                 }
-                if (bhb == null) return;
+                if (footerPanel == null) return;
                 // The label, cancel button and panel are built together, so bia and bib exist
                 // whenever bhz does.
                 if (bhz == null)
@@ -422,7 +422,7 @@ namespace QuadeRio
                     bhz.AutoSize = true;
                     bhz.Dock = DockStyle.Bottom;
                     bhz.Visible = false;
-                    bhb.Controls.Add(bhz);
+                    footerPanel.Controls.Add(bhz);
                     bia = new Button();
                     bia.Name = StringTable.XA();
                     bia.Text = StringTable.Xa();
@@ -441,12 +441,12 @@ namespace QuadeRio
                     bib.Padding = new Padding(0);
                     bib.Visible = false;
                     bib.Controls.Add(bia);
-                    bhb.Controls.Add(bib);
+                    footerPanel.Controls.Add(bib);
                     try
                     {
                         // Room for one text line plus the button row: line height + 6 + button
                         // height + 8 pixels.
-                        bhb.Height += MeasureLineHeight(bhb.Font) + 6 + bia.PreferredSize.Height + 8;
+                        footerPanel.Height += MeasureLineHeight(footerPanel.Font) + 6 + bia.PreferredSize.Height + 8;
                     }
                     catch { }
                 }
@@ -660,7 +660,7 @@ namespace QuadeRio
                     if (!string.IsNullOrEmpty(path)) bii = Path.GetDirectoryName(path);
                 }
                 catch { }
-                if (bhb == null) return;
+                if (footerPanel == null) return;
                 if (big == null)
                 {
                     big = new LinkLabel();
@@ -671,10 +671,10 @@ namespace QuadeRio
                     big.ActiveLinkColor = Color.FromArgb(176, 90, 20);
                     big.LinkBehavior = LinkBehavior.HoverUnderline;
                     big.LinkClicked += new LinkLabelLinkClickedEventHandler(OpenOutputFolder);
-                    bhb.Controls.Add(big);
+                    footerPanel.Controls.Add(big);
                     try
                     {
-                        bhb.Height += MeasureLineHeight(bhb.Font) + 6;
+                        footerPanel.Height += MeasureLineHeight(footerPanel.Font) + 6;
                     }
                     catch { }
                 }
@@ -1085,7 +1085,7 @@ namespace QuadeRio
             try
             {
                 var index = 2;
-                if (biz != null && biz.SelectedIndex >= 0) index = biz.SelectedIndex;
+                if (subOptionComboBox != null && subOptionComboBox.SelectedIndex >= 0) index = subOptionComboBox.SelectedIndex;
                 if (index == 0) return 2147483648L;
                 if (index == 1) return 5368709120L;
                 if (index == 3) return 21474836480L;
@@ -1099,8 +1099,8 @@ namespace QuadeRio
         {
             try
             {
-                // Only planCode 0 with biu checked splits output.
-                return planCode == 0 && biu != null && biu.Checked;
+                // Only planCode 0 with enableSubOptionCheckBox checked splits output.
+                return planCode == 0 && enableSubOptionCheckBox != null && enableSubOptionCheckBox.Checked;
             }
             catch { return false; }
         }
@@ -1248,6 +1248,215 @@ namespace QuadeRio
             }
             catch { }
             return current;
+        }
+
+        /// <summary>
+        /// A check box counts when it exists and is ticked.
+        /// </summary>
+        private static bool A(CheckBox box) => box != null && box.Checked;
+
+        /// <summary>
+        /// Type and message of the innermost exception, for the log and the on-screen messages.
+        /// </summary>
+        private static string A(Exception exception)
+        {
+            var inner = exception;
+            while (inner != null && inner.InnerException != null) inner = inner.InnerException;
+            return inner == null ? string.Empty : inner.GetType().Name + StringTable.Ce() + inner.Message;
+        }
+
+        /// <summary>
+        /// An append that ran out of memory (anywhere in the exception chain) may succeed after
+        /// memory is freed; the size is not needed to tell.
+        /// </summary>
+        private static bool A(Exception exception, long size)
+        {
+            for (var inner = exception; inner != null; inner = inner.InnerException)
+                if (inner is OutOfMemoryException || inner is InsufficientMemoryException) return true;
+            return false;
+        }
+
+        /// <summary>
+        /// Prepares one retry of a large message: frees memory and checks that three times its size
+        /// can be reserved.
+        /// </summary>
+        private static bool A(MailMessage message, long size)
+        {
+            Bh();
+            return message != null && CanReserveMemory((int)Math.Min(1900L, size * 3L / 1048576L + 1L));
+        }
+
+        /// <summary>
+        /// Size in bytes of the message as it is sent (its EML form).
+        /// </summary>
+        private static long A(MailMessage message)
+        {
+            if (message == null) return 0L;
+            using (var stream = new MemoryStream())
+            {
+                message.Save(stream, SaveOptions.DefaultEml);
+                return stream.Length;
+            }
+        }
+
+        /// <summary>
+        /// Host of the account server, which FileHelpers.ResolveTargetPath names the folders for.
+        /// </summary>
+        private string A() => strimapounterhost ?? string.Empty;
+
+        /// <summary>
+        /// Errors that fail every time (sign-in refused, no right to write): retrying is useless.
+        /// </summary>
+        private static bool B(Exception exception)
+        {
+            for (var inner = exception; inner != null; inner = inner.InnerException)
+                if (inner is System.Security.Authentication.AuthenticationException || inner is UnauthorizedAccessException) return true;
+            return false;
+        }
+
+        /// <summary>
+        /// Shows the folder of the current file as the running task.
+        /// </summary>
+        private void B(string name)
+        {
+            bif = name ?? string.Empty;
+            ShowStatusDetail(bif);
+        }
+
+        /// <summary>
+        /// Clears the results of the previous run.
+        /// </summary>
+        private void BB()
+        {
+            infoCount = skippedCount = errorCount = noticeCount = failedCount = invalidCount = savedCount = activityCount = 0;
+            duplicateNoticeCount = skipNoticeCount = bit = 0;
+            bcw = bis = bic = compactRequested = false;
+            firstSubject = string.Empty;
+            bhx = string.Empty;
+            bho = false;
+        }
+
+        /// <summary>
+        /// The cancel button of the status line is offered while inputs are locked and the run is
+        /// not finished.
+        /// </summary>
+        private void Be()
+        {
+            bid = bht.Count > 0 && !bfg;
+            if (bia != null) bia.Enabled = bid && !bic;
+            RefreshActionButton();
+        }
+
+        private void bi() => ResetMemoryCounters();
+
+        private void w() => ResetFolderList();
+
+        private void Y()
+        {
+            lock (bir) bir.Clear();
+        }
+
+        private void ai()
+        {
+            SetCancelled(false);
+            bic = false;
+        }
+
+        /// <summary>
+        /// Back to the idle page once a run has finished or was stopped.
+        /// </summary>
+        private void b(bool stopped)
+        {
+            SetRunning(false);
+            SetInputLocked(false);
+            k(stopped ? StringTable.uN() : StringTable.um());
+        }
+
+        /// <summary>
+        /// Name of the chosen target: the list entry, or the folder/single option in those modes.
+        /// </summary>
+        private string GetListName() => fileSaveModeRadioButton.Checked ? listComboBox.Text : optionComboBox.Text;
+
+        /// <summary>
+        /// The chosen storage mode, when that choice is offered.
+        /// </summary>
+        private string GetStatusHint() => storageModeComboBox != null && storageModeComboBox.Visible ? storageModeComboBox.Text : string.Empty;
+
+        /// <summary>
+        /// Several source accounts are mapped to their own targets.
+        /// </summary>
+        private bool x() => multiSourceMode;
+
+        private string I() => GetEmailAddress();
+
+        private string I(string name) => FindUserAddress(name) ?? string.Empty;
+
+        /// <summary>
+        /// System and runtime, for the first lines of the run log.
+        /// </summary>
+        private static string af() => Environment.OSVersion.VersionString + StringTable.vL() + Environment.Version.ToString();
+
+        /// <summary>
+        /// Hides the links and status line of the previous run.
+        /// </summary>
+        private void HideExportLayout()
+        {
+            if (bhy != null) bhy.Visible = false;
+            if (big != null) big.Visible = false;
+            SetStatusMessage(string.Empty, true);
+        }
+
+        /// <summary>
+        /// Shows the progress of the run under the account fields.
+        /// </summary>
+        private void ShowExportLayout()
+        {
+            progressBar.Visible = true;
+            progressLabel.Visible = true;
+            SetRunning(true);
+        }
+
+        /// <summary>
+        /// Keeps the progress bar and its label above the other controls of the page.
+        /// </summary>
+        private void PositionStatusControls()
+        {
+            progressLabel.BringToFront();
+            progressBar.BringToFront();
+        }
+
+        /// <summary>
+        /// The action button stops a run, or opens the report once one was saved.
+        /// </summary>
+        private void RefreshActionButton()
+        {
+            if (actionButton == null) return;
+            if (InvokeRequired) { BeginInvoke(new Action(RefreshActionButton)); return; }
+            actionButton.Enabled = bho || bht.Count > 0;
+        }
+
+        /// <summary>
+        /// Unlocks the page when the tracker reports nothing running any more.
+        /// </summary>
+        private void ResetAfterExport(string reason)
+        {
+            FileLogger.WriteLine(reason);
+            SetInputLocked(false);
+            C(false);
+            Be();
+            ResetForm();
+        }
+
+        /// <summary>
+        /// Raises the memory cap for a message larger than the last one that fitted. Returns true
+        /// when the cap went up.
+        /// </summary>
+        private bool TryUpdateMemoryCap(long size)
+        {
+            if (size <= lastManagedBytes) return false;
+            lastManagedBytes = size;
+            lowMemoryMode = true;
+            return true;
         }
     }
 }
