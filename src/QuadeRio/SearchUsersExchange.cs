@@ -12,7 +12,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Diagnostics;
 using Aspose.Email.PersonalInfo;
-using Aspose.Email.Tools;
 using Aspose.Email.Mapi;
 
 #endregion
