@@ -21,7 +21,7 @@ namespace QuadeRio
                 // it is built.
                 if (contentPanel == null) return;
 
-                this.DetectHeaderMode();
+                this.AddNoticeLabels();
 
                 Label[] labelControl = new Label[] { captionLabel1, captionLabel2, captionLabel, captionLabel4, captionLabel5 };
                 Label[] lblTextBoxs = new Label[] { toLabel, fromLabel, subtitleLabel, noticeValueLabel, pageLabel };

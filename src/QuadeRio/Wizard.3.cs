@@ -141,13 +141,13 @@ namespace QuadeRio
 		public void Add1(TreeNode treeNodes, String strSource, int iImage, int yImage)
 		{
 			progressLabel.Text = strSource + StringTable.IS_BEING_CONVERTED();
-			RecordInAuditor(StringTable.BEGINNING() + strSource + StringTable.C_46());
+			App.Icons.FileLogger.WriteLine(StringTable.BEGINNING() + strSource + StringTable.C_46());
 
 			if (treeViewLeftMenu.Nodes.Count == 0)
 			{
 				// The first node added becomes the selected root, and treeNodes is ignored for it.
-				buf = treeViewLeftMenu.Nodes.Add(strSource, strSource, iImage, yImage);
-				buf.Tag = strSource;
+				node = treeViewLeftMenu.Nodes.Add(strSource, strSource, iImage, yImage);
+				node.Tag = strSource;
 				treeViewLeftMenu.SelectedNode = treeViewLeftMenu.Nodes[0];
 				treeViewLeftMenu.Focus();
 			}
@@ -183,10 +183,10 @@ namespace QuadeRio
 				if (treeNodes == null) eNodes = treeViewLeftMenu.Nodes;
 				else eNodes = treeNodes.Nodes;
 
-				if (strResult.Length > 0) buf = eNodes.Add(strResult, strResult, iImage, yImage);
-				else buf = eNodes.Add(strSource, strSource, iImage, yImage);
+				if (strResult.Length > 0) node = eNodes.Add(strResult, strResult, iImage, yImage);
+				else node = eNodes.Add(strSource, strSource, iImage, yImage);
 
-				buf.Tag = strTemp;
+				node.Tag = strTemp;
 			}
 			try
 			{
@@ -211,7 +211,7 @@ namespace QuadeRio
 				if (openFileDialog.ShowDialog() != DialogResult.Cancel)
 				{
 					optionsGroup.Visible = true;
-					RecordStatus(StringTable.BEGINNING() + openFileDialog.FileNames.Length.ToString() + StringTable.C_110());
+					SetStatusText(StringTable.BEGINNING() + openFileDialog.FileNames.Length.ToString() + StringTable.C_110());
 					searchBox.Text = StringTable.Processing();
 					isComplete = true;
 					bannerBox.Visible = false;
@@ -421,6 +421,14 @@ namespace QuadeRio
 			catch
 			{
 			}
+		}
+
+		/// <summary>
+		/// After the tree is filled, the count box tells how many folders still wait to be opened.
+		/// </summary>
+		private void RefreshView()
+		{
+			UpdateSummary(this, EventArgs.Empty);
 		}
 
 		private int ParseSettingsFile(String strFile, ref String strBody)

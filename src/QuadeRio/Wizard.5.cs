@@ -180,6 +180,17 @@ namespace QuadeRio
 			}
 		}
 
+		/// <summary>
+		/// Last step of loading, once the theme has added the search panel: the tree panel is
+		/// widened for it, and the attachment list and the convert item get their empty state.
+		/// </summary>
+		private void CompleteLoad()
+		{
+			EnsureLeftPanelWidth();
+			UpdateItemListVisibility();
+			RefreshSelectionState();
+		}
+
 		private bool LoadSettings2()
 		{
 			// The method starts in demo mode with full access. Only a complete licence read below

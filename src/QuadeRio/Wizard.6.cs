@@ -556,7 +556,7 @@ namespace QuadeRio
                     // is Mail List
                     if (!currentFolder.ToLower().EndsWith(StringTable.CP()) && selectedFolderIndex != 2 && mapitask == null)
                     {
-                        fromLabel.Text = DisplayRecipientTo(mapimail.DisplayTo); // Kime - For
+                        fromLabel.Text = GetCommonNames(mapimail.DisplayTo); // Kime - For
                         MarkLabelDirty(ref fromLabel);
                     }
                 }
@@ -567,7 +567,7 @@ namespace QuadeRio
                     // is Mail List
                     if (!currentFolder.ToLower().EndsWith(StringTable.CP()) && selectedFolderIndex != 2 && mapitask == null)
                     {
-                        string senderName = DisplaySenderName(mapimail.SenderName);
+                        string senderName = GetCommonName(mapimail.SenderName);
                         string senderEmailAddress = mapimail.SenderEmailAddress == null ? string.Empty : mapimail.SenderEmailAddress.Trim();
 
                         // With no address only the name is shown; with no name, or a name that
@@ -590,7 +590,7 @@ namespace QuadeRio
                     // is Mail List
                     if (!currentFolder.ToLower().EndsWith(StringTable.CP()) && selectedFolderIndex != 2 && mapitask == null)
                     {
-                        subtitleLabel.Text = DisplayRecipientTo(mapimail.DisplayCc);
+                        subtitleLabel.Text = GetCommonNames(mapimail.DisplayCc);
                         MarkLabelDirty(ref subtitleLabel);
 
                         if (noticeValueLabel != null)
@@ -687,7 +687,7 @@ namespace QuadeRio
                             location = mapicalendar.Location;
 
                         HtmlBuilder calendarInfoList = new HtmlBuilder(mapicalendar.Subject);
-                        List<string[]> calendarFields = BuildCalendarFields(FormatDate(mapicalendar.StartDate), FormatDate(mapicalendar.EndDate), occurrences, recurrenceEnd, location, organizer, attendees, optionalAttendees);
+                        List<string[]> calendarFields = BuildHeaderFields(FormatDate(mapicalendar.StartDate), FormatDate(mapicalendar.EndDate), occurrences, recurrenceEnd, location, organizer, attendees, optionalAttendees);
                         for (int fieldIndex = 0; fieldIndex < calendarFields.Count; fieldIndex++)
                             calendarInfoList.AddField(calendarFields[fieldIndex][0], calendarFields[fieldIndex][1]);
 
@@ -768,7 +768,7 @@ namespace QuadeRio
                         }
                         else
                         {
-                            PrepareHtmlFile(tempMsgPathWithExtension);
+                            InsertHeadMarker(tempMsgPathWithExtension);
                             previewBrowser.Navigate(tempMsgPathWithExtension);
                         }
                     }
@@ -837,13 +837,13 @@ namespace QuadeRio
 
                                 // Ignored attachments are still listed, only without extension,
                                 // MIME type or content preview.
-                                if (!IsIgnoredAttachment(attachmentFileName))
+                                if (!HasExtension(attachmentFileName))
                                 {
                                     try { attachmentExtension = attachment.Extension; } catch { }
                                     try { attachmentMimeType = attachment.MimeTag; } catch { }
 
-                                    if (GetKnownExtension(attachmentExtension).Length == 0 &&
-                                        GetMimeTypeExtension(attachmentMimeType).Length == 0)
+                                    if (NormalizeExtension(attachmentExtension).Length == 0 &&
+                                        ExtFromMimeType(attachmentMimeType).Length == 0)
                                     {
                                         try
                                         {
@@ -863,7 +863,7 @@ namespace QuadeRio
                                     }
                                 }
 
-                                itemList.Items.Add(CreateAttachmentListItem(attachmentFileName, attachmentExtension, attachmentMimeType, attachmentPreview));
+                                itemList.Items.Add(BuildAttachmentFileName(attachmentFileName, attachmentExtension, attachmentMimeType, attachmentPreview));
                             }
                             catch (Exception exAttachment)
                             {

@@ -29,7 +29,7 @@ namespace QuadeRio
             {
                 if (includeAllCheckBox == null || includeAllCheckBox.Checked) return false;
                 if (treeNode == null || treeNode.Tag == null) return false;
-                return string.Equals(treeNode.Tag.ToString(), StringTable.CachedString2167(), StringComparison.OrdinalIgnoreCase);
+                return string.Equals(treeNode.Tag.ToString(), StringTable.GetText2167(), StringComparison.OrdinalIgnoreCase);
             }
             catch
             {
@@ -227,7 +227,7 @@ namespace QuadeRio
                     else
                     {
                         // move to the previous folder
-                        int slashindex = dirName.LastIndexOf('\\');
+                        int slashindex = dirName.LastIndexOf(Path.DirectorySeparatorChar);
                         if (slashindex == -1)
                         {
                             bContinue = false;
@@ -258,10 +258,10 @@ namespace QuadeRio
                     try
                     {
                         string lastWord = string.Empty;
-                        // The user name is the file name after the last backslash. A name is not
+                        // The user name is the file name after the last path separator. A name is not
                         // added when it starts with one already in the list (ordinal,
                         // case-insensitive).
-                        int slashindex = dirName.LastIndexOf('\\');
+                        int slashindex = dirName.LastIndexOf(Path.DirectorySeparatorChar);
                         if (slashindex != -1)
                         {
                             lastWord = dirName.Substring(slashindex + 1);
@@ -325,7 +325,7 @@ namespace QuadeRio
 
             // move the folder aside
             string strWT_folder = tempFolder;
-            strWT_folder += StringTable.CachedString1515();
+            strWT_folder += StringTable.GetString1515();
 
             string strWT_folder_backup = tempFolder;
             strWT_folder_backup += StringTable.CachedString3206();
@@ -468,7 +468,7 @@ namespace QuadeRio
                 {
                     // A path that starts with this prefix is the start of a new top-level path, so
                     // the segment depth counter starts again from zero.
-                    if (path.IndexOf(StringTable.CachedString2276(), 0) == 0) duplicateCount = 0;
+                    if (path.IndexOf(StringTable.GetText2276(), 0) == 0) duplicateCount = 0;
                 }
                 catch { }
 
@@ -497,14 +497,14 @@ namespace QuadeRio
                 if (strFolderName != null)
                 {
                     string strFolderNameLower = strFolderName.ToLower().Trim();
-                    if (strFolderNameLower.Contains(StringTable.CachedString1383()) || strFolderNameLower.Contains(StringTable.CachedString1524()) || strFolderNameLower.Contains(StringTable.CachedString1525()) || strFolderNameLower.Contains(StringTable.CachedString928()) || folderPath == StringTable.CachedString1479()) pictureKindIndex = 3;
-                    else if (strFolderNameLower.Contains(StringTable.CachedString238()) || folderPath == StringTable.CachedString1478()) pictureKindIndex = 2;
+                    if (strFolderNameLower.Contains(StringTable.GetString1383()) || strFolderNameLower.Contains(StringTable.GetString1524()) || strFolderNameLower.Contains(StringTable.GetString1525()) || strFolderNameLower.Contains(StringTable.CachedString928()) || folderPath == StringTable.GetString1479()) pictureKindIndex = 3;
+                    else if (strFolderNameLower.Contains(StringTable.CachedString238()) || folderPath == StringTable.GetString1478()) pictureKindIndex = 2;
                     else if (strFolderNameLower.Contains(StringTable.CachedString923())) pictureKindIndex = 4;
                     else if (strFolderNameLower.Contains(StringTable.CachedString926())) pictureKindIndex = 5;
                     else if (strFolderNameLower.Contains(StringTable.CachedString924())) pictureKindIndex = 8;
                     else if (strFolderNameLower.Contains(StringTable.CachedString927()) || strFolderNameLower.Contains(StringTable.CachedString933())) pictureKindIndex = 17;
                     else if (strFolderNameLower.Contains(StringTable.CachedString932())) pictureKindIndex = 13;
-                    else if (strFolderNameLower.Contains(StringTable.CachedString930()) || folderPath == StringTable.CachedString1481()) pictureKindIndex = 18;
+                    else if (strFolderNameLower.Contains(StringTable.CachedString930()) || folderPath == StringTable.GetString1481()) pictureKindIndex = 18;
                 }
 
                 TreeNode treeNodeIter = null;
@@ -696,7 +696,7 @@ namespace QuadeRio
         {
 
             if (string.IsNullOrEmpty(path)) return false;
-            if (path == StringTable.CachedString2280()) return true;
+            if (path == StringTable.GetText2280()) return true;
             return false;
 
         }
@@ -761,9 +761,9 @@ namespace QuadeRio
                     FileLogger.WriteLine(StringTable.CachedString3156());
                     status.session.Initialize(StringTable.CachedString419());
                     FileLogger.WriteLine(StringTable.CachedString3157());
-                    FileLogger.LogInvocation(StringTable.CachedString1503(), status.GetNotesVersion);
+                    FileLogger.LogInvocation(StringTable.GetString1503(), status.GetNotesVersion);
                     FileLogger.LogInvocation(StringTable.CachedString3158(), status.GetPlatform);
-                    FileLogger.LogInvocation(StringTable.CachedString1504(), status.GetCommonUserName);
+                    FileLogger.LogInvocation(StringTable.GetString1504(), status.GetCommonUserName);
                 }
                 catch
                 {
@@ -824,15 +824,15 @@ namespace QuadeRio
 
                         databaseFileName = dbLOTUS.FileName;
                         FileLogger.WriteLine(StringTable.CachedString3241());
-                        FileLogger.LogInvocation(StringTable.CachedString1510(), GetDatabaseOpenStatus);
-                        FileLogger.LogInvocation(StringTable.CachedString1511(), GetFileName);
+                        FileLogger.LogInvocation(StringTable.GetString1510(), GetDatabaseOpenStatus);
+                        FileLogger.LogInvocation(StringTable.GetString1511(), GetFileName);
                         FileLogger.LogInvocation(StringTable.CachedString3242(), GetFilePath);
                         FileLogger.LogInvocation(StringTable.CachedString3243(), GetServerName);
-                        FileLogger.LogInvocation(StringTable.CachedString1512(), GetTitle);
+                        FileLogger.LogInvocation(StringTable.GetString1512(), GetTitle);
                         try
                         {
                             int dbFormat = dbLOTUS.FileFormat;
-                            FileLogger.WriteLine(StringTable.CachedString3244() + dbFormat.ToString() + StringTable.CachedString2403() + GetFileFormatName(dbFormat) + StringTable.CachedString249());
+                            FileLogger.WriteLine(StringTable.CachedString3244() + dbFormat.ToString() + StringTable.GetText2403() + GetFileFormatName(dbFormat) + StringTable.CachedString249());
                         }
                         catch (Exception excForFormat)
                         {
@@ -881,18 +881,18 @@ namespace QuadeRio
                                                 NotesItem firstItem = doc.GetFirstItem(StringTable.CachedString220());
                                                 if (firstItem != null && firstItem.Text != null) didSTag = firstItem.Text.ToString().Trim();
                                                 // keep the type only if the view label confirms it
-                                                if (didSTag == StringTable.CachedString1478())
+                                                if (didSTag == StringTable.GetString1478())
                                                 {
                                                     string parent_FTfind = string.Empty;
                                                     ReadViewLabel(ndView.Name, ref parent_FTfind);
-                                                    if (parent_FTfind != StringTable.CachedString1478()) didSTag = string.Empty;
+                                                    if (parent_FTfind != StringTable.GetString1478()) didSTag = string.Empty;
                                                 }
                                                 else
-                                                    if (didSTag == StringTable.CachedString1479())
+                                                    if (didSTag == StringTable.GetString1479())
                                                 {
                                                     string parent_CaFind = string.Empty;
                                                     ReadViewLabel(ndView.Name, ref parent_CaFind);
-                                                    if (parent_CaFind != StringTable.CachedString1479()) didSTag = string.Empty;
+                                                    if (parent_CaFind != StringTable.GetString1479()) didSTag = string.Empty;
                                                 }
                                             }
                                             catch { }
@@ -905,15 +905,15 @@ namespace QuadeRio
                                         bool deepFlagIsChanged = false;
                                         bool changedDeepFlag = false;
                                         string root = string.Empty;
-                                        if (ndView.IsDefaultView || ndView.Name == StringTable.CachedString2271() ||
-                                            ndView.Name == StringTable.CachedString2272() || ndView.Name == StringTable.CachedString2273())
+                                        if (ndView.IsDefaultView || ndView.Name == StringTable.GetText2271() ||
+                                            ndView.Name == StringTable.GetText2272() || ndView.Name == StringTable.GetText2273())
                                         {
-                                            if (ndView.Name == StringTable.CachedString2274()) didSTag = StringTable.CachedString419();
+                                            if (ndView.Name == StringTable.GetText2274()) didSTag = StringTable.CachedString419();
                                             root = ndView.Name;
                                             changedDeepFlag = true;
                                         }
                                         else
-                                                if (ndView.Name == StringTable.CachedString2274())
+                                                if (ndView.Name == StringTable.GetText2274())
                                         {
                                             didSTag = StringTable.CachedString419();
                                             root = ndView.Name;
@@ -921,10 +921,10 @@ namespace QuadeRio
                                         }
                                         else
                                         {
-                                            root = StringTable.CachedString2276() + ndView.Name;
+                                            root = StringTable.GetText2276() + ndView.Name;
                                             // Folders whose names start with this prefix are not
                                             // added.
-                                            if (ndView.Name.IndexOf(StringTable.CachedString2275(), 0) == 0)
+                                            if (ndView.Name.IndexOf(StringTable.GetText2275(), 0) == 0)
                                                 changedDeepFlag = false;
                                             else
                                             {
@@ -940,56 +940,56 @@ namespace QuadeRio
                                         }
                                     }
                                     else
-                                if (ndView.Name == StringTable.CachedString2277())
+                                if (ndView.Name == StringTable.GetText2277())
                                     {
                                         string root = ndView.Name;
                                         AddPathToTree(root, nodeP, didSTag, false, ndView.Name);
                                         addedFoldersFlag = true;
                                     }
                                     else
-                                if (ndView.Name == StringTable.CachedString2167())
+                                if (ndView.Name == StringTable.GetText2167())
                                     {
                                         string root = ndView.Name;
                                         AddPathToTree(root, nodeP, didSTag, false, ndView.Name);
                                         addedFoldersFlag = true;
                                     }
                                     else
-                                if (ndView.Name == StringTable.CachedString2271())
+                                if (ndView.Name == StringTable.GetText2271())
                                     {
                                         string root = ndView.Name;
                                         AddPathToTree(root, nodeP, didSTag, false, ndView.Name);
                                         addedFoldersFlag = true;
                                     }
                                     else
-                                if (ndView.Name == StringTable.CachedString2272())
+                                if (ndView.Name == StringTable.GetText2272())
                                     {
                                         string root = ndView.Name;
                                         AddPathToTree(root, nodeP, didSTag, false, ndView.Name);
                                         addedFoldersFlag = true;
                                     }
                                     else
-                                if (ndView.Name == StringTable.CachedString2273())
+                                if (ndView.Name == StringTable.GetText2273())
                                     {
                                         string root = ndView.Name;
                                         AddPathToTree(root, nodeP, didSTag, false, ndView.Name);
                                         addedFoldersFlag = true;
                                     }
                                     else
-                                if (ndView.Name == StringTable.CachedString2278() || (unreadFlag == true && didSTag == StringTable.CachedString1479()))
+                                if (ndView.Name == StringTable.GetText2278() || (unreadFlag == true && didSTag == StringTable.GetString1479()))
                                     {
                                         string root = ndView.Name;
                                         AddPathToTree(root, nodeP, didSTag, false, ndView.Name);
                                         addedFoldersFlag = true;
                                     }
                                     else
-                                if (ndView.Name == StringTable.CachedString2279())
+                                if (ndView.Name == StringTable.GetText2279())
                                     {
                                         string root = ndView.Name;
                                         AddPathToTree(root, nodeP, didSTag, false, ndView.Name);
                                         addedFoldersFlag = true;
                                     }
                                     else
-                                if (ndView.Name == StringTable.CachedString2280() && didSTag == StringTable.CachedString1481())
+                                if (ndView.Name == StringTable.GetText2280() && didSTag == StringTable.GetString1481())
                                     {
                                         string root = ndView.Name;
                                         AddPathToTree(root, nodeP, didSTag, false, ndView.Name);
@@ -1141,6 +1141,21 @@ namespace QuadeRio
             catch { }
             finally { isProcessingNode = false; } // finish loading
         }
+        //===============================================================================================================
+        private void SetStatusText(string text)
+        {
+            try
+            {
+                if (statusLabel == null) return;
+                if (statusLabel.InvokeRequired) { statusLabel.Invoke(new Action<string>(SetStatusText), text); return; }
+                statusLabel.Text = text;
+                statusLabel.Refresh();
+            }
+            catch { }
+        }
+        //===============================================================================================================
+        // Clears the status line once a single load is over.
+        private void Reset() => SetStatusText(string.Empty);
         //===============================================================================================================
         private void PrepareAndProcessNodes(TreeNodeCollection childrenThisNode)
         {

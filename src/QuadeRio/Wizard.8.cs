@@ -1,25 +1,16 @@
-using aaj;
-using AccMig3;
-using AccountMigration;
 using App.Icons;
 using App.Strings;
 using Aspose.Email.Mapi;
-using ChilkatX;
 using Domino;
-using Google.Apis.Admin.Directory.directory_v1;
-using Google.Apis.Admin.Directory.directory_v1.Data;
 using Google.Apis.Auth.OAuth2;
 using Google.Apis.Services;
 using Microsoft.Graph;
 using Microsoft.Identity.Client;
 using Microsoft.Win32;
-using nMigrator;
-using nMigrator.My;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Data.SQLite;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -342,15 +333,15 @@ public partial class Wizard : Form
 						}
 					}
 					string fileName = string.Empty;
-					int slashIndex = entryPath.LastIndexOf('\\');
+					int slashIndex = entryPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 					if (slashIndex != -1)
 					{
 						fileName = entryPath.Substring(slashIndex + 1);
 					}
-					// Add1 runs on the UI thread and leaves the new node in myNewTreeNode, which
+					// Add1 runs on the UI thread and leaves the new node in the field node, which
 					// is read straight after the synchronous Invoke.
 					treeViewLeftMenu.Invoke(new Add(Add1), new object[] { parentNode, fileName, 19, 20 });
-					TreeNode fileNode = myNewTreeNode;
+					TreeNode fileNode = node;
 					try
 					{
 						if (fileNode != null)
@@ -391,7 +382,7 @@ public partial class Wizard : Form
 					break;
 				}
 				string folderName = string.Empty;
-				int slashIndex = entryPath.LastIndexOf('\\');
+				int slashIndex = entryPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 				if (slashIndex != -1)
 				{
 					folderName = entryPath.Substring(slashIndex + 1);
@@ -401,7 +392,7 @@ public partial class Wizard : Form
 				if (ContainsMailboxFile(entryPath, isRecursive))
 				{
 					treeViewLeftMenu.Invoke(new Add(Add1), new object[] { parentNode, folderName, 6, 6 });
-					TreeNode folderNode = myNewTreeNode;
+					TreeNode folderNode = node;
 					if (isRecursive)
 					{
 						ScanDirectory(entryPath, folderNode);
@@ -569,7 +560,7 @@ public partial class Wizard : Form
 				// Resetting the count starts each folder scan with a fresh licence limit.
 				fileCount = 0;
 				treeViewLeftMenu.Invoke(new Add(Add1), new object[] { null, defaultTitle, 0, 0 });
-				TreeNode rootNode = myNewTreeNode;
+				TreeNode rootNode = node;
 				ScanDirectory(defaultTitle, rootNode);
 				FinishLoading();
 			}
@@ -598,13 +589,13 @@ public partial class Wizard : Form
 				}
 				if (fileNames.Length != 0)
 				{
-					int slashIndex = fileNames[0].LastIndexOf('\\');
+					int slashIndex = fileNames[0].LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 					if (slashIndex != -1)
 					{
 						SessionInfoHolder sessionInfo = new SessionInfoHolder();
 						defaultTitle = fileNames[0].Substring(0, slashIndex);
 						treeViewLeftMenu.Invoke(new Add(Add1), new object[] { null, defaultTitle, 0, 0 });
-						TreeNode rootNode = myNewTreeNode;
+						TreeNode rootNode = node;
 						sessionInfo.session = null;
 						try
 						{
@@ -640,7 +631,7 @@ public partial class Wizard : Form
 						{
 							filePath = fileNames[i];
 							string fileName = string.Empty;
-							int nameIndex = filePath.LastIndexOf('\\');
+							int nameIndex = filePath.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 							if (nameIndex != -1)
 							{
 								fileName = filePath.Substring(nameIndex + 1);
@@ -652,7 +643,7 @@ public partial class Wizard : Form
 								fileName = fileName.Replace(StringTable.nD(), StringTable.Eb());
 							}
 							treeViewLeftMenu.Invoke(new Add(Add1), new object[] { rootNode, fileName, 19, 20 });
-							TreeNode fileNode = myNewTreeNode;
+							TreeNode fileNode = node;
 							try
 							{
 								if (fileNode != null)

@@ -213,9 +213,29 @@ namespace QuadeRio
 
 		private int minCount;
 
+		private string basedir = string.Empty;
+
+		private string outputFolder = string.Empty;
+
+		private string logFileName = string.Empty;
+
+		private string _logFilePath = string.Empty;
+
+		private string strLogDirectoryPath = string.Empty;
+
+		private string databaseFileName = string.Empty;
+
+		/// <summary>
+		/// The node Add1 created last; Add1 runs on the UI thread through Invoke and callers read
+		/// this field right after the call returns.
+		/// </summary>
+		private TreeNode node;
+
+		private bool isWaitingForSearch;
+
 		internal void SetListener(ProgressPanel panel) => listener = panel;
 
-		private void StartViewProgress(string message, Domino.NotesView view)
+		private void MakeLotusTask(string message, Domino.NotesView view)
 		{
 			try
 			{
@@ -248,12 +268,12 @@ namespace QuadeRio
 			if (listener != null) { listener.UpdateMessage(message); }
 		}
 
-		private void AdvanceProgress()
+		private void Progress()
 		{
 			if (listener != null) { listener.Advance(); }
 		}
 
-		private void HideProgressPanel()
+		private void FinishProgress()
 		{
 			PerfTimers.ReportTimings();
 			if (listener != null) { listener.HideProgress(); }
@@ -438,7 +458,7 @@ namespace QuadeRio
 		/// Never returns null. A null node, a null result or an XPath error all fall back to the
 		/// shared configNodes list.
 		/// </summary>
-		private static XmlNodeList SelectNodesSafe(XmlNode node, string xpath)
+		private static XmlNodeList GetNodes(XmlNode node, string xpath)
 		{
 			try
 			{
@@ -458,7 +478,7 @@ namespace QuadeRio
 		/// texts appear in the text. Example: for "a-b-a" with pairs (a→X) and (a→Y), the result is
 		/// "X-b-Y".
 		/// </summary>
-		private static string ReplaceInOrder(string text, List<string[]> replacements)
+		private static string ReplaceFrmt(string text, List<string[]> replacements)
 		{
 			if (string.IsNullOrEmpty(text) || replacements == null || replacements.Count == 0) { return text; }
 			try
@@ -1013,7 +1033,7 @@ namespace QuadeRio
 			}
 		}
 
-		private static string FormatAddresses(Aspose.Email.MailAddressCollection addresses)
+		private static string FormatAddressList(Aspose.Email.MailAddressCollection addresses)
 		{
 			try
 			{
@@ -1054,7 +1074,7 @@ namespace QuadeRio
 		/// <summary>
 		/// Swallows any exception from Dispose, so it can be used in cleanup paths.
 		/// </summary>
-		private static void DisposeSafely(object value)
+		private static void DisposeQuietly(object value)
 		{
 			try
 			{
@@ -1093,6 +1113,14 @@ namespace QuadeRio
 		{
 			if (string.IsNullOrEmpty(text)) { return string.Empty; }
 			return text.Replace(StringTable.CachedString1182(), StringTable.aCE()).Replace(StringTable.Mn(), StringTable.RG()).Replace(StringTable.MP(), StringTable.Rg()).Replace(StringTable.Bz(), StringTable.aCe());
+		}
+
+		/// <summary>
+		/// Encodes a plain-text body for the preview and turns its line breaks into HTML breaks.
+		/// </summary>
+		private static string ConvertTextBodyToHtml(string text)
+		{
+			return HtmlEncode(text).Replace(Environment.NewLine, StringTable.Oj()).Replace("\n", StringTable.Oj());
 		}
 
 		private static void AppendHeaderRow(StringBuilder html, string label, string value)
@@ -1280,7 +1308,7 @@ namespace QuadeRio
 							TreeSearchPanel searchPanel = sibling as TreeSearchPanel;
 							if (searchPanel != null)
 							{
-								if (searchPanel.ButtonsWidth() > leftMinSize) { leftMinSize = searchPanel.ButtonsWidth(); }
+								if (searchPanel.ButtonsWidth > leftMinSize) { leftMinSize = searchPanel.ButtonsWidth; }
 								break;
 							}
 						}

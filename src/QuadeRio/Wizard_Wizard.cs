@@ -42,9 +42,9 @@ namespace QuadeRio
 				bool FirstTime;
 				
 				// Frees the tasks held from an earlier run before the list is cleared. Clearing
-				// alone would drop the references without calling FreeMem on them.
+				// alone would drop the references without calling DisposeQuietly on them.
 				for (int m = 0; m < mapiTasks.Count; m++)
-					FreeMem(mapiTasks[m]);
+					DisposeQuietly(mapiTasks[m]);
 				mapiTasks.Clear();
 				isExporting = false;
 				// The duplicate list must start empty on each run. Otherwise calendar entries from
@@ -2162,7 +2162,7 @@ namespace QuadeRio
                                         }
                                         try
                                         {
-                                            postedDate = GetPostedDate(Document);
+                                            postedDate = GetFirstFieldValue(Document);
                                         }
                                         catch
                                         { }
@@ -2241,7 +2241,7 @@ namespace QuadeRio
                                             // A blind postscript is put before the existing body.
                                             // A plain-text body is first HTML-encoded and wrapped,
                                             // so the combined result stays valid HTML.
-                                            string strBPost = GetPRFMAIL_BLIND_POSTSCRIPTUM(Document);
+                                            string strBPost = BuildHeaderHtml(Document);
                                             if (strBPost.Length > 0)
                                             {
                                                 string stbHTML = string.Empty;
@@ -2258,7 +2258,7 @@ namespace QuadeRio
                                                     {
                                                         string stbTEXT = TempMailMessage.Body;
                                                         if (!string.IsNullOrEmpty(stbTEXT) && stbTEXT.Trim().Length > 0)
-                                                            stbHTML = StringTable.aDg() + StringTable.aDH() + StringTable.aDh() + HTMLEncode(stbTEXT) + StringTable.dS();
+                                                            stbHTML = StringTable.aDg() + StringTable.aDH() + StringTable.aDh() + HtmlEncode(stbTEXT) + StringTable.dS();
                                                     }
                                                     catch
                                                     {
@@ -2347,9 +2347,9 @@ namespace QuadeRio
                                                 Att = AttCap,
                                                 Serial = SerialNo.ToString(),
                                                 Subject = ShownSubject,
-                                                From = MyGetRepAsp(ExtractAddress(from)),
-                                                FromFull = ExtractAddress(from),
-                                                Date = FormatDate(postedDate)
+                                                From = GetCommonName(GetDisplayName(from)),
+                                                FromFull = GetDisplayName(from),
+                                                Date = NormalizeDate(postedDate)
                                             };
 
                                             PerfTimers.Phase4Timer.Start();
@@ -2363,12 +2363,12 @@ namespace QuadeRio
                                         // The message is freed on both paths, success and
                                         // exception, so attachment streams and image streams do
                                         // not stay open across messages.
-                                        FreeMem(TempMailMessage);
+                                        DisposeQuietly(TempMailMessage);
                                         TempMailMessage = null;
                                     }
                                     catch
                                     {
-                                        FreeMem(TempMailMessage);
+                                        DisposeQuietly(TempMailMessage);
                                         TempMailMessage = null;
                                     }
 

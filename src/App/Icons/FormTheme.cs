@@ -326,7 +326,7 @@ namespace App.Icons
         string str = obj == null ? string.Empty : obj.ToString();
         int num1 = 16;
         int num2 = u.Bounds.Left + 8;
-        Bitmap bitmap = L.A(str);
+        Bitmap bitmap = IconCatalog.GetIcon(str);
         if (bitmap != null)
           u.Graphics.DrawImage(bitmap, num2, u.Bounds.Top + (u.Bounds.Height - num1) / 2, num1, num1);
         // Text starts 8 px after the 16 px icon; the width leaves out the left inset, the icon and
@@ -505,7 +505,7 @@ namespace App.Icons
       TreeSearchPanel searchPanel = new TreeSearchPanel(ctrlOrParent);
       searchPanel.Name = StringTable.aLc();
       if (t is QuadeRio.Wizard handler)
-        searchPanel.AddExpandRequested(new EventHandler(handler.UpdateSummary));
+        searchPanel.ExpandRequested += new EventHandler(handler.UpdateSummary);
       ctrlOrParent.Parent.Controls.Add(searchPanel);
       // Bringing the tree to the front makes docking lay out the newly added panel first, so the
       // tree fills what is left.
@@ -529,7 +529,7 @@ namespace App.Icons
       dataGridView.Parent.Controls.Add(progressPanel);
       // The grid is brought forward so the docked panel takes its space first.
       dataGridView.BringToFront();
-      wizard.ShowFolderStatus(progressPanel);
+      wizard.SetListener(progressPanel);
     }
 
     private static void ToolStripStep(Form t)

@@ -70,7 +70,7 @@ namespace App.Icons
             iconData[StringTable.CachedString3566()] = StringTable.CachedString3567();
         }
 
-        private static Bitmap GetIcon(string name)
+        internal static Bitmap GetIcon(string name)
         {
             try
             {
