@@ -104,8 +104,11 @@ namespace Aspose.Email.Calendar
         internal void AddRaw(string name, string value)
         {
             var line = name + ":" + value;
-            for (int i = 0; i < line.Length; i += 74)
-                text.Append(i == 0 ? string.Empty : " ").Append(line, i, Math.Min(i == 0 ? 75 : 74, line.Length - i)).Append("\r\n");
+            for (int i = 0, n; i < line.Length; i += n)
+            {
+                n = Math.Min(i == 0 ? 75 : 74, line.Length - i);
+                text.Append(i == 0 ? string.Empty : " ").Append(line, i, n).Append("\r\n");
+            }
         }
 
         internal void Save(string fileName) => File.WriteAllText(fileName, text.ToString(), new UTF8Encoding(false));

@@ -3,8 +3,8 @@
 // their servers here, so they keep mailboxes, folders and messages in a local store: the folder
 // named by the environment variable QUADERIO_EXCHANGE_DIR (default: <temp>/QuadeRioExchange).
 // Store layout: one folder per mailbox (named by its SMTP address, lower case), mail folders
-// below it, one .eml per message. When the store has no mailbox yet, the lines of
-// <store>/mailboxes.txt ("Name <address>" or "address") seed it.
+// below it, one .eml per message. The lines of <store>/mailboxes.txt ("Name <address>" or
+// "address") add mailboxes to it (and give their display names).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -250,8 +250,7 @@ namespace Aspose.Email.Clients.Exchange.WebService
         public Contact[] GetMailboxes()
         {
             var listed = LocalStore.Listed();
-            if (Directory.GetDirectories(LocalStore.Root).Length == 0)
-                foreach (var address in listed.Keys) Directory.CreateDirectory(MailboxDir(address));
+            foreach (var address in listed.Keys) Directory.CreateDirectory(MailboxDir(address));
             return Directory.GetDirectories(LocalStore.Root).Select(Path.GetFileName).Where(n => n.Contains("@")).OrderBy(n => n).Select(n =>
             {
                 var contact = new Contact { DisplayName = listed.TryGetValue(n, out var name) && !string.IsNullOrEmpty(name) ? name : n };
