@@ -83,7 +83,7 @@ namespace Aspose.Email
             var list = new MailAddressCollection();
             if (string.IsNullOrWhiteSpace(addresses)) return list;
             if (InternetAddressList.TryParse(addresses, out var parsed))
-                list.AddRange(parsed.Mailboxes.Select(m => new MailAddress(m.Address, m.Name)));
+                list.AddRange(From(parsed.Mailboxes));
             else
                 foreach (var part in addresses.Split(',', ';'))
                     if (part.Trim().Length > 0) list.Add(new MailAddress(part, true));
@@ -96,10 +96,11 @@ namespace Aspose.Email
                 try { target.Add(address.ToMailbox()); } catch (ParseException) { }
         }
 
-        internal static MailAddressCollection From(InternetAddressList source)
+        internal static MailAddressCollection From(IEnumerable<MailboxAddress> source)
         {
             var list = new MailAddressCollection();
-            list.AddRange(source.Mailboxes.Select(m => new MailAddress(m.Address, m.Name)));
+            // A quoted local part ("CN=Ann/O=Org"@Domain) comes back as it was written.
+            list.AddRange(source.Select(m => new MailAddress(m.Address.StartsWith("\"") ? m.Address.Replace("\"", string.Empty) : m.Address, m.Name)));
             return list;
         }
     }
@@ -251,12 +252,13 @@ namespace Aspose.Email
 
             var views = new List<MimeEntity>();
             if (!string.IsNullOrEmpty(Body) || htmlBody == null && AlternateViews.Count == 0) views.Add(Text("plain", Body ?? string.Empty));
-            if (htmlBody != null) views.Add(Related(Text("html", htmlBody), LinkedResources));
             foreach (var view in AlternateViews)
             {
                 var type = MimeKit.ContentType.TryParse(view.MediaType ?? string.Empty, out var parsed) && parsed.MediaType == "text" ? parsed.MediaSubtype : "html";
                 views.Add(Related(Text(type, view.Content), view.LinkedResources));
             }
+            // The HTML body goes last, so readers prefer it to the alternate views.
+            if (htmlBody != null) views.Add(Related(Text("html", htmlBody), LinkedResources));
             MimeEntity body = views[0];
             if (views.Count > 1)
             {
@@ -294,12 +296,12 @@ namespace Aspose.Email
             var mail = new MailMessage
             {
                 Subject = m.Subject ?? string.Empty,
-                From = MailAddressCollection.From(m.From).FirstOrDefault(),
-                Sender = m.Sender == null ? null : new MailAddress(m.Sender.Address, m.Sender.Name),
-                To = MailAddressCollection.From(m.To),
-                CC = MailAddressCollection.From(m.Cc),
-                Bcc = MailAddressCollection.From(m.Bcc),
-                ReplyToList = MailAddressCollection.From(m.ReplyTo),
+                From = MailAddressCollection.From(m.From.Mailboxes).FirstOrDefault(),
+                Sender = m.Sender == null ? null : MailAddressCollection.From(new[] { m.Sender })[0],
+                To = MailAddressCollection.From(m.To.Mailboxes),
+                CC = MailAddressCollection.From(m.Cc.Mailboxes),
+                Bcc = MailAddressCollection.From(m.Bcc.Mailboxes),
+                ReplyToList = MailAddressCollection.From(m.ReplyTo.Mailboxes),
                 Date = m.Headers.Contains(HeaderId.Date) ? m.Date.LocalDateTime : DateTime.MinValue,
                 MessageId = m.MessageId == null ? null : "<" + m.MessageId + ">",
                 Body = m.TextBody,

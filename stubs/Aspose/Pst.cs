@@ -42,7 +42,7 @@ namespace Aspose.Email.Storage.Pst
         public static PersonalStorage FromFile(string path)
         {
             var pst = new PersonalStorage(new ZipArchive(File.Open(path, FileMode.Open, FileAccess.ReadWrite), ZipArchiveMode.Update));
-            foreach (var entry in pst.zip.Entries.OrderBy(e => e.FullName.Count(c => c == '/')).ToList())
+            foreach (var entry in pst.zip.Entries)
             {
                 int slash = entry.FullName.LastIndexOf('/');
                 var folder = pst.Folder(slash < 0 ? string.Empty : entry.FullName.Substring(0, slash));
