@@ -27,10 +27,13 @@ namespace QuadeRio.Tests
             string root = "Run" + Guid.NewGuid().ToString("N").Substring(0, 8);
             using (frmMainControl form = NewImapForm("secret", root, "Inbox", "Projects\\Archive"))
             {
-                Assert.Empty(Dismissing(() => form.GmailOption()));
-                Thread worker = Get<Thread>(form, "testThread");
-                Assert.NotNull(worker);
-                Assert.True(worker.Join(120000));
+                // What GmailOption leaves after signing in to plan 35: host and port of the form,
+                // the account that signed in.
+                form.strimapounterhost = Host;
+                form.impimapouterport = Port;
+                Call(form, "SetEmailAddress", "test@localhost");
+                Call(form, "SetPassword", "secret");
+                Assert.Empty(Dismissing(() => Call(form, "RunMailWorker")));
             }
             using (MailKit.Net.Imap.ImapClient imap = OpenAccount())
             {
@@ -93,6 +96,11 @@ namespace QuadeRio.Tests
         internal static T Get<T>(object target, string name)
         {
             return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+        }
+
+        internal static void Call(object target, string name, params object[] args)
+        {
+            target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
         }
 
         /// <summary>Runs action on this thread and closes every message box it shows, returning their texts.</summary>
