@@ -287,13 +287,13 @@ public partial class Wizard : Form
 
 	private delegate void CompletedHandler();
 
-	private static string extractedHtml = string.Empty;
+	internal static string extractedHtml = string.Empty;
 
-	private static List<string> contentTexts = new List<string>();
+	internal static List<string> contentTexts = new List<string>();
 
-	private static List<string> boundaries = new List<string>();
+	internal static List<string> boundaries = new List<string>();
 
-	private static List<string> mimeHeaders = new List<string>();
+	internal static List<string> mimeHeaders = new List<string>();
 
 	public static byte[] imageBytes;
 

@@ -475,7 +475,7 @@ namespace QuadeRio
                         IEWSClient client = Owner.Client;
                         string parentUri = string.Empty;
                         if (Owner.bah.Checked == true)
-                            parentUri = Owner.h().RootUri;
+                            parentUri = Owner.GetResolvedMailbox().RootUri;
                         else
                             parentUri = StringTable.NR();
 
@@ -564,7 +564,7 @@ namespace QuadeRio
                                         }
                                         eachMi = Owner.Client.GetMailboxInfo(mailbox);
 
-                                        Owner.A(eachMi);
+                                        Owner.ShowMailboxInfo(eachMi);
                                     }
                                     else
                                     {
@@ -637,7 +637,7 @@ namespace QuadeRio
                                 IEWSClient client = Owner.Client;
                                 string parentUri = string.Empty;
                                 if (Owner.bah.Checked == true)
-                                    parentUri = Owner.h().RootUri;
+                                    parentUri = Owner.GetResolvedMailbox().RootUri;
                                 else
                                     parentUri = StringTable.NR();
 
@@ -760,7 +760,7 @@ namespace QuadeRio
                         IEWSClient client = Owner.Client;
                         string parentUri = string.Empty;
                         if (Owner.bah.Checked == true)
-                            parentUri = Owner.h().RootUri;
+                            parentUri = Owner.GetResolvedMailbox().RootUri;
                         else
                             parentUri = StringTable.NR();
 
@@ -853,7 +853,7 @@ namespace QuadeRio
                                     }
                                     catch { }
 
-                                    Owner.A(eachMi);
+                                    Owner.ShowMailboxInfo(eachMi);
                                     try
                                     {
                                         if (mailbox.Length > 0)
@@ -889,7 +889,7 @@ namespace QuadeRio
                             IEWSClient targetClient = Owner.Client;
                             string targetParentUri = string.Empty;
                             if (Owner.bah.Checked == true)
-                                targetParentUri = Owner.h().RootUri;
+                                targetParentUri = Owner.GetResolvedMailbox().RootUri;
                             else
                                 targetParentUri = StringTable.NR();
 

@@ -108,7 +108,7 @@ namespace QuadeRio
 
         // ----- Accounts: sign-in and the mailbox lists -----
         internal IEWSClient Client;
-        internal ExchangeMailboxInfo[] Mailboxes;
+        internal Aspose.Email.PersonalInfo.Contact[] Mailboxes;
         internal ExchangeMailboxInfo MailboxInfo;
         internal bool MailboxesLoaded;
         internal ExchangeFolderInfo att;
