@@ -112,7 +112,7 @@ namespace QuadeRio
                     atv.AddRange(userAddresses);
                 }
                 SetCancelled(false);
-                Invoke(new Action(StartImport));
+                if (InvokeRequired) Invoke(new Action(StartImport)); else StartImport();
                 SetRunning(true);
 
                 MboxWorkerLoop loop = new MboxWorkerLoop();
