@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
-using System.Threading;
-using System.Windows.Forms;
 using Aspose.Email;
 using Aspose.Email.Clients.Exchange;
 using Domino;
@@ -98,8 +95,8 @@ namespace QuadeRio
         /// <summary>
         /// Worker of plans 30 and 31, started by StartWorkerThread. In admin mode the target mailbox
         /// of each source user is the address of its grid row (atv runs in step with MdaemonUsers).
-        /// bfj threads of MboxWorkerLoop then take the source files, through ImportMboxForUsers in
-        /// admin mode or ImportMbox for the signed-in mailbox, and the run is finished with its
+        /// The per-file loop then takes the source files, through ImportMboxForUsers in admin mode
+        /// or ImportMbox for the signed-in mailbox, and the run ends with the store summary and the
         /// report, also after STOP or a failure.
         /// </summary>
         private void LoadMailboxUsers()
@@ -134,33 +131,27 @@ namespace QuadeRio
                     importer.StartIndex = strSourceDirectory.Length;
                     loop.Processor = importer.ImportMbox;
                 }
-                loop.ThreadBody = loop.RunWorkerLoop;
-                List<Thread> workers = new List<Thread>();
-                for (int i = 0; i < Math.Max(1, bfj); i++)
-                {
-                    Thread worker = new Thread(loop.ThreadBody);
-                    worker.IsBackground = true;
-                    worker.Start();
-                    workers.Add(worker);
-                }
-                foreach (Thread worker in workers) worker.Join();
+                loop.RunWorkerLoop();
             }
             catch (Exception ex)
             {
                 k(StringTable.aaG() + GetTargetName() + StringTable.aN() + ex.Message);
             }
-            SetRunning(false);
-            FinishRun(auu);
+            finally
+            {
+                FinishRun();
+            }
         }
 
         /// <summary>
         /// Copies the ticked folders of one source database. Called with the file alone, it opens a
         /// Notes session and the database and calls itself once for each ticked folder of that file
-        /// (the ListSelectedPath entries below it, with the view in ListSelectedTags). A call for one
-        /// folder finds its path below parent (att when null), each level reused or created, and
-        /// uploads every document of the view through AppendMessageChunked (modes 11 and 24); mode
-        /// 22 saves them as .eml files below targetDir instead. A failing document is logged and
-        /// counted and the next one follows; STOP ends the walk between documents.
+        /// that the folder filters let through (a ticked database brings all its views). A call for
+        /// one folder finds its path below parent (att when null), each level reused or created, and
+        /// uploads every document of the view the message filters let through with
+        /// AppendMessageChunked (modes 11 and 24); mode 22 saves them as .eml files below targetDir
+        /// instead. A failing document is logged and counted and the next one follows; STOP ends the
+        /// walk between documents.
         /// </summary>
         internal void ReadFolderStructure(int mode, ExchangeFolderInfo parent, string targetDir, string sourcePath, string folderPath, NotesSession session, NotesDatabase database)
         {
@@ -168,13 +159,18 @@ namespace QuadeRio
             {
                 session = new NotesSessionClass();
                 session.Initialize(StringTable.Eb());
-                // Bodies are read as the MIME they were stored in, not converted to rich text.
-                session.ConvertMime = false;
                 database = session.GetDatabase(StringTable.Eb(), sourcePath, false);
                 if (!database.IsOpen) database.Open();
-                for (int i = 0; i < ListSelectedPath.Count && i < ListSelectedTags.Count; i++)
-                    if (ListSelectedPath[i].StartsWith(sourcePath + "\\", StringComparison.OrdinalIgnoreCase))
-                        ReadFolderStructure(mode, parent, targetDir, sourcePath, ListSelectedTags[i], session, database);
+                CollectDatabaseViews(sourcePath, database);
+                List<string> paths, tags;
+                lock (syncRoot)
+                {
+                    paths = new List<string>(ListSelectedPath);
+                    tags = new List<string>(ListSelectedTags);
+                }
+                for (int i = 0; i < paths.Count && i < tags.Count; i++)
+                    if (paths[i].StartsWith(sourcePath + "\\", StringComparison.OrdinalIgnoreCase) && !string.IsNullOrEmpty(tags[i]) && IsFolderSelected(tags[i]))
+                        ReadFolderStructure(mode, parent, targetDir, sourcePath, tags[i], session, database);
                 return;
             }
 
@@ -201,89 +197,31 @@ namespace QuadeRio
             }
 
             string targetName = GetTargetName();
-            string workFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(workFolder);
-            try
+            NotesViewNavigator navigator = view.CreateViewNav(0);
+            for (NotesViewEntry entry = navigator.GetFirstDocument(); entry != null && !j(); entry = navigator.GetNextDocument(entry))
             {
-                NotesViewNavigator navigator = view.CreateViewNav(0);
-                for (NotesViewEntry entry = navigator.GetFirstDocument(); entry != null && !j(); entry = navigator.GetNextDocument(entry))
-                {
-                    MailMessage message = null;
-                    try
-                    {
-                        message = CreateDocumentMessage(session, entry.Document, workFolder);
-                        if (mode == 22)
-                            message.Save(Path.Combine(directory, entry.Document.UniversalID + ".eml"), SaveOptions.DefaultEml);
-                        else
-                            AppendMessageChunked(folder.Uri, message);
-                        if (progressTracker != null) progressTracker.c(targetName);
-                        if (activityLog != null) activityLog.RecordHit(targetName);
-                    }
-                    catch (Exception ex)
-                    {
-                        errorCount++;
-                        k(StringTable.aaG() + folderPath + StringTable.aN() + ex.Message);
-                    }
-                    finally
-                    {
-                        if (message != null) message.Dispose();
-                    }
-                }
-            }
-            finally
-            {
-                try { Directory.Delete(workFolder, true); } catch { }
-            }
-        }
-
-        /// <summary>
-        /// A MIME body is taken as stored, through a .eml in workFolder. Other documents are built
-        /// from their items; their attachments are the ones the document's DXL names.
-        /// </summary>
-        private static MailMessage CreateDocumentMessage(NotesSession session, NotesDocument doc, string workFolder)
-        {
-            MailMessage message;
-            NotesItem body = doc.GetFirstItem("Body");
-            NotesMIMEEntity mime = body == null ? null : body.GetMIMEEntity();
-            if (mime != null)
-            {
-                string emlPath = Path.Combine(workFolder, doc.UniversalID + ".eml");
-                NotesStream stream = session.CreateStream();
+                MailMessage message = null;
                 try
                 {
-                    object noFilter = string.Empty;
-                    mime.GetEntityAsText(stream, ref noFilter, false);
-                    stream.Position = 0;
-                    File.WriteAllText(emlPath, stream.ReadText((STMREAD_LEN)(-1), EOL_TYPE.EOL_CRLF), Encoding.UTF8);
+                    message = CreateMailMessage(session, entry.Document);
+                    if (!IsMessageSelected(message)) continue;
+                    if (mode == 22)
+                        message.Save(Path.Combine(directory, entry.Document.UniversalID + ".eml"), SaveOptions.DefaultEml);
+                    else
+                        AppendMessageChunked(folder.Uri, message);
+                    if (progressTracker != null) progressTracker.c(targetName);
+                    if (activityLog != null) activityLog.RecordHit(targetName);
+                }
+                catch (Exception ex)
+                {
+                    LogError(StringTable.Co(), message == null ? null : message.Subject, ex);
+                    if (activityLog != null) activityLog.RecordError(targetName);
                 }
                 finally
                 {
-                    stream.Close();
-                }
-                message = MailMessage.Load(emlPath);
-            }
-            else
-            {
-                message = new MailMessage();
-                message.Body = GetItemText(doc, "Body");
-                message.To = GetItemText(doc, "SendTo");
-                message.CC = GetItemText(doc, "CopyTo");
-                message.Bcc = GetItemText(doc, "BlindCopyTo");
-                foreach (string name in NotesDocumentHelper.GetEmbeddedNames(session, doc))
-                {
-                    string attachmentPath = Path.Combine(workFolder, Path.GetFileName(name));
-                    if (NotesDocumentHelper.TryExtractAttachment(doc, name, attachmentPath))
-                        message.Attachments.Add(new Attachment(attachmentPath));
+                    if (message != null) message.Dispose();
                 }
             }
-            // Stored MIME may lack the envelope the document's items keep.
-            if (string.IsNullOrEmpty(message.Subject)) message.Subject = GetItemText(doc, "Subject");
-            string from = StripAfterSemicolon(GetFirstNonEmptyField(doc, "FROM_ADDR", "from"));
-            if (message.From == null && from.Length > 0) message.From = new MailAddress(from, true);
-            DateTime posted;
-            if (message.Date == DateTime.MinValue && DateTime.TryParse(StripAfterSemicolon(GetFirstNonEmptyField(doc, "PostedDate", "SENT_DATE")), out posted))
-                message.Date = posted;
-            return message;
         }
     }
 }
