@@ -664,7 +664,7 @@ namespace QuadeRio
 
                     // Empty entries are removed, so positions count only non-empty fields; for
                     // example, a saved empty label text takes no slot.
-                    string[] info = plainInfo.Split(StringTable.LoadText568().ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                    string[] info = plainInfo.Split(new string[] { StringTable.LoadText568() }, StringSplitOptions.RemoveEmptyEntries);   // the whole separator, as SaveSettingsFile writes it; its single characters may occur in dates and names
                     // Slot 0 is the header. Slots are read in exactly the order SaveSettingsFile
                     // writes them: the date flag with its from and to dates, include label,
                     // exclude label, include folder, exclude folder, from address, domain, and

@@ -1139,7 +1139,7 @@ namespace QuadeRio
                                 }
                                 if (Owner.activityLog != null && fileName.Length > 0)
                                 {
-                                    Owner.activityLog.a(fileName, Owner.auu ? StringTable.uN() : StringTable.um());
+                                    Owner.activityLog.SetPageState(fileName, Owner.auu ? StringTable.uN() : StringTable.um());
                                 }
                             }
                         }

@@ -70,6 +70,24 @@ namespace App.Icons {
             }
         }
 
+        /// <summary>
+        /// Opens the page of a source without a title; the workers call it once the target of the
+        /// source is known, and a page already open keeps its first referrer.
+        /// </summary>
+        public void A(string pageName, string referrer) => AddPage(pageName, referrer, string.Empty);
+
+        /// <summary>
+        /// Records a source that failed: the page is opened if it is not yet, counts one error,
+        /// lists the message as an event and ends in the failed state, which later state updates
+        /// keep.
+        /// </summary>
+        public void A(string pageName, string referrer, string title, string message) {
+            AddPage(pageName, referrer, title);
+            RecordError(pageName);
+            AddEvent(pageName, title, message, referrer);
+            SetPageState(pageName, StringTable.uM());
+        }
+
         public void SetPageTitle(string pageName, string title) {
             if (string.IsNullOrEmpty(pageName) || string.IsNullOrEmpty(title)) return;
             lock (syncRoot) {
