@@ -1,0 +1,141 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using App.Icons;
+using App.Strings;
+using Xunit;
+
+namespace QuadeRio.Tests
+{
+    public class ReportTests
+    {
+        private const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+        private static object Get(object o, string name)
+        {
+            FieldInfo field = o.GetType().GetField(name, All);
+            return field != null ? field.GetValue(o) : o.GetType().GetProperty(name, All).GetValue(o);
+        }
+
+        private static T Get<T>(object o, string name) => (T)Get(o, name);
+
+        private static void Set(object o, string name, object value)
+        {
+            FieldInfo field = o.GetType().GetField(name, All);
+            if (field != null) field.SetValue(o, value); else o.GetType().GetProperty(name, All).SetValue(o, value);
+        }
+
+        private static object Call(object o, string name, params object[] args) =>
+            o.GetType().GetMethods(All).First(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(o, args);
+
+        /// <summary>Answers each modal dialog the handlers open: file dialogs accept, message boxes close.</summary>
+        private static Timer AnswerDialogs()
+        {
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms)
+                    if (form.Modal) { if (form.AcceptButton != null) form.AcceptButton.PerformClick(); else form.Close(); break; }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        private static string NewTempFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "report-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        [Fact]
+        public void SavedFilterSettingsLoadBackIntoTheSameFields()
+        {
+            string dir = NewTempFolder();
+            string[] flags = { "chkbexcludemssgdate", "chkbinclspclabel", "chkbexclspclabel", "chkbinclspcfolder", "chkbexclfolder", "chkbexplfrom", "chkbexpldomain", "chkbruleforward", "optionCheckBox", "chkbskipnoofcategory", "chksethigherversion" };
+            bool[] saved = { true, true, false, true, true, false, true, true, false, false, true };
+            string[] texts = { "txtslflabel", "txtslfname", "txtslfolder", "txtslexpldomain" };
+            string[] values = { "Inbox", "Projects 2024", "Trash", "example.org" };
+            DateTime from = new DateTime(2023, 5, 6, 8, 15, 0), to = new DateTime(2024, 8, 16, 18, 5, 56);
+            try
+            {
+                using (frmMainControl form = new frmMainControl())
+                using (AnswerDialogs())
+                {
+                    for (int i = 0; i < flags.Length; i++) Get<CheckBox>(form, flags[i]).Checked = saved[i];
+                    for (int i = 0; i < texts.Length; i++) Get<Control>(form, texts[i]).Text = values[i];
+                    Get<DateTimePicker>(form, "dtpfrom").Value = from;
+                    Get<DateTimePicker>(form, "dtpto").Value = to;
+                    Get<FileDialog>(form, "saveFileDialog1").InitialDirectory = dir;
+                    Call(form, "SaveSettingsFile", null, EventArgs.Empty);
+                    string file = Directory.GetFiles(dir).Single();
+
+                    for (int i = 0; i < flags.Length; i++) Get<CheckBox>(form, flags[i]).Checked = !saved[i];
+                    for (int i = 0; i < texts.Length; i++) Get<Control>(form, texts[i]).Text = "x";
+                    Get<DateTimePicker>(form, "dtpfrom").Value = to;
+                    Get<FileDialog>(form, "openFileDialog1").FileName = file;
+                    Call(form, "LoadSettingsFile", null, EventArgs.Empty);
+
+                    for (int i = 0; i < flags.Length; i++) Assert.True(saved[i] == Get<CheckBox>(form, flags[i]).Checked, flags[i]);
+                    for (int i = 0; i < texts.Length; i++) Assert.Equal(values[i], Get<Control>(form, texts[i]).Text);
+                    Assert.Equal(from, Get<DateTimePicker>(form, "dtpfrom").Value);
+                    Assert.Equal(to, Get<DateTimePicker>(form, "dtpto").Value);
+                }
+            }
+            finally { Directory.Delete(dir, true); }
+        }
+
+        [Fact]
+        public void RecordedRunLeavesReportWithItsCounts()
+        {
+            string dir = NewTempFolder();
+            string report = null;
+            try
+            {
+                string mapping = Path.Combine(dir, "mail.map");
+                string doneKey = IncrementalStore.ComposeNotesKey("0123456789ABCDEF0123456789ABCDEF", "Inbox");
+                File.WriteAllText(mapping + ".done", doneKey + "\tInbox\t\t1\n");
+                using (frmMainControl form = new frmMainControl())
+                {
+                    IList files = Get<IList>(form, "srcMboxFiles");
+                    files.Add(Path.Combine(dir, "mail.nsf"));
+                    files.Add(Path.Combine(dir, "bad.nsf"));
+                    Call(form, "StartImport");
+
+                    // What a worker does for its sources: one item already done by an earlier run
+                    // is skipped and counted, one new item is marked done, the other source fails.
+                    Call(form, "SetSourceFile", "mail.nsf");
+                    Set(form, "bij", "mail.nsf");
+                    SessionRecorder log = Get<SessionRecorder>(form, "activityLog");
+                    log.A("mail.nsf", Path.Combine(dir, "mail.nsf"));
+                    Set(form, "activeStore", new IncrementalStore(mapping, true));
+                    Assert.True((bool)Call(form, "HandleAlreadyProcessed", doneKey, "Inbox", null));
+                    Call(form, "MarkDone", IncrementalStore.ComposeNotesKey("FEDCBA9876543210FEDCBA9876543210", "Inbox"), "Inbox", 2, string.Empty);
+                    log.A("bad.nsf", Path.Combine(dir, "bad.nsf"), "bad.nsf", "unreadable");
+                    Call(form, "FinishRun");
+                    report = Get<string>(form, "bhx");
+                }
+                Assert.True(File.Exists(Path.Combine(report, StringTable.XO())));
+                // Two pages, the index, two CSVs and the summary.
+                Assert.Equal(6, Directory.GetFiles(report).Length);
+                Assert.Equal(3, File.ReadAllLines(Path.Combine(report, StringTable.air())).Length);
+                Assert.Contains("unreadable", File.ReadAllText(Path.Combine(report, StringTable.aiS())));
+                string[] summary = File.ReadAllLines(Path.Combine(report, StringTable.ais()));
+                Assert.Contains(StringTable.aiu() + "2", summary);
+                Assert.Contains(StringTable.aiv() + "1", summary);
+                Assert.Contains(StringTable.aiW() + "1", summary);
+                Assert.Contains(StringTable.aix() + StringTable.SI(), summary);
+                // The store kept the new item for the next run.
+                Assert.Equal(2, File.ReadAllLines(mapping + ".done").Length);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+                if (report != null && Directory.Exists(report)) Directory.Delete(report, true);
+            }
+        }
+    }
+}
