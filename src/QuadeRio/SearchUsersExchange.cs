@@ -12,7 +12,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Diagnostics;
 using Aspose.Email.PersonalInfo;
-using Aspose.Email.Tools;
 using Aspose.Email.Mapi;
 
 #endregion
@@ -96,7 +95,7 @@ namespace QuadeRio
             // InitializeComponent has already built labels with GetTargetTypeLabel while
             // iListViewSelectedIndex was still -1, so the default label was used.
             // ConfigureForIndex below rewrites them once the real index is set.
-            FormStyler.A(this);
+            FormTheme.ApplyTheme(this);
 
             // *******************************************************
             try
