@@ -49,9 +49,9 @@ namespace QuadeRio
         }
 
         /// <summary>
-        /// Follows the files of one run: the current one, the finished and failed ones, the items
-        /// counted for each and the item totals the selection announced. Files are known by name;
-        /// the status timer reads the counts.
+        /// Follows the files of one run: the one being worked on, the finished and failed ones, and
+        /// the items counted against the item totals the selection announced. Files are known by
+        /// name; the progress bar and the status timer read the counts.
         /// </summary>
         private sealed class RunProgress
         {
@@ -59,7 +59,6 @@ namespace QuadeRio
             private readonly List<string> files = new List<string>();
             private readonly List<string> titles = new List<string>();
             private readonly HashSet<string> finished = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            private readonly HashSet<string> failed = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             private readonly Dictionary<string, int> items = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
             private readonly Dictionary<string, int> totals = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
             private string current = string.Empty;
@@ -81,7 +80,7 @@ namespace QuadeRio
             {
                 lock (sync)
                 {
-                    files.Clear(); titles.Clear(); finished.Clear(); failed.Clear(); items.Clear(); totals.Clear();
+                    files.Clear(); titles.Clear(); finished.Clear(); items.Clear(); totals.Clear();
                     current = string.Empty;
                     cel = false;
                     foreach (string path in paths)
@@ -103,11 +102,8 @@ namespace QuadeRio
                 lock (sync) finished.Add(name ?? string.Empty);
             }
 
-            /// <summary>A failed file stays failed even when it is finished afterwards.</summary>
-            public void d(string name)
-            {
-                lock (sync) failed.Add(name ?? string.Empty);
-            }
+            /// <summary>A failed file is done as far as the run is concerned.</summary>
+            public void d(string name) => F(name);
 
             /// <summary>The number of items the selection holds for a file.</summary>
             public void A(string name, int total)
@@ -117,7 +113,8 @@ namespace QuadeRio
 
             /// <summary>
             /// Counts one item for the file the target names: by file name, in admin mode also by
-            /// title, otherwise the current file.
+            /// title, otherwise the current file. A file is finished once all its announced items
+            /// are counted.
             /// </summary>
             public void c(string target)
             {
@@ -126,9 +123,10 @@ namespace QuadeRio
                     string name = target ?? string.Empty;
                     int index = perUser ? titles.IndexOf(name) : -1;
                     if (!files.Contains(name)) name = index >= 0 ? files[index] : (current.Length > 0 ? current : name);
-                    int count;
+                    int count, total;
                     items.TryGetValue(name, out count);
-                    items[name] = count + 1;
+                    items[name] = ++count;
+                    if (totals.TryGetValue(name, out total) && total > 0 && count >= total) finished.Add(name);
                 }
             }
 
@@ -141,24 +139,20 @@ namespace QuadeRio
                 lock (sync)
                 {
                     if (!stopped && current.Length > 0) finished.Add(current);
+                    current = string.Empty;
                 }
             }
 
-            /// <summary>
-            /// Files finished without failing, failed files, the items announced and the items
-            /// counted.
-            /// </summary>
-            public void A(out int done, out int failures, out int expected, out int counted)
+            /// <summary>Files being worked on, still waiting, done (finished or failed) and in all.</summary>
+            public void A(out int running, out int queued, out int done, out int total)
             {
                 lock (sync)
                 {
+                    total = files.Count;
                     done = 0;
-                    foreach (string name in finished) if (!failed.Contains(name)) done++;
-                    failures = failed.Count;
-                    expected = 0;
-                    foreach (int total in totals.Values) expected += total;
-                    counted = 0;
-                    foreach (int count in items.Values) counted += count;
+                    foreach (string name in files) if (finished.Contains(name)) done++;
+                    running = current.Length > 0 && !finished.Contains(current) ? 1 : 0;
+                    queued = Math.Max(0, total - done - running);
                 }
             }
         }
