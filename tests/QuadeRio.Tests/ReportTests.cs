@@ -55,9 +55,9 @@ namespace QuadeRio.Tests
         public void SavedFilterSettingsLoadBackIntoTheSameFields()
         {
             string dir = NewTempFolder();
-            string[] flags = { "chkbexcludemssgdate", "chkbinclspclabel", "chkbexclspclabel", "chkbinclspcfolder", "chkbexclfolder", "chkbexplfrom", "chkbexpldomain", "chkbruleforward", "optionCheckBox", "chkbskipnoofcategory", "chksethigherversion" };
+            string[] flags = { "dateFilterCheckBox", "senderFilterCheckBox", "recipientFilterCheckBox", "subjectFilterCheckBox", "noteCheckBox", "folderFilterCheckBox", "keywordFilterCheckBox", "skipCheckBox", "optionCheckBox", "singleItemCheckBox", "folderItemCheckBox" };
             bool[] saved = { true, true, false, true, true, false, true, true, false, false, true };
-            string[] texts = { "txtslflabel", "txtslfname", "txtslfolder", "txtslexpldomain" };
+            string[] texts = { "senderFilterTextBox", "subjectFilterTextBox", "noteTextBox", "keywordFilterTextBox" };
             string[] values = { "Inbox", "Projects 2024", "Trash", "example.org" };
             DateTime from = new DateTime(2023, 5, 6, 8, 15, 0), to = new DateTime(2024, 8, 16, 18, 5, 56);
             try
@@ -67,22 +67,22 @@ namespace QuadeRio.Tests
                 {
                     for (int i = 0; i < flags.Length; i++) Get<CheckBox>(form, flags[i]).Checked = saved[i];
                     for (int i = 0; i < texts.Length; i++) Get<Control>(form, texts[i]).Text = values[i];
-                    Get<DateTimePicker>(form, "dtpfrom").Value = from;
-                    Get<DateTimePicker>(form, "dtpto").Value = to;
-                    Get<FileDialog>(form, "saveFileDialog1").InitialDirectory = dir;
+                    Get<DateTimePicker>(form, "startDatePicker").Value = from;
+                    Get<DateTimePicker>(form, "endDatePicker").Value = to;
+                    Get<FileDialog>(form, "settingsSaveFileDialog").InitialDirectory = dir;
                     Call(form, "SaveSettingsFile", null, EventArgs.Empty);
                     string file = Directory.GetFiles(dir).Single();
 
                     for (int i = 0; i < flags.Length; i++) Get<CheckBox>(form, flags[i]).Checked = !saved[i];
                     for (int i = 0; i < texts.Length; i++) Get<Control>(form, texts[i]).Text = "x";
-                    Get<DateTimePicker>(form, "dtpfrom").Value = to;
-                    Get<FileDialog>(form, "openFileDialog1").FileName = file;
+                    Get<DateTimePicker>(form, "startDatePicker").Value = to;
+                    Get<FileDialog>(form, "settingsOpenFileDialog").FileName = file;
                     Call(form, "LoadSettingsFile", null, EventArgs.Empty);
 
                     for (int i = 0; i < flags.Length; i++) Assert.True(saved[i] == Get<CheckBox>(form, flags[i]).Checked, flags[i]);
                     for (int i = 0; i < texts.Length; i++) Assert.Equal(values[i], Get<Control>(form, texts[i]).Text);
-                    Assert.Equal(from, Get<DateTimePicker>(form, "dtpfrom").Value);
-                    Assert.Equal(to, Get<DateTimePicker>(form, "dtpto").Value);
+                    Assert.Equal(from, Get<DateTimePicker>(form, "startDatePicker").Value);
+                    Assert.Equal(to, Get<DateTimePicker>(form, "endDatePicker").Value);
                 }
             }
             finally { Directory.Delete(dir, true); }
