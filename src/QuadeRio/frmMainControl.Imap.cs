@@ -54,7 +54,6 @@ namespace QuadeRio
                 try { if (mailTarget != null) mailTarget.Dispose(); } catch { }
                 mailTarget = null;
                 FinishRun();
-                FinishRun(j() || abortRequested);
             }
         }
 

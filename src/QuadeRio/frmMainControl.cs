@@ -191,7 +191,7 @@ private void FinishRun()
         store.Dispose();
     }
     catch { }
-    finally { FinishRun(j()); }   // every run ends here, also without a store: report saved, link shown
+    finally { FinishRun(abortRequested || j()); }   // every run ends here, also without a store: report saved, link shown
 }
 
 // Key of a view entry's document in the incremental store.
