@@ -793,6 +793,7 @@ namespace QuadeRio
                     bik = name;
                 }
                 progressTracker.a(name);
+                if (activityLog != null) activityLog.A(string.IsNullOrEmpty(GetTargetName()) ? name : GetTargetName(), CurrentFilePath ?? string.Empty);   // the source's page in the report
                 RefreshProgressBar();
             }
             catch { }

@@ -107,10 +107,9 @@ namespace QuadeRio.Tests
 
                     // What a worker does for its sources: one item already done by an earlier run
                     // is skipped and counted, one new item is marked done, the other source fails.
-                    Call(form, "SetSourceFile", "mail.nsf");
                     Set(form, "bij", "mail.nsf");
+                    Call(form, "SetSourceFile", "mail.nsf");
                     SessionRecorder log = Get<SessionRecorder>(form, "activityLog");
-                    log.A("mail.nsf", Path.Combine(dir, "mail.nsf"));
                     Set(form, "activeStore", new IncrementalStore(mapping, true));
                     Assert.True((bool)Call(form, "HandleAlreadyProcessed", doneKey, "Inbox", null));
                     Call(form, "MarkDone", IncrementalStore.ComposeNotesKey("FEDCBA9876543210FEDCBA9876543210", "Inbox"), "Inbox", 2, string.Empty);
@@ -133,6 +132,7 @@ namespace QuadeRio.Tests
             }
             finally
             {
+                frmMainControl.bij = null;
                 Directory.Delete(dir, true);
                 if (report != null && Directory.Exists(report)) Directory.Delete(report, true);
             }
