@@ -1,0 +1,685 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using Aspose.Email;
+using Aspose.Email.Mapi;
+using Aspose.Email.Storage.Pst;
+using Domino;
+using App.Icons;
+using App.Strings;
+using QuadeRio.SyveTraModules.m7;
+
+namespace QuadeRio
+{
+    public partial class frmMainControl : Form
+    {
+        // ----- The export workers StartExport and StartBatchExport start, one per target -----
+
+        /// <summary>Plans 2 and 3: one .eml file per message in a folder tree like the Notes folders; calendar entries are written as .vcs and contacts as .vcf.</summary>
+        private void exportMailboxFolders() => RunFileExport(new ItemFileWriter { Extension = ".eml" });
+
+        /// <summary>Plan 8: the same folder tree with one Outlook .msg file per message.</summary>
+        private void mbox_msg() => RunFileExport(new ItemFileWriter { Extension = ".msg", AsMsg = true });
+
+        /// <summary>Plan 9: the Thunderbird layout, an mbox file per folder with its subfolders in the .sbd folder beside it.</summary>
+        private void mbox_thunderbird() => RunFileExport(new MboxWriter { Thunderbird = true });
+
+        /// <summary>Plan 10: one PST file per source database.</summary>
+        private void mbox_pst() => RunFileExport(new PstWriter());
+
+        /// <summary>Plan 11: one .mbox file per folder, in a folder tree like the Notes folders.</summary>
+        private void mbox_mbox() => RunFileExport(new MboxWriter());
+
+        /// <summary>Plan 12 (StartBatchExport only): the source is a Notes database here too, so it writes what mbox_mbox writes.</summary>
+        private void tbirdMbox_mbox() => RunFileExport(new MboxWriter());
+
+        /// <summary>File mode: every source goes into the one PST file named in the output box, split into parts by size when that is switched on.</summary>
+        private void exportToFile() => RunFileExport(new PstWriter { SingleFile = true });
+
+        // Plans 1, 4, 5, 6 and 7: neither the worker's name nor the code names the file format these
+        // write, so they end the run with a note and write nothing.
+        private void checkExportNotes() => RunFileExport(null);
+        private void checkExportOutlook() => RunFileExport(null);
+        private void checkExportddb() => RunFileExport(null);
+        private void checkExportnsf() => RunFileExport(null);
+
+        /// <summary>
+        /// The shared export loop: checks the free space and starts the run on the UI thread, then
+        /// walks every source database and its ticked folders, hands each document to the writer,
+        /// and ends with the run summary, the report and the inputs unlocked. Stop (j()) and an
+        /// abort from the memory or disk checks end it between two documents.
+        /// </summary>
+        private void RunFileExport(ExportWriter writer)
+        {
+            bool stopped = false;
+            bool started = false;
+            try
+            {
+                this.SetCancelled(false);
+                abortRequested = false;
+                string target = string.Empty;
+                RunOnUiThread(delegate
+                {
+                    target = notesTextBox.Text.Trim();
+                    started = CheckDiskSpaceBeforeStart();
+                    if (started) StartImport();
+                });
+                if (!started) return;
+                if (writer == null)
+                {
+                    k("No file format is known for this target; nothing was exported.");
+                    return;
+                }
+                writer.Owner = this;
+                writer.OutputRoot = target;
+                for (int i = 0; i < srcMboxFiles.Count && !stopped; i++)
+                    stopped = ExportSourceFile(writer, srcMboxFiles[i].ToString());
+                writer.Close();
+            }
+            catch (Exception ex)
+            {
+                try
+                {
+                    FileLogger.WriteLine(StringTable.alC() + ex.GetType().Name + StringTable.Ce() + ex.Message);
+                    k(StringTable.aaG() + ex.Message);
+                }
+                catch { }
+            }
+            finally
+            {
+                // A run that never started has no summary or report; only the inputs are unlocked.
+                if (started)
+                {
+                    stopped = stopped || j() || abortRequested;
+                    FinishRun();
+                    FinishRun(stopped);
+                }
+                EndExportRun();
+            }
+        }
+
+        /// <summary>
+        /// Exports the ticked folders of one source database. Returns true when the run was
+        /// stopped. A database that can't be opened is reported and counted as failed, and the
+        /// run goes on with the next one.
+        /// </summary>
+        private bool ExportSourceFile(ExportWriter writer, string sourcePath)
+        {
+            string fileName = Path.GetFileName(sourcePath);
+            bool stopped = false;
+            bij = fileName;
+            try
+            {
+                FileLogger.BeginThreadContext(fileName);
+                SetSourceFile(fileName);
+                NotesSession session = new NotesSession();
+                session.Initialize(string.Empty);
+                NotesDatabase database = session.GetDatabase(string.Empty, sourcePath, false);
+                if (!database.IsOpen) database.Open();
+                // A ticked database without ticked folders stands for all of its folders.
+                CollectDatabaseViews(sourcePath, database);
+                ReportSelectedCount(sourcePath);
+                List<string> paths, tags;
+                lock (this.syncRoot)
+                {
+                    paths = new List<string>(ListSelectedPath);
+                    tags = new List<string>(ListSelectedTags);
+                }
+                writer.BeginSource(sourcePath);
+                for (int i = 0; i < paths.Count && i < tags.Count && !stopped; i++)
+                {
+                    // Only entries below this database count. Tree nodes that only group folders
+                    // carry an empty tag and have no view of their own.
+                    if (string.IsNullOrEmpty(tags[i]) || paths[i].Length <= sourcePath.Length || paths[i].IndexOf(sourcePath, 0, StringComparison.OrdinalIgnoreCase) != 0)
+                        continue;
+                    string[] folder = GetExportFolderParts(paths[i].Substring(sourcePath.Length), tags[i]);
+                    if (!PassesFolderFilters(string.Join("\\", folder)))
+                        continue;
+                    NotesView view = database.GetView(tags[i]);
+                    if (view == null)
+                    {
+                        FileLogger.WriteLine(StringTable.acY() + tags[i] + StringTable.acy() + StringTable.acz());
+                        continue;
+                    }
+                    stopped = ExportFolder(writer, session, view, fileName, folder);
+                }
+                try
+                {
+                    if (progressTracker != null) progressTracker.F(fileName);
+                    if (activityLog != null) activityLog.a(fileName, stopped ? StringTable.uN() : StringTable.um());
+                }
+                catch { }
+            }
+            catch (Exception ex)
+            {
+                try
+                {
+                    FileLogger.WriteLine(StringTable.alC() + fileName + StringTable.Nm() + ex.GetType().Name + StringTable.Ce() + ex.Message);
+                    k(StringTable.aaG() + fileName + StringTable.aN() + ex.Message);
+                    if (progressTracker != null) progressTracker.d(fileName);
+                    if (activityLog != null) activityLog.A(fileName, sourcePath, fileName, ex.Message);
+                }
+                catch { }
+            }
+            finally
+            {
+                bij = null;
+                FileLogger.EndThreadContext();
+            }
+            return stopped;
+        }
+
+        /// <summary>
+        /// Writes every document of one view through the writer, with the memory, resume and
+        /// filter checks, and logs one line for the folder. Returns true when the run was stopped.
+        /// </summary>
+        private bool ExportFolder(ExportWriter writer, NotesSession session, NotesView view, string sourceName, string[] folder)
+        {
+            string folderName = string.Join("\\", folder);
+            string targetName = GetTargetName();
+            int written = 0;
+            FileLogger.SetThreadDetail(folderName);
+            writer.BeginFolder(sourceName, folder);
+            NotesViewNavigator navigator = view.CreateViewNav(0);
+            NotesViewEntry entry = navigator == null ? null : navigator.GetFirstDocument();
+            while (entry != null)
+            {
+                if (j() || abortRequested) return true;
+                WaitForMemoryTurn();
+                NotesDocument doc = null;
+                try
+                {
+                    string noteKey = GetEntryNoteKey(entry, sourceName + "\\" + folderName);
+                    doc = entry.Document;
+                    if (!ShouldSkipLargeEntry(entry) && !HandleAlreadyProcessed(noteKey, folderName, entry) && PassesItemFilters(doc))
+                    {
+                        string form = GetItemText(doc, StringTable.CachedString220());
+                        int kind = form == StringTable.GetString1478() ? 1 : (form == StringTable.GetString1479() ? 2 : 0);
+                        string saved = writer.Write(session, doc, kind);
+                        written++;
+                        MarkDone(noteKey, folderName, written, null);
+                        if (progressTracker != null) progressTracker.c(targetName);
+                        if (activityLog != null) activityLog.RecordHit(targetName);
+                        ReportExportedFile(saved);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    string subject = GetItemText(doc, "Subject");
+                    LogError(string.Empty, subject, ex);
+                    StoragePaths.AppendDetailedLog(targetName, folderName, writer.OutputRoot, sourceName, subject, 0L, ex.Message, false);
+                }
+                finally
+                {
+                    ReleaseMemoryTurn();
+                }
+                CheckMemoryPressure();
+                // A failed step to the next document ends the folder instead of retrying the same
+                // entry forever.
+                try { entry = navigator.GetNextDocument(entry); }
+                catch { break; }
+            }
+            writer.EndFolder();
+            if (written > 0)
+            {
+                k("Exported " + folderName + StringTable.aN() + written.ToString());
+                StoragePaths.AppendMetricsLog(sourceName, folderName, targetName, writer.OutputRoot, written.ToString(), 0L, string.Empty);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The folder names of a selected entry below its database, without the item count the
+        /// tree adds at the end. Falls back to the view name when the entry path has none.
+        /// </summary>
+        private static string[] GetExportFolderParts(string relativePath, string viewName)
+        {
+            string rel = relativePath.Replace(StringTable.BQ(), "\\");
+            if (ParseTrailingCount(rel) > 0) rel = rel.Substring(0, rel.LastIndexOf(StringTable.di()));
+            string[] parts = rel.Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) parts = viewName.Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i < parts.Length; i++) parts[i] = StoragePaths.SanitizeFileName(parts[i]);
+            return parts;
+        }
+
+        /// <summary>
+        /// The tree path under its database that the main window gives a view, or null for views
+        /// it does not list: folders (special folders under their own name, others under the
+        /// folders branch, hidden ones not at all) and a few named views.
+        /// </summary>
+        private string GetViewPath(NotesView notesView)
+        {
+            try
+            {
+                string name = notesView.Name;
+                bool special = name == StringTable.GetText2271() || name == StringTable.GetText2272() || name == StringTable.GetText2273();
+                if (notesView.IsFolder)
+                {
+                    if (notesView.IsDefaultView || special || name == StringTable.GetText2274()) return name;
+                    if (name.IndexOf(StringTable.GetText2275(), 0) == 0) return null;
+                    return StringTable.GetText2276() + name;
+                }
+                if (special || name == StringTable.GetText2277() || name == StringTable.GetText2167() || name == StringTable.GetText2278() || name == StringTable.GetText2279())
+                    return name;
+                // This view is listed only when its documents are of the type its name stands for.
+                if (name == StringTable.GetText2280() && GetItemText(notesView.GetFirstDocument(), StringTable.CachedString220()) == StringTable.GetString1481())
+                    return name;
+            }
+            catch
+            {
+            }
+            return null;
+        }
+
+        // ----- Filters of the filter page -----
+
+        /// <summary>Include and exclude folder filters; a name matches anywhere in the folder path, ignoring case.</summary>
+        private bool PassesFolderFilters(string folderPath)
+        {
+            try
+            {
+                if (chkbinclspcfolder.Checked && txtslfname.Text.Trim().Length > 0 && folderPath.IndexOf(txtslfname.Text.Trim(), StringComparison.OrdinalIgnoreCase) < 0)
+                    return false;
+                if (chkbexclfolder.Checked && txtslfolder.Text.Trim().Length > 0 && folderPath.IndexOf(txtslfolder.Text.Trim(), StringComparison.OrdinalIgnoreCase) >= 0)
+                    return false;
+            }
+            catch
+            {
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Date range, sender and sender domain filters. A document without a readable date passes
+        /// the date range.
+        /// </summary>
+        private bool PassesItemFilters(NotesDocument doc)
+        {
+            try
+            {
+                DateTime date;
+                if (chkbexcludemssgdate.Checked && DateTime.TryParse(StripAfterSemicolon(GetFirstNonEmptyField(doc, "SENT_DATE", "PostedDate", "DeliveredDate")), out date)
+                    && (date < dtpfrom.Value.Date || date >= dtpto.Value.Date.AddDays(1)))
+                    return false;
+                string from = StripAfterSemicolon(GetFirstNonEmptyField(doc, "FROM_ADDR", "from"));
+                if (chkbexplfrom.Checked && from.IndexOf(txtslexplfrom.Text.Trim(), StringComparison.OrdinalIgnoreCase) < 0)
+                    return false;
+                if (chkbexpldomain.Checked && from.IndexOf(txtslexpldomain.Text.Trim().TrimStart('@'), from.IndexOf('@') + 1, StringComparison.OrdinalIgnoreCase) < 0)
+                    return false;
+            }
+            catch
+            {
+            }
+            return true;
+        }
+
+        // ----- Converting a document -----
+
+        /// <summary>
+        /// A document as a message: its stored MIME when it has one, else a message made from
+        /// its items, with its file attachments. Temporary files go to tempFiles for the caller
+        /// to delete once the message is written.
+        /// </summary>
+        private MailMessage BuildMailMessage(NotesSession session, NotesDocument doc, List<string> tempFiles)
+        {
+            string folder = GetExportTempFolder();
+            string mime = ReadMimeSource(session, doc);
+            if (mime.Length > 0)
+            {
+                string eml = Path.Combine(folder, Guid.NewGuid().ToString() + ".eml");
+                tempFiles.Add(eml);
+                File.WriteAllText(eml, mime, Encoding.UTF8);
+                return MailMessage.Load(eml);
+            }
+            MailMessage message = new MailMessage();
+            message.Subject = GetItemText(doc, "Subject");
+            message.Body = GetItemText(doc, "Body");
+            try { message.From = new MailAddress(ExtractSmtpAddress(StripAfterSemicolon(GetFirstNonEmptyField(doc, "FROM_ADDR", "from")))); } catch { }
+            try { message.To = GetItemText(doc, StringTable.pB()); } catch { }
+            try { message.CC = GetItemText(doc, StringTable.pc()); } catch { }
+            DateTime date;
+            if (DateTime.TryParse(StripAfterSemicolon(GetFirstNonEmptyField(doc, "SENT_DATE", "PostedDate", "DeliveredDate")), out date)) message.Date = date;
+            foreach (string name in NotesDocumentHelper.GetEmbeddedNames(session, doc))
+            {
+                string attachmentFolder = Path.Combine(folder, Guid.NewGuid().ToString());
+                Directory.CreateDirectory(attachmentFolder);
+                string path = Path.Combine(attachmentFolder, name);
+                tempFiles.Add(path);
+                tempFiles.Add(attachmentFolder);
+                if (NotesDocumentHelper.TryExtractAttachment(doc, name, path)) message.Attachments.Add(new Attachment(path));
+            }
+            return message;
+        }
+
+        /// <summary>
+        /// The document's stored MIME as text, read with ConvertMime off (the session setting is
+        /// restored afterwards); empty when the body is not MIME.
+        /// </summary>
+        private static string ReadMimeSource(NotesSession session, NotesDocument doc)
+        {
+            bool convertMime = true;
+            try
+            {
+                convertMime = session.ConvertMime;
+                session.ConvertMime = false;
+                NotesItem body = doc.GetFirstItem("Body");
+                NotesMIMEEntity mime = body == null ? null : body.GetMIMEEntity();
+                if (mime == null) return string.Empty;
+                NotesStream stream = session.CreateStream();
+                try
+                {
+                    object unused = string.Empty;
+                    mime.GetEntityAsText(stream, ref unused, false);
+                    stream.Position = 0;
+                    return stream.ReadText((STMREAD_LEN)(-1), EOL_TYPE.EOL_CRLF) ?? string.Empty;
+                }
+                finally
+                {
+                    stream.Close();
+                }
+            }
+            catch
+            {
+                return string.Empty;
+            }
+            finally
+            {
+                try { session.ConvertMime = convertMime; } catch { }
+            }
+        }
+
+        /// <summary>The run's folder for temporary message and attachment files.</summary>
+        private string GetExportTempFolder()
+        {
+            bool tooLong;
+            string folder = StoragePaths.ResolveInTempFolder(GetTargetName(), string.Empty, out tooLong);
+            return string.IsNullOrEmpty(folder) ? Path.GetTempPath() : folder;
+        }
+
+        /// <summary>File name of an item without its extension: the subject, cut to 60 characters, then "~" and the head of its UniversalID.</summary>
+        private static string GetItemFileName(NotesDocument doc)
+        {
+            string universalId = doc.UniversalID ?? string.Empty;
+            string idHead = universalId.Length >= 8 ? universalId.Substring(0, 8) : StringTable.CH();
+            string subject = GetItemText(doc, "Subject");
+            if (subject.Length == 0) subject = GetItemText(doc, "Fullname");
+            if (subject.Length > 60) subject = subject.Substring(0, 60);
+            return StoragePaths.SanitizeFileName(subject.Length > 0 ? subject : StringTable.Ch()).TrimEnd() + "~" + idHead;
+        }
+
+        private static void DeleteTempFiles(List<string> tempFiles)
+        {
+            foreach (string path in tempFiles)
+            {
+                try
+                {
+                    if (File.Exists(path)) File.Delete(path);
+                    else if (Directory.Exists(path)) Directory.Delete(path, true);
+                }
+                catch { }
+            }
+            tempFiles.Clear();
+        }
+
+        // ----- Run start and end on the UI thread -----
+
+        private void RunOnUiThread(MethodInvoker action)
+        {
+            if (InvokeRequired) Invoke(action);
+            else action();
+        }
+
+        /// <summary>Unlocks what the start handlers locked and gives the start button its idle caption back.</summary>
+        private void EndExportRun()
+        {
+            try
+            {
+                RunOnUiThread(delegate
+                {
+                    startButton.Text = StringTable.ED();
+                    notesTextBox.Enabled = true;
+                    browseButton.Enabled = true;
+                    formatComboBox.Enabled = formatComboBox.Visible;
+                    listComboBox.Enabled = true;
+                    fileModeRadioButton.Enabled = true;
+                    folderModeRadioButton.Enabled = true;
+                    singleModeRadioButton.Enabled = true;
+                    layoutCheckBox.Enabled = true;
+                    layoutComboBox.Enabled = layoutCheckBox.Checked;
+                });
+            }
+            catch
+            {
+            }
+            workerThread = null;
+        }
+
+        // ----- One writer per output format -----
+
+        /// <summary>An output format of the export loop: it gets each source, each folder and each document in turn.</summary>
+        private abstract class ExportWriter
+        {
+            public frmMainControl Owner;
+            /// <summary>The output folder, or the output file in file mode.</summary>
+            public string OutputRoot;
+
+            internal virtual void BeginSource(string sourcePath) { }
+            internal abstract void BeginFolder(string sourceName, string[] folder);
+            /// <summary>Writes one document (kind 1 calendar entry, 2 contact, 0 anything else) and returns the file it went to.</summary>
+            internal abstract string Write(NotesSession session, NotesDocument doc, int kind);
+            internal virtual void EndFolder() { }
+            internal virtual void Close() { }
+
+            /// <summary>The document as a message, given to the action; its temporary files are deleted afterwards.</summary>
+            protected void WithMessage(NotesSession session, NotesDocument doc, Action<MailMessage> action)
+            {
+                List<string> tempFiles = new List<string>();
+                try { action(Owner.BuildMailMessage(session, doc, tempFiles)); }
+                finally { DeleteTempFiles(tempFiles); }
+            }
+        }
+
+        /// <summary>One file per document in a folder per Notes folder: messages as .eml or .msg, calendar entries as .vcs, contacts as .vcf.</summary>
+        private sealed class ItemFileWriter : ExportWriter
+        {
+            public string Extension;
+            public bool AsMsg;
+            private string folderPath;
+
+            internal override void BeginFolder(string sourceName, string[] folder)
+            {
+                folderPath = Path.Combine(OutputRoot, StoragePaths.SanitizeFileName(sourceName));
+                foreach (string part in folder) folderPath = Path.Combine(folderPath, part);
+                Directory.CreateDirectory(folderPath);
+            }
+
+            internal override string Write(NotesSession session, NotesDocument doc, int kind)
+            {
+                string basePath = Path.Combine(folderPath, GetItemFileName(doc));
+                string saved = string.Empty;
+                // A calendar entry or contact that lacks what its file format needs is written as a
+                // message instead.
+                if (kind == 1 && TrySaveAppointment(doc, basePath, GetItemText(doc, "Subject"), ref saved)) return saved;
+                if (kind == 2 && TrySaveContact(doc, basePath, ref saved)) return saved;
+                saved = basePath + Extension;
+                WithMessage(session, doc, delegate (MailMessage message)
+                {
+                    if (AsMsg) MapiMessage.FromMailMessage(message, MapiConversionOptions.UnicodeFormat).Save(saved);
+                    else message.Save(saved, SaveOptions.DefaultEml);
+                });
+                return saved;
+            }
+        }
+
+        /// <summary>
+        /// One mailbox file per folder. Plain: "name.mbox" in a folder tree. Thunderbird: a file
+        /// "name" without extension, its subfolders in "name.sbd" beside it.
+        /// </summary>
+        private sealed class MboxWriter : ExportWriter
+        {
+            public bool Thunderbird;
+            private string mailboxPath;
+
+            internal override void BeginFolder(string sourceName, string[] folder)
+            {
+                List<string> parts = new List<string>();
+                parts.Add(StoragePaths.SanitizeFileName(sourceName));
+                parts.AddRange(folder);
+                string dir = OutputRoot;
+                for (int i = 0; i < parts.Count - 1; i++)
+                {
+                    dir = Path.Combine(dir, parts[i] + (Thunderbird ? StringTable.oS() : string.Empty));
+                    if (!Directory.Exists(dir))
+                    {
+                        Directory.CreateDirectory(dir);
+                        if (Thunderbird) RGE.WriteOPIM(dir, OPIMType.Directory);
+                    }
+                }
+                Directory.CreateDirectory(dir);
+                mailboxPath = Path.Combine(dir, parts[parts.Count - 1] + (Thunderbird ? string.Empty : ".mbox"));
+                if (!File.Exists(mailboxPath)) File.WriteAllBytes(mailboxPath, new byte[0]);
+            }
+
+            internal override string Write(NotesSession session, NotesDocument doc, int kind)
+            {
+                WithMessage(session, doc, delegate (MailMessage message)
+                {
+                    string eml = Path.Combine(Owner.GetExportTempFolder(), Guid.NewGuid().ToString() + ".eml");
+                    try
+                    {
+                        message.Save(eml, SaveOptions.DefaultEml);
+                        AppendToMbox(mailboxPath, File.ReadAllBytes(eml), message.Date);
+                    }
+                    finally
+                    {
+                        File.Delete(eml);
+                    }
+                });
+                return mailboxPath;
+            }
+        }
+
+        /// <summary>
+        /// Appends one message to an mbox file (mboxrd): a "From " separator line, the message with
+        /// every line that starts with "&gt;*From " quoted once more, and a blank line.
+        /// </summary>
+        private static void AppendToMbox(string mailboxPath, byte[] message, DateTime date)
+        {
+            Encoding latin1 = Encoding.GetEncoding(28591);
+            string text = Regex.Replace(latin1.GetString(message), "^(>*From )", ">$1", RegexOptions.Multiline);
+            if (!text.EndsWith("\n")) text += "\r\n";
+            string separator = "From - " + (date == DateTime.MinValue ? DateTime.Now : date).ToString("ddd MMM dd HH:mm:ss yyyy", System.Globalization.CultureInfo.InvariantCulture) + "\r\n";
+            using (FileStream stream = new FileStream(mailboxPath, FileMode.Append, FileAccess.Write))
+            {
+                byte[] bytes = latin1.GetBytes(separator + text + "\r\n");
+                stream.Write(bytes, 0, bytes.Length);
+            }
+        }
+
+        /// <summary>
+        /// PST output: one file per source database in the output folder, or in file mode the one
+        /// file named in the output box (each source in a subfolder of its own name when there
+        /// are several), rolled over to the next part by RollOverFileIfNeeded.
+        /// </summary>
+        private sealed class PstWriter : ExportWriter
+        {
+            public bool SingleFile;
+            private FolderInfo root;
+            private FolderInfo target;
+
+            internal override void BeginSource(string sourcePath)
+            {
+                string name = Path.GetFileNameWithoutExtension(sourcePath);
+                if (!SingleFile)
+                {
+                    Close();
+                    Open(Path.Combine(OutputRoot, StoragePaths.SanitizeFileName(name) + StringTable.LoadText616()), name);
+                    return;
+                }
+                if (aue == null)
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(OutputRoot)));
+                    Open(OutputRoot, Path.GetFileNameWithoutExtension(OutputRoot));
+                }
+                // The subfolder is kept in SubFolderName so that a new part gets it again.
+                SubFolderName = Owner.srcMboxFiles.Count > 1 ? StoragePaths.SanitizeFileName(name) : string.Empty;
+                root = aue.RootFolder;
+                if (SubFolderName.Length > 0)
+                {
+                    FolderInfo sub = null;
+                    try { sub = root.GetSubFolder(SubFolderName, true); } catch { }
+                    root = sub ?? root.AddSubFolder(SubFolderName);
+                }
+            }
+
+            private void Open(string path, string displayName)
+            {
+                Owner.InitializeOutputTarget(path, displayName, string.Empty);
+                aue = PersonalStorage.Create(path, FileFormatVersion.Unicode);
+                try { aue.Store.ChangeDisplayName(displayName); } catch { }
+                root = aue.RootFolder;
+            }
+
+            internal override void BeginFolder(string sourceName, string[] folder)
+            {
+                // Each level is recorded, so that GetOrCreateTargetFolder can build the same path
+                // in the next part file.
+                ResetFolderList();
+                target = root;
+                foreach (string part in folder)
+                {
+                    FolderInfo child = null;
+                    try { child = target.GetSubFolder(part, true); } catch { }
+                    target = child ?? target.AddSubFolder(part);
+                    AddFolderEntry(target);
+                }
+            }
+
+            internal override string Write(NotesSession session, NotesDocument doc, int kind)
+            {
+                WithMessage(session, doc, delegate (MailMessage message)
+                {
+                    target.AddMessage(MapiMessage.FromMailMessage(message, MapiConversionOptions.UnicodeFormat));
+                });
+                Owner.RollOverFileIfNeeded(ref target, ref root);
+                return CurrentFilePath;
+            }
+
+            internal override void Close()
+            {
+                try { if (aue != null) aue.Dispose(); } catch { }
+                aue = null;
+            }
+        }
+    }
+}
+
+namespace QuadeRio.SyveTraModules.m7
+{
+    /// <summary>Kinds of entries in a mail client's folder store.</summary>
+    internal enum OPIMType
+    {
+        Directory
+    }
+
+    /// <summary>Entries of a mail client's folder store (the Thunderbird layout: a mailbox file per folder, its subfolders in a folder of the same name with the .sbd suffix).</summary>
+    internal static class RGE
+    {
+        /// <summary>
+        /// Registers a newly made entry. A subfolder directory is listed by the client only with
+        /// the mailbox file of its folder beside it, so that file is created empty when missing.
+        /// </summary>
+        internal static void WriteOPIM(string path, OPIMType type)
+        {
+            if (type != OPIMType.Directory || string.IsNullOrEmpty(path)) return;
+            string suffix = StringTable.oS();
+            string trimmed = path.TrimEnd('\\', '/');
+            if (!trimmed.EndsWith(suffix, StringComparison.OrdinalIgnoreCase)) return;
+            string mailbox = trimmed.Substring(0, trimmed.Length - suffix.Length);
+            if (mailbox.Length > 0 && !File.Exists(mailbox)) File.WriteAllBytes(mailbox, new byte[0]);
+        }
+    }
+}
