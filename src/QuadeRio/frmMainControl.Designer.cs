@@ -4,6 +4,15 @@ namespace QuadeRio
 	public partial class frmMainControl : global::System.Windows.Forms.Form
 	{
 		
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && components != null)
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
 		private void InitializeComponent()
 		{
 			components = new global::System.ComponentModel.Container();
@@ -118,6 +127,14 @@ namespace QuadeRio
 			optionWorker = new global::System.ComponentModel.BackgroundWorker();
 			settingsOpenFileDialog = new global::System.Windows.Forms.OpenFileDialog();
 			settingsSaveFileDialog = new global::System.Windows.Forms.SaveFileDialog();
+			tlpnlMode = new global::System.Windows.Forms.Panel();
+			bah = new global::System.Windows.Forms.RadioButton();
+			secondaryRadioButton = new global::System.Windows.Forms.RadioButton();
+			ayy = new global::System.Windows.Forms.CheckBox();
+			lblDateFrom = new global::System.Windows.Forms.Label();
+			accountsListBox = new global::System.Windows.Forms.ListBox();
+			accountsLabel = new global::System.Windows.Forms.Label();
+			logTextBox = new global::System.Windows.Forms.TextBox();
 			((global::System.ComponentModel.ISupportInitialize)resultGrid).BeginInit();
 			((global::System.ComponentModel.ISupportInitialize)hiddenPictureBox).BeginInit();
 			((global::System.ComponentModel.ISupportInitialize)startPictureBox).BeginInit();
@@ -274,9 +291,15 @@ namespace QuadeRio
 			settingsPanel.Controls.Add(subOptionComboBox);
 			settingsPanel.Controls.Add(enableSubOptionCheckBox);
 			settingsPanel.Controls.Add(optionComboBox);
-			settingsPanel.Controls.Add(singleModeRadioButton);
-			settingsPanel.Controls.Add(folderModeRadioButton);
-			settingsPanel.Controls.Add(fileSaveModeRadioButton);
+			tlpnlMode.Controls.Add(singleModeRadioButton);
+			tlpnlMode.Controls.Add(folderModeRadioButton);
+			tlpnlMode.Controls.Add(fileSaveModeRadioButton);
+			settingsPanel.Controls.Add(tlpnlMode);
+			settingsPanel.Controls.Add(bah);
+			settingsPanel.Controls.Add(secondaryRadioButton);
+			settingsPanel.Controls.Add(accountsListBox);
+			settingsPanel.Controls.Add(accountsLabel);
+			settingsPanel.Controls.Add(logTextBox);
 			settingsPanel.Controls.Add(descriptionLabel);
 			settingsPanel.Controls.Add(browseButton);
 			settingsPanel.Controls.Add(outputPathLabel);
@@ -588,7 +611,7 @@ namespace QuadeRio
 			optionComboBox.SelectedIndexChanged += new global::System.EventHandler(RememberSelectedOption);
 			singleModeRadioButton.AutoSize = true;
 			singleModeRadioButton.Font = new global::System.Drawing.Font(App.Strings.StringTable.DefaultFontFamily(), 9.75f, global::System.Drawing.FontStyle.Bold, global::System.Drawing.GraphicsUnit.Point, (byte)0);
-			singleModeRadioButton.Location = new global::System.Drawing.Point(533, 25);
+			singleModeRadioButton.Location = new global::System.Drawing.Point(533, 5);
 			singleModeRadioButton.Name = App.Strings.StringTable.SingleModeRadioButtonName();
 			singleModeRadioButton.Size = new global::System.Drawing.Size(123, 24);
 			singleModeRadioButton.TabIndex = 116;
@@ -597,7 +620,7 @@ namespace QuadeRio
 			singleModeRadioButton.CheckedChanged += new global::System.EventHandler(ShowSingleModeOptions);
 			folderModeRadioButton.AutoSize = true;
 			folderModeRadioButton.Font = new global::System.Drawing.Font(App.Strings.StringTable.DefaultFontFamily(), 9.75f, global::System.Drawing.FontStyle.Bold, global::System.Drawing.GraphicsUnit.Point, (byte)0);
-			folderModeRadioButton.Location = new global::System.Drawing.Point(289, 25);
+			folderModeRadioButton.Location = new global::System.Drawing.Point(289, 5);
 			folderModeRadioButton.Name = App.Strings.StringTable.FolderModeRadioButtonName();
 			folderModeRadioButton.Size = new global::System.Drawing.Size(113, 24);
 			folderModeRadioButton.TabIndex = 115;
@@ -607,7 +630,7 @@ namespace QuadeRio
 			fileSaveModeRadioButton.AutoSize = true;
 			fileSaveModeRadioButton.Checked = true;
 			fileSaveModeRadioButton.Font = new global::System.Drawing.Font(App.Strings.StringTable.DefaultFontFamily(), 9.75f, global::System.Drawing.FontStyle.Bold, global::System.Drawing.GraphicsUnit.Point, (byte)0);
-			fileSaveModeRadioButton.Location = new global::System.Drawing.Point(8, 25);
+			fileSaveModeRadioButton.Location = new global::System.Drawing.Point(8, 5);
 			fileSaveModeRadioButton.Name = App.Strings.StringTable.FileSaveModeRadioButtonName();
 			fileSaveModeRadioButton.Size = new global::System.Drawing.Size(183, 24);
 			fileSaveModeRadioButton.TabIndex = 114;
@@ -627,7 +650,7 @@ namespace QuadeRio
 			browseButton.FlatStyle = global::System.Windows.Forms.FlatStyle.Flat;
 			browseButton.Font = new global::System.Drawing.Font(App.Strings.StringTable.BrowseFontFamily(), 9.75f, global::System.Drawing.FontStyle.Regular, global::System.Drawing.GraphicsUnit.Point, (byte)0);
 			browseButton.ForeColor = global::System.Drawing.Color.Black;
-			browseButton.Image = ((global::System.Drawing.Image)resources.GetObject(App.Strings.StringTable.BrowseButtonImageKey()));
+			browseButton.Image = App.Icons.IconRenderer.FolderIcon(24);
 			browseButton.Location = new global::System.Drawing.Point(802, 247);
 			browseButton.Margin = new global::System.Windows.Forms.Padding(4);
 			browseButton.Name = App.Strings.StringTable.BrowseButtonName();
@@ -798,6 +821,8 @@ namespace QuadeRio
 			filterPanel.Controls.Add(startDatePicker);
 			filterPanel.Controls.Add(subjectFilterCheckBox);
 			filterPanel.Controls.Add(recipientFilterCheckBox);
+			filterPanel.Controls.Add(ayy);
+			filterPanel.Controls.Add(lblDateFrom);
 			filterPanel.Location = new global::System.Drawing.Point(31, 44);
 			filterPanel.Margin = new global::System.Windows.Forms.Padding(4);
 			filterPanel.Name = App.Strings.StringTable.FilterPanelName();
@@ -1147,6 +1172,7 @@ namespace QuadeRio
 			resetButton.Click += new global::System.EventHandler(ResetAfterCompletion);
 			mailboxesGroupBox.Anchor = (((global::System.Windows.Forms.AnchorStyles.Top | global::System.Windows.Forms.AnchorStyles.Bottom) | global::System.Windows.Forms.AnchorStyles.Left) | global::System.Windows.Forms.AnchorStyles.Right);
 			mailboxesGroupBox.Controls.Add(mailboxesGrid);
+			mailboxesGrid.Columns.AddRange(new global::System.Windows.Forms.DataGridViewColumn[] { nameColumn, addressColumn, actionColumn });
 			mailboxesGroupBox.Location = new global::System.Drawing.Point(6, 36);
 			mailboxesGroupBox.Margin = new global::System.Windows.Forms.Padding(4, 3, 4, 3);
 			mailboxesGroupBox.Name = App.Strings.StringTable.MailboxesGroupBoxName();
@@ -1292,6 +1318,52 @@ namespace QuadeRio
 			rowContextMenu.ImageScalingSize = new global::System.Drawing.Size(20, 20);
 			rowContextMenu.Name = App.Strings.StringTable.RowContextMenuName();
 			rowContextMenu.Size = new global::System.Drawing.Size(61, 4);
+			tlpnlMode.Location = new global::System.Drawing.Point(0, 20);
+			tlpnlMode.Name = "tlpnlMode";
+			tlpnlMode.Size = new global::System.Drawing.Size(855, 34);
+			tlpnlMode.TabIndex = 130;
+			bah.AutoSize = true;
+			bah.Checked = true;
+			bah.Location = new global::System.Drawing.Point(251, 468);
+			bah.Name = "bah";
+			bah.Size = new global::System.Drawing.Size(17, 16);
+			bah.TabIndex = 131;
+			bah.TabStop = true;
+			bah.Visible = false;
+			secondaryRadioButton.AutoSize = true;
+			secondaryRadioButton.Location = new global::System.Drawing.Point(464, 468);
+			secondaryRadioButton.Name = "secondaryRadioButton";
+			secondaryRadioButton.Size = new global::System.Drawing.Size(17, 16);
+			secondaryRadioButton.TabIndex = 132;
+			secondaryRadioButton.Visible = false;
+			ayy.AutoSize = true;
+			ayy.Location = new global::System.Drawing.Point(260, 481);
+			ayy.Name = "ayy";
+			ayy.Size = new global::System.Drawing.Size(18, 17);
+			ayy.TabIndex = 133;
+			lblDateFrom.AutoSize = true;
+			lblDateFrom.Location = new global::System.Drawing.Point(160, 11);
+			lblDateFrom.Name = "lblDateFrom";
+			lblDateFrom.Size = new global::System.Drawing.Size(0, 18);
+			lblDateFrom.TabIndex = 134;
+			accountsLabel.AutoSize = true;
+			accountsLabel.Location = new global::System.Drawing.Point(660, 72);
+			accountsLabel.Name = "accountsLabel";
+			accountsLabel.Size = new global::System.Drawing.Size(0, 18);
+			accountsLabel.TabIndex = 135;
+			accountsLabel.Visible = false;
+			accountsListBox.Location = new global::System.Drawing.Point(660, 96);
+			accountsListBox.Name = "accountsListBox";
+			accountsListBox.Size = new global::System.Drawing.Size(180, 50);
+			accountsListBox.TabIndex = 136;
+			accountsListBox.Visible = false;
+			logTextBox.Location = new global::System.Drawing.Point(45, 530);
+			logTextBox.Multiline = true;
+			logTextBox.Name = "logTextBox";
+			logTextBox.ReadOnly = true;
+			logTextBox.ScrollBars = global::System.Windows.Forms.ScrollBars.Vertical;
+			logTextBox.Size = new global::System.Drawing.Size(667, 0);
+			logTextBox.TabIndex = 137;
 			optionWorker.DoWork += new global::System.ComponentModel.DoWorkEventHandler(DispatchOptionWork);
 			settingsOpenFileDialog.Filter = App.Strings.StringTable.SettingsOpenFileFilter();
 			settingsSaveFileDialog.Filter = App.Strings.StringTable.SettingsSaveFileFilter();
@@ -1313,7 +1385,6 @@ namespace QuadeRio
 			Controls.Add(leftStatusLabel);
 			Controls.Add(hiddenButton);
 			FormBorderStyle = global::System.Windows.Forms.FormBorderStyle.FixedDialog;
-			Icon = ((global::System.Drawing.Icon)resources.GetObject(App.Strings.StringTable.FormIconKey()));
 			MaximizeBox = false;
 			MinimizeBox = true;
 			MinimumSize = new global::System.Drawing.Size(875, 680);
@@ -1344,5 +1415,124 @@ namespace QuadeRio
 			ResumeLayout(false);
 			PerformLayout();
 		}
+
+		private global::System.ComponentModel.IContainer components;
+		private global::System.Windows.Forms.Button hiddenButton;
+		private global::System.Windows.Forms.Label leftStatusLabel;
+		private global::System.Windows.Forms.FolderBrowserDialog folderBrowserDialog;
+		private global::System.Windows.Forms.TextBox hiddenPathTextBox;
+		private global::System.Windows.Forms.ProgressBar hiddenProgressBar;
+		private global::System.Windows.Forms.Label rightStatusLabel;
+		private global::System.Windows.Forms.GroupBox hiddenGroupBox;
+		private global::System.Windows.Forms.RadioButton hiddenRadioButton;
+		private global::System.Windows.Forms.OpenFileDialog openFileDialog;
+		private global::System.Windows.Forms.Label infoLabel;
+		private global::System.Windows.Forms.DataGridView resultGrid;
+		private global::System.Windows.Forms.SaveFileDialog saveFileDialog;
+		private global::System.Windows.Forms.PictureBox hiddenPictureBox;
+		private global::System.Windows.Forms.PictureBox startPictureBox;
+		private global::System.Windows.Forms.Button actionButton;
+		private global::System.Windows.Forms.TabControl mainTabControl;
+		private global::System.Windows.Forms.TabPage settingsTabPage;
+		private global::System.Windows.Forms.Panel settingsPanel;
+		private global::System.Windows.Forms.Label noticeLabel;
+		private global::System.Windows.Forms.Label providerHelpLabel;
+		private global::System.Windows.Forms.CheckBox credentialsCheckBox;
+		private global::System.Windows.Forms.CheckBox detailsReverseCheckBox;
+		private global::System.Windows.Forms.CheckBox detailsCheckBox;
+		private global::System.Windows.Forms.CheckBox extraOptionCheckBox;
+		private global::System.Windows.Forms.Panel footerPanel;
+		private global::System.Windows.Forms.Button linkButton;
+		private global::System.Windows.Forms.Button nextButton;
+		private global::System.Windows.Forms.Button backButton;
+		private global::System.Windows.Forms.TextBox portTextBox;
+		private global::System.Windows.Forms.Label portLabel;
+		private global::System.Windows.Forms.TextBox hostTextBox;
+		private global::System.Windows.Forms.Label hostLabel;
+		private global::System.Windows.Forms.Label passwordLabel;
+		private global::System.Windows.Forms.TextBox PasswordTextBox;
+		private global::System.Windows.Forms.Label emailLabel;
+		private global::System.Windows.Forms.TextBox EmailTextBox;
+		private global::System.Windows.Forms.Label progressLabel;
+		private global::System.Windows.Forms.ProgressBar progressBar;
+		private global::System.Windows.Forms.Label hintLabel;
+		private global::System.Windows.Forms.ComboBox subOptionComboBox;
+		private global::System.Windows.Forms.CheckBox enableSubOptionCheckBox;
+		private global::System.Windows.Forms.ComboBox optionComboBox;
+		private global::System.Windows.Forms.RadioButton singleModeRadioButton;
+		private global::System.Windows.Forms.RadioButton folderModeRadioButton;
+		private global::System.Windows.Forms.RadioButton fileSaveModeRadioButton;
+		private global::System.Windows.Forms.Label descriptionLabel;
+		private global::System.Windows.Forms.Button browseButton;
+		private global::System.Windows.Forms.Label outputPathLabel;
+		private global::System.Windows.Forms.Label formatLabel;
+		private global::System.Windows.Forms.Label listLabel;
+		private global::System.Windows.Forms.ComboBox listComboBox;
+		private global::System.Windows.Forms.ComboBox formatComboBox;
+		private global::System.Windows.Forms.TextBox notesTextBox;
+		private global::System.Windows.Forms.Label pathInfoLabel;
+		private global::System.Windows.Forms.TabPage scheduleTabPage;
+		private global::System.Windows.Forms.CheckBox scheduleCheckBox;
+		private global::System.Windows.Forms.Panel filterPanel;
+		private global::System.Windows.Forms.CheckBox mailboxCheckBox;
+		private global::System.Windows.Forms.Label skipLabel;
+		private global::System.Windows.Forms.CheckBox skipCheckBox;
+		private global::System.Windows.Forms.CheckBox singleItemCheckBox;
+		private global::System.Windows.Forms.CheckBox folderItemCheckBox;
+		private global::System.Windows.Forms.CheckBox optionCheckBox;
+		private global::System.Windows.Forms.Button saveSettingsButton;
+		private global::System.Windows.Forms.Button loadSettingsButton;
+		private global::System.Windows.Forms.TextBox keywordFilterTextBox;
+		private global::System.Windows.Forms.CheckBox keywordFilterCheckBox;
+		private global::System.Windows.Forms.Label folderFilterHintLabel;
+		private global::System.Windows.Forms.TextBox folderFilterTextBox;
+		private global::System.Windows.Forms.CheckBox folderFilterCheckBox;
+		private global::System.Windows.Forms.Label noteHintLabel;
+		private global::System.Windows.Forms.Button clearNoteButton;
+		private global::System.Windows.Forms.TextBox noteTextBox;
+		private global::System.Windows.Forms.CheckBox noteCheckBox;
+		private global::System.Windows.Forms.Label helpLinkLabel;
+		private global::System.Windows.Forms.CheckBox senderFilterCheckBox;
+		private global::System.Windows.Forms.Label dateSeparatorLabel;
+		private global::System.Windows.Forms.TextBox senderFilterTextBox;
+		private global::System.Windows.Forms.CheckBox dateFilterCheckBox;
+		private global::System.Windows.Forms.TextBox recipientFilterTextBox;
+		private global::System.Windows.Forms.DateTimePicker endDatePicker;
+		private global::System.Windows.Forms.TextBox subjectFilterTextBox;
+		private global::System.Windows.Forms.DateTimePicker startDatePicker;
+		private global::System.Windows.Forms.CheckBox subjectFilterCheckBox;
+		private global::System.Windows.Forms.CheckBox recipientFilterCheckBox;
+		private global::System.Windows.Forms.TabPage mailboxesTabPage;
+		private global::System.Windows.Forms.Panel mailboxesPanel;
+		private global::System.Windows.Forms.Panel mailboxesFooterPanel;
+		private global::System.Windows.Forms.Button proceedButton;
+		private global::System.Windows.Forms.Button resetButton;
+		private global::System.Windows.Forms.GroupBox mailboxesGroupBox;
+		private global::System.Windows.Forms.DataGridView mailboxesGrid;
+		private global::System.Windows.Forms.TabPage aboutTabPage;
+		private global::System.Windows.Forms.Label contactCaptionLabel;
+		private global::System.Windows.Forms.LinkLabel contactLinkLabel;
+		private global::System.Windows.Forms.Label siteCaptionLabel;
+		private global::System.Windows.Forms.LinkLabel siteLinkLabel;
+		private global::System.Windows.Forms.Label altContactCaptionLabel;
+		private global::System.Windows.Forms.LinkLabel altContactLinkLabel;
+		private global::System.Windows.Forms.Label aboutDetailLabel;
+		private global::System.Windows.Forms.Label aboutSubtitleLabel;
+		private global::System.Windows.Forms.Label aboutTitleLabel;
+		private global::System.Windows.Forms.DataGridViewTextBoxColumn nameColumn;
+		private global::System.Windows.Forms.DataGridViewTextBoxColumn addressColumn;
+		private global::System.Windows.Forms.DataGridViewButtonColumn actionColumn;
+		private global::System.Windows.Forms.ContextMenuStrip rowContextMenu;
+		private global::System.ComponentModel.BackgroundWorker optionWorker;
+		private global::System.Windows.Forms.OpenFileDialog settingsOpenFileDialog;
+		private global::System.Windows.Forms.SaveFileDialog settingsSaveFileDialog;
+		private global::System.Windows.Forms.Panel tlpnlMode;
+		private global::System.Windows.Forms.RadioButton bah;
+		private global::System.Windows.Forms.RadioButton secondaryRadioButton;
+		private global::System.Windows.Forms.CheckBox ayy;
+		private global::System.Windows.Forms.Label lblDateFrom;
+		private global::System.Windows.Forms.ListBox accountsListBox;
+		private global::System.Windows.Forms.Label accountsLabel;
+		private global::System.Windows.Forms.TextBox logTextBox;
 	}
 }
