@@ -135,7 +135,7 @@ namespace QuadeRio
                     // carry an empty tag and have no view of their own.
                     if (string.IsNullOrEmpty(tags[i]) || paths[i].Length <= sourcePath.Length || paths[i].IndexOf(sourcePath, 0, StringComparison.OrdinalIgnoreCase) != 0)
                         continue;
-                    string[] folder = GetExportFolderParts(paths[i].Substring(sourcePath.Length), tags[i]);
+                    string[] folder = GetExportFolderParts(tags[i]);
                     if (!PassesFolderFilters(string.Join("\\", folder)))
                         continue;
                     NotesView view = database.GetView(tags[i]);
@@ -196,9 +196,7 @@ namespace QuadeRio
                     doc = entry.Document;
                     if (!ShouldSkipLargeEntry(entry) && !HandleAlreadyProcessed(noteKey, folderName, entry) && PassesItemFilters(doc))
                     {
-                        string form = GetItemText(doc, StringTable.CachedString220());
-                        int kind = form == StringTable.GetString1478() ? 1 : (form == StringTable.GetString1479() ? 2 : 0);
-                        string saved = writer.Write(session, doc, kind);
+                        string saved = writer.Write(session, doc);
                         written++;
                         MarkDone(noteKey, folderName, written, null);
                         if (progressTracker != null) progressTracker.c(targetName);
@@ -231,16 +229,10 @@ namespace QuadeRio
             return false;
         }
 
-        /// <summary>
-        /// The folder names of a selected entry below its database, without the item count the
-        /// tree adds at the end. Falls back to the view name when the entry path has none.
-        /// </summary>
-        private static string[] GetExportFolderParts(string relativePath, string viewName)
+        /// <summary>The folder names of a view: its name split at the backslashes of nested folders, each made fit for a file name.</summary>
+        private static string[] GetExportFolderParts(string viewName)
         {
-            string rel = relativePath.Replace(StringTable.BQ(), "\\");
-            if (ParseTrailingCount(rel) > 0) rel = rel.Substring(0, rel.LastIndexOf(StringTable.di()));
-            string[] parts = rel.Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
-            if (parts.Length == 0) parts = viewName.Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] parts = viewName.Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < parts.Length; i++) parts[i] = StoragePaths.SanitizeFileName(parts[i]);
             return parts;
         }
@@ -338,8 +330,9 @@ namespace QuadeRio
             message.Subject = GetItemText(doc, "Subject");
             message.Body = GetItemText(doc, "Body");
             try { message.From = new MailAddress(ExtractSmtpAddress(StripAfterSemicolon(GetFirstNonEmptyField(doc, "FROM_ADDR", "from")))); } catch { }
-            try { message.To = GetItemText(doc, StringTable.pB()); } catch { }
-            try { message.CC = GetItemText(doc, StringTable.pc()); } catch { }
+            try { message.To = GetItemText(doc, "SendTo"); } catch { }
+            try { message.CC = GetItemText(doc, "CopyTo"); } catch { }
+            try { message.Bcc = GetItemText(doc, "BlindCopyTo"); } catch { }
             DateTime date;
             if (DateTime.TryParse(StripAfterSemicolon(GetFirstNonEmptyField(doc, "SENT_DATE", "PostedDate", "DeliveredDate")), out date)) message.Date = date;
             foreach (string name in NotesDocumentHelper.GetEmbeddedNames(session, doc))
@@ -454,7 +447,6 @@ namespace QuadeRio
             catch
             {
             }
-            workerThread = null;
         }
 
         // ----- One writer per output format -----
@@ -468,8 +460,8 @@ namespace QuadeRio
 
             internal virtual void BeginSource(string sourcePath) { }
             internal abstract void BeginFolder(string sourceName, string[] folder);
-            /// <summary>Writes one document (kind 1 calendar entry, 2 contact, 0 anything else) and returns the file it went to.</summary>
-            internal abstract string Write(NotesSession session, NotesDocument doc, int kind);
+            /// <summary>Writes one document and returns the file it went to.</summary>
+            internal abstract string Write(NotesSession session, NotesDocument doc);
             internal virtual void EndFolder() { }
             internal virtual void Close() { }
 
@@ -496,14 +488,14 @@ namespace QuadeRio
                 Directory.CreateDirectory(folderPath);
             }
 
-            internal override string Write(NotesSession session, NotesDocument doc, int kind)
+            internal override string Write(NotesSession session, NotesDocument doc)
             {
                 string basePath = Path.Combine(folderPath, GetItemFileName(doc));
                 string saved = string.Empty;
-                // A calendar entry or contact that lacks what its file format needs is written as a
-                // message instead.
-                if (kind == 1 && TrySaveAppointment(doc, basePath, GetItemText(doc, "Subject"), ref saved)) return saved;
-                if (kind == 2 && TrySaveContact(doc, basePath, ref saved)) return saved;
+                // A document with a start time is a calendar entry and one with a person's name a
+                // contact; everything else, and an entry that can't be written so, is a message.
+                if (TrySaveAppointment(doc, basePath, GetItemText(doc, "Subject"), ref saved)) return saved;
+                if (TrySaveContact(doc, basePath, ref saved)) return saved;
                 saved = basePath + Extension;
                 WithMessage(session, doc, delegate (MailMessage message)
                 {
@@ -543,7 +535,7 @@ namespace QuadeRio
                 if (!File.Exists(mailboxPath)) File.WriteAllBytes(mailboxPath, new byte[0]);
             }
 
-            internal override string Write(NotesSession session, NotesDocument doc, int kind)
+            internal override string Write(NotesSession session, NotesDocument doc)
             {
                 WithMessage(session, doc, delegate (MailMessage message)
                 {
@@ -638,7 +630,7 @@ namespace QuadeRio
                 }
             }
 
-            internal override string Write(NotesSession session, NotesDocument doc, int kind)
+            internal override string Write(NotesSession session, NotesDocument doc)
             {
                 WithMessage(session, doc, delegate (MailMessage message)
                 {
