@@ -174,7 +174,8 @@ namespace QuadeRio
 
         /// <summary>
         /// Writes every document of one view through the writer, with the memory, resume and
-        /// filter checks, and logs one line for the folder. Returns true when the run was stopped.
+        /// filter checks, and logs one line for the folder, also when the run was stopped in it.
+        /// Returns true when the run was stopped.
         /// </summary>
         private bool ExportFolder(ExportWriter writer, NotesSession session, NotesView view, string sourceName, string[] folder)
         {
@@ -185,9 +186,14 @@ namespace QuadeRio
             writer.BeginFolder(sourceName, folder);
             NotesViewNavigator navigator = view.CreateViewNav(0);
             NotesViewEntry entry = navigator == null ? null : navigator.GetFirstDocument();
+            bool stopped = false;
             while (entry != null)
             {
-                if (j() || abortRequested) return true;
+                if (j() || abortRequested)
+                {
+                    stopped = true;
+                    break;
+                }
                 WaitForMemoryTurn();
                 NotesDocument doc = null;
                 try
@@ -226,7 +232,7 @@ namespace QuadeRio
                 k("Exported " + folderName + StringTable.aN() + written.ToString());
                 StoragePaths.AppendMetricsLog(sourceName, folderName, targetName, writer.OutputRoot, written.ToString(), 0L, string.Empty);
             }
-            return false;
+            return stopped;
         }
 
         /// <summary>The folder names of a view: its name split at the backslashes of nested folders, each made fit for a file name.</summary>
@@ -425,18 +431,20 @@ namespace QuadeRio
             else action();
         }
 
-        /// <summary>Unlocks what the start handlers locked and gives the start button its idle caption back.</summary>
+        /// <summary>
+        /// Back to the idle state, also for a run that never started, and unlocks the inputs the
+        /// start handlers locked themselves (the run's input lock does not record those).
+        /// </summary>
         private void EndExportRun()
         {
             try
             {
                 RunOnUiThread(delegate
                 {
-                    startButton.Text = StringTable.ED();
+                    SetRunning(false);
                     notesTextBox.Enabled = true;
                     browseButton.Enabled = true;
                     formatComboBox.Enabled = formatComboBox.Visible;
-                    listComboBox.Enabled = true;
                     fileModeRadioButton.Enabled = true;
                     folderModeRadioButton.Enabled = true;
                     singleModeRadioButton.Enabled = true;

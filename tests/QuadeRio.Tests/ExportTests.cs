@@ -1,0 +1,157 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using App.Strings;
+using Aspose.Email.Storage.Pst;
+using MimeKit;
+using Xunit;
+
+namespace QuadeRio.Tests
+{
+    /// <summary>Job 15: exporting the ticked folders of a sample database to files through StartExport.</summary>
+    public class ExportTests
+    {
+        private static readonly string Samples = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "samples");
+        private static readonly string Mail = Path.Combine(Samples, "mail.nsf");
+
+        private static T Field<T>(frmMainControl form, string name) =>
+            (T)typeof(frmMainControl).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+
+        private static void Call(frmMainControl form, string name, params object[] args) =>
+            typeof(frmMainControl).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, args);
+
+        private static string NewFolder()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        /// <summary>The window with the plan chosen, the output set as Browse sets it, and whole databases ticked.</summary>
+        private static frmMainControl Open(int plan, string output, params string[] databases)
+        {
+            var form = new frmMainControl();
+            foreach (string database in databases)
+            {
+                form.srcMboxFiles.Add(database);
+                form.ListSelectedPath.Add(database);
+                form.ListSelectedTags.Add(string.Empty);
+            }
+            form.Show();
+            Field<ComboBox>(form, "listComboBox").SelectedIndex = plan;
+            Field<TextBox>(form, "notesTextBox").Text = output;
+            return form;
+        }
+
+        private static void Until(Func<bool> done)
+        {
+            for (int i = 0; i < 3000 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            Assert.True(done());
+        }
+
+        private static void Run(frmMainControl form)
+        {
+            Call(form, "StartExport", form, EventArgs.Empty);
+            Thread worker = form.workerThread;
+            Until(() => !worker.IsAlive);
+        }
+
+        [Fact]
+        public void FolderTreeHoldsOneFilePerItem()
+        {
+            string output = NewFolder();
+            using (var form = Open(2, output, Mail)) Run(form);
+            string root = Path.Combine(output, "mail.nsf");
+            var subjects = Directory.GetFiles(Path.Combine(root, "Inbox"), "*.eml").Select(f => MimeMessage.Load(f).Subject).OrderBy(s => s);
+            Assert.Equal(new[] { "Quarterly figures", "Team lunch on Friday" }, subjects);
+            Assert.Single(Directory.GetFiles(Path.Combine(root, "Projects", "Archive"), "*.eml"));
+            Assert.Equal(3, Directory.GetFiles(Path.Combine(root, "Calendar"), "*.vcs").Length);
+            Assert.Equal(3, Directory.GetFiles(Path.Combine(root, "Contacts"), "*.vcf").Length);
+        }
+
+        [Fact]
+        public void MboxFilesParseBack()
+        {
+            string output = NewFolder();
+            using (var form = Open(11, output, Mail)) Run(form);
+            using (var stream = File.OpenRead(Path.Combine(output, "mail.nsf", "Inbox.mbox")))
+            {
+                var parser = new MimeParser(stream, MimeFormat.Mbox);
+                var subjects = new[] { parser.ParseMessage().Subject, parser.ParseMessage().Subject };
+                Assert.Contains("Team lunch on Friday", subjects);
+                Assert.True(parser.IsEndOfStream);
+            }
+        }
+
+        [Fact]
+        public void ThunderbirdKeepsSubfoldersBesideTheirMailbox()
+        {
+            string output = NewFolder();
+            using (var form = Open(9, output, Mail)) Run(form);
+            string sbd = StringTable.oS();
+            Assert.True(File.Exists(Path.Combine(output, "mail.nsf")));
+            Assert.True(File.Exists(Path.Combine(output, "mail.nsf" + sbd, "Projects")));
+            Assert.Contains("Kick-off notes 2023", File.ReadAllText(Path.Combine(output, "mail.nsf" + sbd, "Projects" + sbd, "Archive")));
+        }
+
+        [Fact]
+        public void FileModeWritesOnePstWithASubfolderPerDatabase()
+        {
+            string pst = Path.Combine(NewFolder(), "all" + StringTable.LoadText616());
+            using (var form = Open(0, pst, Mail, Path.Combine(Samples, "archive", "archive-2019.nsf"))) Run(form);
+            using (var store = PersonalStorage.FromFile(pst))
+            {
+                Assert.Equal(new[] { "archive-2019", "mail" }, store.RootFolder.GetSubFolders().Select(f => f.DisplayName).OrderBy(n => n));
+                Assert.Equal(2, store.RootFolder.GetSubFolder("mail", false).GetSubFolder("Inbox", false).ContentCount);
+            }
+        }
+
+        [Fact]
+        public void ExcludedFolderIsNotExported()
+        {
+            string output = NewFolder();
+            using (var form = Open(2, output, Mail))
+            {
+                Field<CheckBox>(form, "chkbexclfolder").Checked = true;
+                Field<TextBox>(form, "txtslfolder").Text = "calendar";
+                Run(form);
+            }
+            Assert.False(Directory.Exists(Path.Combine(output, "mail.nsf", "Calendar")));
+            Assert.True(Directory.Exists(Path.Combine(output, "mail.nsf", "Contacts")));
+        }
+
+        [Fact]
+        public void StopEndsTheRunBeforeTheNextItem()
+        {
+            string output = NewFolder();
+            using (var form = Open(2, output, Mail))
+            {
+                // The stop question pauses the worker at its next check; Yes records the stop.
+                Call(form, "SetPaused", true);
+                Call(form, "StartExport", form, EventArgs.Empty);
+                Thread worker = form.workerThread;
+                Until(() => Directory.Exists(Path.Combine(output, "mail.nsf")));
+                Call(form, "SetCancelled", true);
+                Call(form, "SetPaused", false);
+                Until(() => !worker.IsAlive);
+                Assert.Equal(StringTable.ED(), Field<Control>(form, "startPictureBox").Text);
+            }
+            Assert.Empty(Directory.GetFiles(output, "*", SearchOption.AllDirectories));
+        }
+
+        [Fact]
+        public void TargetWithoutKnownFormatWritesNothing()
+        {
+            string output = NewFolder();
+            using (var form = Open(1, output, Mail)) Run(form);
+            Assert.Empty(Directory.GetFileSystemEntries(output));
+        }
+    }
+}
