@@ -77,7 +77,6 @@ namespace QuadeRio
                 writer.OutputRoot = target;
                 for (int i = 0; i < srcMboxFiles.Count && !stopped; i++)
                     stopped = ExportSourceFile(writer, srcMboxFiles[i].ToString());
-                writer.Close();
             }
             catch (Exception ex)
             {
@@ -90,6 +89,7 @@ namespace QuadeRio
             }
             finally
             {
+                if (writer != null) writer.Close();
                 // A run that never started has no summary or report; only the inputs are unlocked.
                 if (started)
                 {
