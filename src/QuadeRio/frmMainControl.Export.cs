@@ -135,8 +135,7 @@ namespace QuadeRio
                     // carry an empty tag and have no view of their own.
                     if (string.IsNullOrEmpty(tags[i]) || paths[i].Length <= sourcePath.Length || paths[i].IndexOf(sourcePath, 0, StringComparison.OrdinalIgnoreCase) != 0)
                         continue;
-                    string[] folder = GetExportFolderParts(tags[i]);
-                    if (!PassesFolderFilters(string.Join("\\", folder)))
+                    if (!IsFolderSelected(tags[i]))
                         continue;
                     NotesView view = database.GetView(tags[i]);
                     if (view == null)
@@ -144,7 +143,7 @@ namespace QuadeRio
                         FileLogger.WriteLine(StringTable.acY() + tags[i] + StringTable.acy() + StringTable.acz());
                         continue;
                     }
-                    stopped = ExportFolder(writer, session, view, fileName, folder);
+                    stopped = ExportFolder(writer, session, view, fileName, GetExportFolderParts(tags[i]));
                 }
                 try
                 {
@@ -195,26 +194,31 @@ namespace QuadeRio
                     break;
                 }
                 WaitForMemoryTurn();
-                NotesDocument doc = null;
+                MailMessage message = null;
                 try
                 {
                     string noteKey = GetEntryNoteKey(entry, sourceName + "\\" + folderName);
-                    doc = entry.Document;
-                    if (!ShouldSkipLargeEntry(entry) && !HandleAlreadyProcessed(noteKey, folderName, entry) && PassesItemFilters(doc))
+                    if (!ShouldSkipLargeEntry(entry) && !HandleAlreadyProcessed(noteKey, folderName, entry))
                     {
-                        string saved = writer.Write(session, doc);
-                        written++;
-                        MarkDone(noteKey, folderName, written, null);
-                        if (progressTracker != null) progressTracker.c(targetName);
-                        if (activityLog != null) activityLog.RecordHit(targetName);
-                        ReportExportedFile(saved);
+                        NotesDocument doc = entry.Document;
+                        message = CreateMailMessage(session, doc);
+                        if (IsMessageSelected(message))
+                        {
+                            string saved = writer.Write(doc, message);
+                            written++;
+                            MarkDone(noteKey, folderName, written, null);
+                            if (progressTracker != null) progressTracker.c(targetName);
+                            if (activityLog != null) activityLog.RecordHit(targetName);
+                            ReportExportedFile(saved);
+                        }
                     }
                 }
                 catch (Exception ex)
                 {
-                    string subject = GetItemText(doc, "Subject");
-                    LogError(string.Empty, subject, ex);
+                    string subject = message == null ? null : message.Subject;
+                    LogError(StringTable.Co(), subject, ex);
                     StoragePaths.AppendDetailedLog(targetName, folderName, writer.OutputRoot, sourceName, subject, 0L, ex.Message, false);
+                    if (activityLog != null) activityLog.RecordError(targetName);
                 }
                 finally
                 {
@@ -226,7 +230,6 @@ namespace QuadeRio
                 try { entry = navigator.GetNextDocument(entry); }
                 catch { break; }
             }
-            writer.EndFolder();
             if (written > 0)
             {
                 k("Exported " + folderName + StringTable.aN() + written.ToString());
@@ -272,132 +275,6 @@ namespace QuadeRio
             return null;
         }
 
-        // ----- Filters of the filter page -----
-
-        /// <summary>Include and exclude folder filters; a name matches anywhere in the folder path, ignoring case.</summary>
-        private bool PassesFolderFilters(string folderPath)
-        {
-            try
-            {
-                if (chkbinclspcfolder.Checked && txtslfname.Text.Trim().Length > 0 && folderPath.IndexOf(txtslfname.Text.Trim(), StringComparison.OrdinalIgnoreCase) < 0)
-                    return false;
-                if (chkbexclfolder.Checked && txtslfolder.Text.Trim().Length > 0 && folderPath.IndexOf(txtslfolder.Text.Trim(), StringComparison.OrdinalIgnoreCase) >= 0)
-                    return false;
-            }
-            catch
-            {
-            }
-            return true;
-        }
-
-        /// <summary>
-        /// Date range, sender and sender domain filters. A document without a readable date passes
-        /// the date range.
-        /// </summary>
-        private bool PassesItemFilters(NotesDocument doc)
-        {
-            try
-            {
-                DateTime date;
-                if (chkbexcludemssgdate.Checked && DateTime.TryParse(StripAfterSemicolon(GetFirstNonEmptyField(doc, "SENT_DATE", "PostedDate", "DeliveredDate")), out date)
-                    && (date < dtpfrom.Value.Date || date >= dtpto.Value.Date.AddDays(1)))
-                    return false;
-                string from = StripAfterSemicolon(GetFirstNonEmptyField(doc, "FROM_ADDR", "from"));
-                if (chkbexplfrom.Checked && from.IndexOf(txtslexplfrom.Text.Trim(), StringComparison.OrdinalIgnoreCase) < 0)
-                    return false;
-                if (chkbexpldomain.Checked && from.IndexOf(txtslexpldomain.Text.Trim().TrimStart('@'), from.IndexOf('@') + 1, StringComparison.OrdinalIgnoreCase) < 0)
-                    return false;
-            }
-            catch
-            {
-            }
-            return true;
-        }
-
-        // ----- Converting a document -----
-
-        /// <summary>
-        /// A document as a message: its stored MIME when it has one, else a message made from
-        /// its items, with its file attachments. Temporary files go to tempFiles for the caller
-        /// to delete once the message is written.
-        /// </summary>
-        private MailMessage BuildMailMessage(NotesSession session, NotesDocument doc, List<string> tempFiles)
-        {
-            string folder = GetExportTempFolder();
-            string mime = ReadMimeSource(session, doc);
-            if (mime.Length > 0)
-            {
-                string eml = Path.Combine(folder, Guid.NewGuid().ToString() + ".eml");
-                tempFiles.Add(eml);
-                File.WriteAllText(eml, mime, Encoding.UTF8);
-                return MailMessage.Load(eml);
-            }
-            MailMessage message = new MailMessage();
-            message.Subject = GetItemText(doc, "Subject");
-            message.Body = GetItemText(doc, "Body");
-            try { message.From = new MailAddress(ExtractSmtpAddress(StripAfterSemicolon(GetFirstNonEmptyField(doc, "FROM_ADDR", "from")))); } catch { }
-            try { message.To = GetItemText(doc, "SendTo"); } catch { }
-            try { message.CC = GetItemText(doc, "CopyTo"); } catch { }
-            try { message.Bcc = GetItemText(doc, "BlindCopyTo"); } catch { }
-            DateTime date;
-            if (DateTime.TryParse(StripAfterSemicolon(GetFirstNonEmptyField(doc, "SENT_DATE", "PostedDate", "DeliveredDate")), out date)) message.Date = date;
-            foreach (string name in NotesDocumentHelper.GetEmbeddedNames(session, doc))
-            {
-                string attachmentFolder = Path.Combine(folder, Guid.NewGuid().ToString());
-                Directory.CreateDirectory(attachmentFolder);
-                string path = Path.Combine(attachmentFolder, name);
-                tempFiles.Add(path);
-                tempFiles.Add(attachmentFolder);
-                if (NotesDocumentHelper.TryExtractAttachment(doc, name, path)) message.Attachments.Add(new Attachment(path));
-            }
-            return message;
-        }
-
-        /// <summary>
-        /// The document's stored MIME as text, read with ConvertMime off (the session setting is
-        /// restored afterwards); empty when the body is not MIME.
-        /// </summary>
-        private static string ReadMimeSource(NotesSession session, NotesDocument doc)
-        {
-            bool convertMime = true;
-            try
-            {
-                convertMime = session.ConvertMime;
-                session.ConvertMime = false;
-                NotesItem body = doc.GetFirstItem("Body");
-                NotesMIMEEntity mime = body == null ? null : body.GetMIMEEntity();
-                if (mime == null) return string.Empty;
-                NotesStream stream = session.CreateStream();
-                try
-                {
-                    object unused = string.Empty;
-                    mime.GetEntityAsText(stream, ref unused, false);
-                    stream.Position = 0;
-                    return stream.ReadText((STMREAD_LEN)(-1), EOL_TYPE.EOL_CRLF) ?? string.Empty;
-                }
-                finally
-                {
-                    stream.Close();
-                }
-            }
-            catch
-            {
-                return string.Empty;
-            }
-            finally
-            {
-                try { session.ConvertMime = convertMime; } catch { }
-            }
-        }
-
-        /// <summary>The run's folder for temporary message and attachment files.</summary>
-        private string GetExportTempFolder()
-        {
-            bool tooLong;
-            string folder = StoragePaths.ResolveInTempFolder(GetTargetName(), string.Empty, out tooLong);
-            return string.IsNullOrEmpty(folder) ? Path.GetTempPath() : folder;
-        }
-
         /// <summary>File name of an item without its extension: the subject, cut to 60 characters, then "~" and the head of its UniversalID.</summary>
         private static string GetItemFileName(NotesDocument doc)
         {
@@ -407,20 +284,6 @@ namespace QuadeRio
             if (subject.Length == 0) subject = GetItemText(doc, "Fullname");
             if (subject.Length > 60) subject = subject.Substring(0, 60);
             return StoragePaths.SanitizeFileName(subject.Length > 0 ? subject : StringTable.Ch()).TrimEnd() + "~" + idHead;
-        }
-
-        private static void DeleteTempFiles(List<string> tempFiles)
-        {
-            foreach (string path in tempFiles)
-            {
-                try
-                {
-                    if (File.Exists(path)) File.Delete(path);
-                    else if (Directory.Exists(path)) Directory.Delete(path, true);
-                }
-                catch { }
-            }
-            tempFiles.Clear();
         }
 
         // ----- Run start and end on the UI thread -----
@@ -468,18 +331,9 @@ namespace QuadeRio
 
             internal virtual void BeginSource(string sourcePath) { }
             internal abstract void BeginFolder(string sourceName, string[] folder);
-            /// <summary>Writes one document and returns the file it went to.</summary>
-            internal abstract string Write(NotesSession session, NotesDocument doc);
-            internal virtual void EndFolder() { }
+            /// <summary>Writes one document, made into a message already, and returns the file it went to.</summary>
+            internal abstract string Write(NotesDocument doc, MailMessage message);
             internal virtual void Close() { }
-
-            /// <summary>The document as a message, given to the action; its temporary files are deleted afterwards.</summary>
-            protected void WithMessage(NotesSession session, NotesDocument doc, Action<MailMessage> action)
-            {
-                List<string> tempFiles = new List<string>();
-                try { action(Owner.BuildMailMessage(session, doc, tempFiles)); }
-                finally { DeleteTempFiles(tempFiles); }
-            }
         }
 
         /// <summary>One file per document in a folder per Notes folder: messages as .eml or .msg, calendar entries as .vcs, contacts as .vcf.</summary>
@@ -496,7 +350,7 @@ namespace QuadeRio
                 Directory.CreateDirectory(folderPath);
             }
 
-            internal override string Write(NotesSession session, NotesDocument doc)
+            internal override string Write(NotesDocument doc, MailMessage message)
             {
                 string basePath = Path.Combine(folderPath, GetItemFileName(doc));
                 string saved = string.Empty;
@@ -505,11 +359,8 @@ namespace QuadeRio
                 if (TrySaveAppointment(doc, basePath, GetItemText(doc, "Subject"), ref saved)) return saved;
                 if (TrySaveContact(doc, basePath, ref saved)) return saved;
                 saved = basePath + Extension;
-                WithMessage(session, doc, delegate (MailMessage message)
-                {
-                    if (AsMsg) MapiMessage.FromMailMessage(message, MapiConversionOptions.UnicodeFormat).Save(saved);
-                    else message.Save(saved, SaveOptions.DefaultEml);
-                });
+                if (AsMsg) MapiMessage.FromMailMessage(message, MapiConversionOptions.UnicodeFormat).Save(saved);
+                else message.Save(saved, SaveOptions.DefaultEml);
                 return saved;
             }
         }
@@ -543,21 +394,18 @@ namespace QuadeRio
                 if (!File.Exists(mailboxPath)) File.WriteAllBytes(mailboxPath, new byte[0]);
             }
 
-            internal override string Write(NotesSession session, NotesDocument doc)
+            internal override string Write(NotesDocument doc, MailMessage message)
             {
-                WithMessage(session, doc, delegate (MailMessage message)
+                string eml = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString() + ".eml");
+                try
                 {
-                    string eml = Path.Combine(Owner.GetExportTempFolder(), Guid.NewGuid().ToString() + ".eml");
-                    try
-                    {
-                        message.Save(eml, SaveOptions.DefaultEml);
-                        AppendToMbox(mailboxPath, File.ReadAllBytes(eml), message.Date);
-                    }
-                    finally
-                    {
-                        File.Delete(eml);
-                    }
-                });
+                    message.Save(eml, SaveOptions.DefaultEml);
+                    AppendToMbox(mailboxPath, File.ReadAllBytes(eml), message.Date);
+                }
+                finally
+                {
+                    File.Delete(eml);
+                }
                 return mailboxPath;
             }
         }
@@ -638,12 +486,9 @@ namespace QuadeRio
                 }
             }
 
-            internal override string Write(NotesSession session, NotesDocument doc)
+            internal override string Write(NotesDocument doc, MailMessage message)
             {
-                WithMessage(session, doc, delegate (MailMessage message)
-                {
-                    target.AddMessage(MapiMessage.FromMailMessage(message, MapiConversionOptions.UnicodeFormat));
-                });
+                target.AddMessage(MapiMessage.FromMailMessage(message, MapiConversionOptions.UnicodeFormat));
                 Owner.RollOverFileIfNeeded(ref target, ref root);
                 return CurrentFilePath;
             }

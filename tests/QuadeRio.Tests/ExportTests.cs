@@ -119,6 +119,7 @@ namespace QuadeRio.Tests
             string output = NewFolder();
             using (var form = Open(2, output, Mail))
             {
+                Field<CheckBox>(form, "scheduleCheckBox").Checked = true;
                 Field<CheckBox>(form, "chkbexclfolder").Checked = true;
                 Field<TextBox>(form, "txtslfolder").Text = "calendar";
                 Run(form);
