@@ -41,7 +41,9 @@ namespace QuadeRio.Tests
                 form.ListSelectedTags.Add(string.Empty);
             }
             form.Show();
-            Field<ComboBox>(form, "listComboBox").SelectedIndex = plan;
+            var list = Field<ComboBox>(form, "listComboBox");
+            list.SelectedIndex = plan == 0 ? 1 : 0;
+            list.SelectedIndex = plan;
             Field<TextBox>(form, "notesTextBox").Text = output;
             return form;
         }
