@@ -308,11 +308,11 @@ namespace QuadeRio
                     notesTextBox.Enabled = true;
                     browseButton.Enabled = true;
                     formatComboBox.Enabled = formatComboBox.Visible;
-                    fileModeRadioButton.Enabled = true;
+                    fileSaveModeRadioButton.Enabled = true;
                     folderModeRadioButton.Enabled = true;
                     singleModeRadioButton.Enabled = true;
-                    layoutCheckBox.Enabled = true;
-                    layoutComboBox.Enabled = layoutCheckBox.Checked;
+                    enableSubOptionCheckBox.Enabled = true;
+                    subOptionComboBox.Enabled = enableSubOptionCheckBox.Checked;
                 });
             }
             catch
