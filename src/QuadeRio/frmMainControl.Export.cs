@@ -47,35 +47,37 @@ namespace QuadeRio
         private void checkExportnsf() => RunFileExport(null);
 
         /// <summary>
-        /// The shared export loop: checks the free space and starts the run on the UI thread, then
-        /// walks every source database and its ticked folders, hands each document to the writer,
-        /// and ends with the run summary, the report and the inputs unlocked. Stop (j()) and an
-        /// abort from the memory or disk checks end it between two documents.
+        /// The shared export loop (StartExport has opened the run): checks the free space, then
+        /// walks every source database and its ticked folders and hands each document to the
+        /// writer. Stop (j()) and an abort from the memory or disk checks end it between two
+        /// documents; FinishRun writes the summary and the report either way.
         /// </summary>
         private void RunFileExport(ExportWriter writer)
         {
             bool stopped = false;
-            bool started = false;
             try
             {
                 this.SetCancelled(false);
                 abortRequested = false;
-                string target = string.Empty;
-                RunOnUiThread(delegate
-                {
-                    target = notesTextBox.Text.Trim();
-                    started = CheckDiskSpaceBeforeStart();
-                    if (started) StartImport();
-                });
-                if (!started) return;
                 if (writer == null)
                 {
                     k("No file format is known for this target; nothing was exported.");
                     return;
                 }
+                string target = string.Empty;
+                bool goOn = false;
+                MethodInvoker check = delegate
+                {
+                    target = notesTextBox.Text.Trim();
+                    goOn = CheckDiskSpaceBeforeStart();
+                };
+                if (InvokeRequired) Invoke(check);
+                else check();
+                // A No to the low disk space question ends the run as stopped.
+                abortRequested = !goOn;
                 writer.Owner = this;
                 writer.OutputRoot = target;
-                for (int i = 0; i < srcMboxFiles.Count && !stopped; i++)
+                for (int i = 0; i < srcMboxFiles.Count && !stopped && goOn; i++)
                     stopped = ExportSourceFile(writer, srcMboxFiles[i].ToString());
             }
             catch (Exception ex)
@@ -90,14 +92,7 @@ namespace QuadeRio
             finally
             {
                 if (writer != null) writer.Close();
-                // A run that never started has no summary or report; only the inputs are unlocked.
-                if (started)
-                {
-                    stopped = stopped || j() || abortRequested;
-                    FinishRun();
-                    FinishRun(stopped);
-                }
-                EndExportRun();
+                FinishRun();
             }
         }
 
@@ -284,40 +279,6 @@ namespace QuadeRio
             if (subject.Length == 0) subject = GetItemText(doc, "Fullname");
             if (subject.Length > 60) subject = subject.Substring(0, 60);
             return StoragePaths.SanitizeFileName(subject.Length > 0 ? subject : StringTable.Ch()).TrimEnd() + "~" + idHead;
-        }
-
-        // ----- Run start and end on the UI thread -----
-
-        private void RunOnUiThread(MethodInvoker action)
-        {
-            if (InvokeRequired) Invoke(action);
-            else action();
-        }
-
-        /// <summary>
-        /// Back to the idle state, also for a run that never started, and unlocks the inputs the
-        /// start handlers locked themselves (the run's input lock does not record those).
-        /// </summary>
-        private void EndExportRun()
-        {
-            try
-            {
-                RunOnUiThread(delegate
-                {
-                    SetRunning(false);
-                    notesTextBox.Enabled = true;
-                    browseButton.Enabled = true;
-                    formatComboBox.Enabled = formatComboBox.Visible;
-                    fileSaveModeRadioButton.Enabled = true;
-                    folderModeRadioButton.Enabled = true;
-                    singleModeRadioButton.Enabled = true;
-                    enableSubOptionCheckBox.Enabled = true;
-                    subOptionComboBox.Enabled = enableSubOptionCheckBox.Checked;
-                });
-            }
-            catch
-            {
-            }
         }
 
         // ----- One writer per output format -----
