@@ -14,7 +14,6 @@ using Microsoft.Kiota.Abstractions;
 using Aspose.Email;
 using DM = Aspose.Email.Mapi;
 using GM = Google.Apis.Gmail.v1;
-using System.Data.SQLite;
 using System.Runtime.CompilerServices;
 using Aspose.Email.Clients.Exchange;
 using Aspose.Email.Clients.Exchange.WebService;
