@@ -59,7 +59,6 @@ namespace QuadeRio
                 try { if (mailTarget != null) mailTarget.Dispose(); } catch { }
                 mailTarget = null;
                 FinishRun();
-                FinishRun(j() || abortRequested);
             }
         }
 
