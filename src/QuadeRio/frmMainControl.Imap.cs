@@ -246,22 +246,22 @@ namespace QuadeRio
         /// </summary>
         private bool IsFolderSelected(string folderName)
         {
-            if (!chkbFilters.Checked) return true;
-            if (chkbinclspcfolder.Checked && !IsListed(txtslfname.Text, folderName)) return false;
-            return !(chkbexclfolder.Checked && IsListed(txtslfolder.Text, folderName));
+            if (!scheduleCheckBox.Checked) return true;
+            if (subjectFilterCheckBox.Checked && !IsListed(subjectFilterTextBox.Text, folderName)) return false;
+            return !(noteCheckBox.Checked && IsListed(noteTextBox.Text, folderName));
         }
 
         /// <summary>
-        /// Message filters of the filter settings: the date range (both days included), and the
-        /// excluded senders and sender domains.
+        /// Message filters of the filter settings: the date range (both days included), and only
+        /// mail from the particular senders or sender domains when those are set.
         /// </summary>
         private bool IsMessageSelected(MailMessage message)
         {
-            if (!chkbFilters.Checked) return true;
-            if (chkbexcludemssgdate.Checked && (message.Date < dtpfrom.Value.Date || message.Date >= dtpto.Value.Date.AddDays(1))) return false;
+            if (!scheduleCheckBox.Checked) return true;
+            if (dateFilterCheckBox.Checked && (message.Date < startDatePicker.Value.Date || message.Date >= endDatePicker.Value.Date.AddDays(1))) return false;
             string sender = message.From == null || message.From.Address == null ? string.Empty : message.From.Address.Trim();
-            if (chkbexplfrom.Checked && IsListed(txtslexplfrom.Text, sender)) return false;
-            return !(chkbexpldomain.Checked && sender.IndexOf('@') >= 0 && IsListed(txtslexpldomain.Text, sender.Substring(sender.IndexOf('@') + 1)));
+            if (folderFilterCheckBox.Checked && !IsListed(folderFilterTextBox.Text, sender)) return false;
+            return !keywordFilterCheckBox.Checked || IsListed(keywordFilterTextBox.Text, sender.Substring(sender.IndexOf('@') + 1));
         }
 
         /// <summary>
