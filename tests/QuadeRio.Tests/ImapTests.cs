@@ -63,8 +63,8 @@ namespace QuadeRio.Tests
             frmMainControl form = NewForm(35, folders);
             Get<TextBox>(form, "EmailTextBox").Text = "test@localhost";
             Get<TextBox>(form, "PasswordTextBox").Text = password;
-            Get<TextBox>(form, "txtServer").Text = Host;
-            Get<TextBox>(form, "txtPort").Text = Port.ToString();
+            Get<TextBox>(form, "hostTextBox").Text = Host;
+            Get<TextBox>(form, "portTextBox").Text = Port.ToString();
             Get<TextBox>(form, "notesTextBox").Text = root;
             return form;
         }
