@@ -53,6 +53,7 @@ namespace QuadeRio
                         // saveMode picks the route. The folder value starts a worker chosen by
                         // planCode; the file value always starts exportToFile. Any other value
                         // starts nothing and shows no message.
+                        if (saveMode == StringTable.YN() || saveMode == StringTable.LoadText614()) StartImport();   // opens the run's report and hands the files to the tracker
                         if (saveMode == StringTable.YN())
                         {
                             // These numbers follow the order of listComboBox items, since
