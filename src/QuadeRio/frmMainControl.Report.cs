@@ -27,8 +27,8 @@ namespace QuadeRio
         {
             try
             {
-                if (bhb == null) return;
-                bhb.Visible = true;
+                if (footerPanel == null) return;
+                footerPanel.Visible = true;
                 if (big != null && bih > 0) big.Visible = true;
             }
             catch { }
