@@ -143,7 +143,7 @@ namespace QuadeRio
                 try
                 {
                     if (progressTracker != null) progressTracker.F(fileName);
-                    if (activityLog != null) activityLog.a(fileName, stopped ? StringTable.uN() : StringTable.um());
+                    if (activityLog != null) activityLog.SetPageState(fileName, stopped ? StringTable.uN() : StringTable.um());
                 }
                 catch { }
             }
