@@ -12,7 +12,7 @@ using Xunit;
 namespace QuadeRio.Tests
 {
     /// <summary>Job 15: exporting the ticked folders of a sample database to files through StartExport.</summary>
-    public class ExportTests
+    public class ExportTests : IDisposable
     {
         private static readonly string Samples = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "samples");
         private static readonly string Mail = Path.Combine(Samples, "mail.nsf");
@@ -23,15 +23,14 @@ namespace QuadeRio.Tests
         private static void Call(frmMainControl form, string name, params object[] args) =>
             typeof(frmMainControl).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, args);
 
-        private static string NewFolder()
-        {
-            string path = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(path);
-            return path;
-        }
+        private readonly string output = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
+
+        public ExportTests() => Directory.CreateDirectory(output);
+
+        public void Dispose() => Directory.Delete(output, true);
 
         /// <summary>The window with the plan chosen, the output set as Browse sets it, and whole databases ticked.</summary>
-        private static frmMainControl Open(int plan, string output, params string[] databases)
+        private static frmMainControl Open(int plan, string target, params string[] databases)
         {
             var form = new frmMainControl();
             foreach (string database in databases)
@@ -44,7 +43,7 @@ namespace QuadeRio.Tests
             var list = Field<ComboBox>(form, "listComboBox");
             list.SelectedIndex = plan == 0 ? 1 : 0;
             list.SelectedIndex = plan;
-            Field<TextBox>(form, "notesTextBox").Text = output;
+            Field<TextBox>(form, "notesTextBox").Text = target;
             return form;
         }
 
@@ -68,7 +67,6 @@ namespace QuadeRio.Tests
         [Fact]
         public void FolderTreeHoldsOneFilePerItem()
         {
-            string output = NewFolder();
             using (var form = Open(2, output, Mail)) Run(form);
             string root = Path.Combine(output, "mail.nsf");
             var subjects = Directory.GetFiles(Path.Combine(root, "Inbox"), "*.eml").Select(f => MimeMessage.Load(f).Subject).OrderBy(s => s);
@@ -81,7 +79,6 @@ namespace QuadeRio.Tests
         [Fact]
         public void MboxFilesParseBack()
         {
-            string output = NewFolder();
             using (var form = Open(11, output, Mail)) Run(form);
             using (var stream = File.OpenRead(Path.Combine(output, "mail.nsf", "Inbox.mbox")))
             {
@@ -95,7 +92,6 @@ namespace QuadeRio.Tests
         [Fact]
         public void ThunderbirdKeepsSubfoldersBesideTheirMailbox()
         {
-            string output = NewFolder();
             using (var form = Open(9, output, Mail)) Run(form);
             string sbd = StringTable.oS();
             Assert.True(File.Exists(Path.Combine(output, "mail.nsf")));
@@ -106,7 +102,7 @@ namespace QuadeRio.Tests
         [Fact]
         public void FileModeWritesOnePstWithASubfolderPerDatabase()
         {
-            string pst = Path.Combine(NewFolder(), "all" + StringTable.LoadText616());
+            string pst = Path.Combine(output, "all" + StringTable.LoadText616());
             using (var form = Open(0, pst, Mail, Path.Combine(Samples, "archive", "archive-2019.nsf"))) Run(form);
             using (var store = PersonalStorage.FromFile(pst))
             {
@@ -118,12 +114,11 @@ namespace QuadeRio.Tests
         [Fact]
         public void ExcludedFolderIsNotExported()
         {
-            string output = NewFolder();
             using (var form = Open(2, output, Mail))
             {
                 Field<CheckBox>(form, "scheduleCheckBox").Checked = true;
-                Field<CheckBox>(form, "chkbexclfolder").Checked = true;
-                Field<TextBox>(form, "txtslfolder").Text = "calendar";
+                Field<CheckBox>(form, "noteCheckBox").Checked = true;
+                Field<TextBox>(form, "noteTextBox").Text = "calendar";
                 Run(form);
             }
             Assert.False(Directory.Exists(Path.Combine(output, "mail.nsf", "Calendar")));
@@ -131,9 +126,15 @@ namespace QuadeRio.Tests
         }
 
         [Fact]
+        public void DatabaseThatFailsToOpenDoesNotStopTheOthers()
+        {
+            using (var form = Open(2, output, Path.Combine(output, "missing.nsf"), Mail)) Run(form);
+            Assert.Equal(2, Directory.GetFiles(Path.Combine(output, "mail.nsf", "Inbox")).Length);
+        }
+
+        [Fact]
         public void StopEndsTheRunBeforeTheNextItem()
         {
-            string output = NewFolder();
             using (var form = Open(2, output, Mail))
             {
                 // The stop question pauses the worker at its next check; Yes records the stop.
@@ -152,7 +153,6 @@ namespace QuadeRio.Tests
         [Fact]
         public void TargetWithoutKnownFormatWritesNothing()
         {
-            string output = NewFolder();
             using (var form = Open(1, output, Mail)) Run(form);
             Assert.Empty(Directory.GetFileSystemEntries(output));
         }
