@@ -1092,7 +1092,7 @@ namespace QuadeRio
             {
                 foreach (System.Windows.Forms.TreeNode node in nodes)
                 {
-                    if (node.Name == StringTable.aei()) continue;
+                    if (node.Name == StringTable.CachedString3189()) continue;
                     if (node.Checked && node.Tag != null)
                     {
                         paths.Add(node.FullPath);

@@ -349,7 +349,7 @@ public partial class Wizard : Form
 							fileNode.Nodes.Clear();
 							// A placeholder child makes the node expandable before its contents
 							// are loaded.
-							fileNode.Nodes.Add(StringTable.aei(), StringTable.CachedString3266());
+							fileNode.Nodes.Add(StringTable.CachedString3189(), StringTable.CachedString3266());
 						}
 					}
 					catch
@@ -649,7 +649,7 @@ public partial class Wizard : Form
 								if (fileNode != null)
 								{
 									fileNode.Nodes.Clear();
-									fileNode.Nodes.Add(StringTable.aei(), StringTable.CachedString3266());
+									fileNode.Nodes.Add(StringTable.CachedString3189(), StringTable.CachedString3266());
 								}
 							}
 							catch
