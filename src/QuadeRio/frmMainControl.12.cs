@@ -17,7 +17,7 @@ namespace QuadeRio
             // comes from mail.Subject.
             subject = GetTargetFolderId(subject);
             string tenantId = GetTargetName();
-            string userEmail = currentFilePath;
+            string userEmail = CurrentFilePath;
             bool hasAttachments = false;
             try
             {

@@ -27,7 +27,7 @@ namespace QuadeRio
             // current at the start of this call even if currentFilePath changes while requests are
             // pending.
             string savePath = GetTargetName();
-            string tempPath = currentFilePath;
+            string tempPath = CurrentFilePath;
             bool hasAttachments = false;
             try
             {

@@ -453,12 +453,12 @@ namespace QuadeRio
                     Owner.aQ().Clear();
                     folderName = string.Empty;
                     // The file name is the part after the last backslash. Without a backslash
-                    // folderName stays empty and a() is not called.
+                    // folderName stays empty and SetSourceFile() is not called.
                     int slash = Owner.srcMboxFiles[index].ToString().LastIndexOf('\\');
                     if (slash != (-1))
                     {
                         folderName = Owner.srcMboxFiles[index].ToString().Substring(slash + 1);
-                        Owner.a(folderName);
+                        Owner.SetSourceFile(folderName);
                         // Drops a four-character extension, e.g. "Inbox.mbx" becomes "Inbox". A
                         // name shorter than four characters throws here and ends in the outer
                         // catch, which reports the file as failed.
@@ -551,11 +551,11 @@ namespace QuadeRio
                                         }
                                         catch (Exception impEx)
                                         {
-                                            // There is one retry: after aJ() when D() accepts the
+                                            // There is one retry: after aJ() when B() finds a sign-in
                                             // exception, otherwise after a five-second pause. A
                                             // second failure goes to the catch below, which
                                             // reports it and abandons the file.
-                                            if (Owner.D(impEx))
+                                            if (B(impEx))
                                                 Owner.aJ();
                                             else
                                                 System.Threading.Thread.Sleep(5000);
@@ -712,7 +712,7 @@ namespace QuadeRio
                         }
                         if (Owner.activityLog != null)
                         {
-                            Owner.activityLog.A(mboxFileName, frmMainControl.currentFilePath, mboxFileName, ex.Message);
+                            Owner.activityLog.A(mboxFileName, frmMainControl.CurrentFilePath, mboxFileName, ex.Message);
                         }
                     }
                     catch { }
@@ -746,7 +746,7 @@ namespace QuadeRio
                     if (slash != (-1))
                     {
                         folderName = Owner.srcMboxFiles[index].ToString().Substring(slash + 1);
-                        Owner.a(folderName);
+                        Owner.SetSourceFile(folderName);
                         folderName = folderName.Substring(0, (folderName.Length - 4));
                     }
 
@@ -957,7 +957,7 @@ namespace QuadeRio
                         }
                         if (Owner.activityLog != null)
                         {
-                            Owner.activityLog.A(script, frmMainControl.currentFilePath, script, ex.Message);
+                            Owner.activityLog.A(script, frmMainControl.CurrentFilePath, script, ex.Message);
                         }
                     }
                     catch { }
@@ -1165,7 +1165,7 @@ namespace QuadeRio
                         }
                         catch { }
                         aue = null;
-                        currentFilePath = null;
+                        CurrentFilePath = null;
                         senderName = null;
                         senderAddress = null;
                         try

@@ -116,6 +116,8 @@ namespace QuadeRio
         internal List<string> DisplayNames = new List<string>();
         internal List<string> MailAddresses = new List<string>();
         internal List<string> UserIds = new List<string>();
+        /// <summary>Graph id of the tenant user the current file goes to (p sets it, aP reads it).</summary>
+        private string graphUserId = string.Empty;
         private List<string> oauthUserList = new List<string>();
         private List<string> userAddresses = new List<string>();
         private List<string> targetAddresses = new List<string>();

@@ -440,6 +440,86 @@ namespace QuadeRio
             TopMostMessageBox.Show(text, strMessageBoxCaption, MessageBoxButtons.OK, icon);
         }
 
+        // ----- Per-file state of the account workers (MboxWorkerLoop and its importers) -----
+
+        /// <summary>
+        /// Office 365 (plans 27 and 29) is reached through Microsoft Graph, which signs in without a
+        /// password; the Exchange plans go through EWS.
+        /// </summary>
+        private bool Bi() => planCode == 27 || planCode == 29;
+
+        /// <summary>The admin sign-in holds a client and read the server's mailboxes, so it may act for the users.</summary>
+        private bool c() => Client != null && MailboxesLoaded;
+
+        /// <summary>Folder ids this worker thread found or created; a new file starts without them.</summary>
+        private static System.Collections.Generic.Dictionary<string, string> ap() => FolderIdCache ?? (FolderIdCache = new System.Collections.Generic.Dictionary<string, string>(StringComparer.Ordinal));
+
+        /// <summary>Names the server was given for source names; a new file reports its own.</summary>
+        private System.Collections.Generic.Dictionary<string, string> aQ() => bir;
+
+        /// <summary>Runs once per worker thread as it leaves the loop: drops the thread's folder ids.</summary>
+        private static void BN() => FolderIdCache = null;
+
+        /// <summary>
+        /// Name of the server folder a source file's items go to: the file's name, or the run's
+        /// folder (for account targets the output box holds the run's time stamp) when the file
+        /// gave none.
+        /// </summary>
+        private string Q(string name) => string.IsNullOrWhiteSpace(name) ? notesTextBox.Text.Trim() : name.Trim();
+
+        /// <summary>The mailbox the current file goes to; the uploads name it in their log lines.</summary>
+        private void N(string mailbox)
+        {
+            beh = mailbox ?? string.Empty;
+            ShowStatusDetail(beh);
+        }
+
+        /// <summary>The Graph id of the tenant user the current file goes to (admin mode).</summary>
+        private void p(string userId) => graphUserId = userId ?? string.Empty;
+
+        private string aP() => graphUserId;
+
+        /// <summary>
+        /// Signs in to the Exchange server again with the typed account, as ExchangeServerOption
+        /// did, and puts the new client in place of the old one.
+        /// </summary>
+        private void aJ()
+        {
+            string user = EmailTextBox.Text, domain = string.Empty;
+            int separator = user.IndexOf(StringTable.DomainSeparator());
+            if (separator == -1) separator = user.IndexOf(StringTable.LoadText589());
+            if (separator != -1)
+            {
+                domain = user.Substring(0, separator).Trim();
+                user = user.Substring(separator + 1);
+            }
+            Aspose.Email.Clients.Exchange.WebService.IEWSClient client = Aspose.Email.Clients.Exchange.WebService.EWSClient.GetEWSClient(StringTable.ExchangeUrlPrefix() + hostTextBox.Text + StringTable.ExchangeServicePath(), user.Trim(), PasswordTextBox.Text, domain);
+            client.UseSlashAsFolderSeparator = true;
+            Client = client;
+        }
+
+        /// <summary>After each file: lets go of the native item kept for the export and of the parsed tasks.</summary>
+        private void D()
+        {
+            pendingItem = null;
+            lock (parsedTasks) parsedTasks.Clear();
+        }
+
+        /// <summary>
+        /// Records a file the worker skipped (bfm says why): done for the progress bar, and a
+        /// warning on its page of the report, with the file's path.
+        /// </summary>
+        private void g(string fileName, string filePath)
+        {
+            k(fileName + StringTable.Ce() + bfm);
+            if (progressTracker != null) progressTracker.F(fileName);
+            if (activityLog != null)
+            {
+                activityLog.A(fileName, filePath);
+                activityLog.AddWarning(fileName, fileName, bfm, filePath);
+            }
+        }
+
         /// <summary>Frees memory before a large item: a full collection with finalizers.</summary>
         private static void Bh()
         {
