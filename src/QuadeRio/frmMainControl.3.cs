@@ -231,63 +231,63 @@ namespace QuadeRio
                     ca = ca.Replace(StringTable.CachedString1248(), StringTable.CachedString419());
                     ca = ca.Replace(StringTable.CachedString1249(), StringTable.CachedString419());
                     ca = ca.Replace(StringTable.CachedString1250(), StringTable.CachedString419());
-                    ca = ca.Replace(StringTable.CachedString1251(), StringTable.CachedString1252());
-                    ca = ca.Replace(StringTable.CachedString1253(), StringTable.CachedString136());
-                    ca = ca.Replace(StringTable.CachedString1254(), StringTable.CachedString1255());
-                    ca = ca.Replace(StringTable.CachedString1256(), StringTable.CachedString1257());
-                    ca = ca.Replace(StringTable.CachedString1258(), StringTable.LoadText583());
-                    ca = ca.Replace(StringTable.CachedString1259(), StringTable.CachedString1260());
-                    ca = ca.Replace(StringTable.CachedString1261(), StringTable.CachedString1262());
-                    ca = ca.Replace(StringTable.CachedString1263(), StringTable.CachedString155());
-                    ca = ca.Replace(StringTable.CachedString1264(), StringTable.CachedString1265());
-                    ca = ca.Replace(StringTable.CachedString1266(), StringTable.CachedString1267());
-                    ca = ca.Replace(StringTable.CachedString1268(), StringTable.CachedString1269());
+                    ca = ca.Replace(StringTable.GetString1251(), StringTable.GetString1252());
+                    ca = ca.Replace(StringTable.GetString1253(), StringTable.CachedString136());
+                    ca = ca.Replace(StringTable.GetString1254(), StringTable.GetString1255());
+                    ca = ca.Replace(StringTable.GetString1256(), StringTable.GetString1257());
+                    ca = ca.Replace(StringTable.GetString1258(), StringTable.LoadText583());
+                    ca = ca.Replace(StringTable.GetString1259(), StringTable.GetString1260());
+                    ca = ca.Replace(StringTable.GetString1261(), StringTable.GetString1262());
+                    ca = ca.Replace(StringTable.GetString1263(), StringTable.CachedString155());
+                    ca = ca.Replace(StringTable.GetString1264(), StringTable.GetString1265());
+                    ca = ca.Replace(StringTable.GetString1266(), StringTable.GetString1267());
+                    ca = ca.Replace(StringTable.GetString1268(), StringTable.GetString1269());
                     // The substitute written here is the marker that selects this branch. The
                     // markers are tested only once, before any replacement, so text changed here
                     // is not re-routed within this call. A second call on the result can take a
                     // path the first call did not.
-                    ca = ca.Replace(StringTable.CachedString1270(), StringTable.CachedString1182());
-                    ca = ca.Replace(StringTable.CachedString1271(), StringTable.CachedString1272());
-                    ca = ca.Replace(StringTable.CachedString1273(), StringTable.LoadText579());
-                    ca = ca.Replace(StringTable.CachedString1274(), StringTable.CachedString1275());
+                    ca = ca.Replace(StringTable.GetString1270(), StringTable.CachedString1182());
+                    ca = ca.Replace(StringTable.GetString1271(), StringTable.GetString1272());
+                    ca = ca.Replace(StringTable.GetString1273(), StringTable.LoadText579());
+                    ca = ca.Replace(StringTable.GetString1274(), StringTable.GetString1275());
                     // The substitute here is the inner marker the first branch requires. Output of
                     // this branch can therefore meet that branch's condition if it is cleaned
                     // again.
-                    ca = ca.Replace(StringTable.CachedString1276(), StringTable.CachedString983());
-                    ca = ca.Replace(StringTable.CachedString1277(), StringTable.CachedString1278());
-                    ca = ca.Replace(StringTable.CachedString1279(), StringTable.CachedString1280());
-                    ca = ca.Replace(StringTable.CachedString1281(), StringTable.CachedString1282());
-                    ca = ca.Replace(StringTable.CachedString1283(), StringTable.CachedString1284());
-                    ca = ca.Replace(StringTable.CachedString1285(), StringTable.CachedString419());
-                    ca = ca.Replace(StringTable.CachedString1286(), StringTable.CachedString1287());
-                    ca = ca.Replace(StringTable.CachedString1288(), StringTable.CachedString1289());
-                    ca = ca.Replace(StringTable.CachedString1290(), StringTable.CachedString1049());
-                    ca = ca.Replace(StringTable.CachedString1291(), StringTable.CachedString1292());
-                    ca = ca.Replace(StringTable.CachedString1293(), StringTable.CachedString1294());
-                    ca = ca.Replace(StringTable.CachedString1295(), StringTable.CachedString1296());
-                    ca = ca.Replace(StringTable.CachedString1297(), StringTable.CachedString1298());
-                    ca = ca.Replace(StringTable.CachedString1299(), StringTable.CachedString1300());
-                    ca = ca.Replace(StringTable.CachedString1301(), StringTable.CachedString1073());
+                    ca = ca.Replace(StringTable.GetString1276(), StringTable.CachedString983());
+                    ca = ca.Replace(StringTable.GetString1277(), StringTable.GetString1278());
+                    ca = ca.Replace(StringTable.GetString1279(), StringTable.GetString1280());
+                    ca = ca.Replace(StringTable.GetString1281(), StringTable.GetString1282());
+                    ca = ca.Replace(StringTable.GetString1283(), StringTable.GetString1284());
+                    ca = ca.Replace(StringTable.GetString1285(), StringTable.CachedString419());
+                    ca = ca.Replace(StringTable.GetString1286(), StringTable.GetString1287());
+                    ca = ca.Replace(StringTable.GetString1288(), StringTable.GetString1289());
+                    ca = ca.Replace(StringTable.GetString1290(), StringTable.CachedString1049());
+                    ca = ca.Replace(StringTable.GetString1291(), StringTable.GetString1292());
+                    ca = ca.Replace(StringTable.GetString1293(), StringTable.GetString1294());
+                    ca = ca.Replace(StringTable.GetString1295(), StringTable.GetString1296());
+                    ca = ca.Replace(StringTable.GetString1297(), StringTable.GetString1298());
+                    ca = ca.Replace(StringTable.GetString1299(), StringTable.GetString1300());
+                    ca = ca.Replace(StringTable.GetString1301(), StringTable.CachedString1073());
                     // This repeats a pair used earlier in this branch. Because it runs after the
                     // replacements in between, it also catches any occurrence those produced.
                     // Removing it changes the output only if one of them can produce this
                     // sequence.
                     ca = ca.Replace(StringTable.CachedString1210(), StringTable.CachedString1136());
-                    ca = ca.Replace(StringTable.CachedString1302(), StringTable.CachedString1303());
-                    ca = ca.Replace(StringTable.CachedString1304(), StringTable.CachedString1305());
-                    ca = ca.Replace(StringTable.CachedString1306(), StringTable.CachedString1307());
-                    ca = ca.Replace(StringTable.CachedString1308(), StringTable.CachedString1309());
-                    ca = ca.Replace(StringTable.CachedString1310(), StringTable.CachedString1311());
-                    ca = ca.Replace(StringTable.CachedString1312(), StringTable.CachedString1313());
-                    ca = ca.Replace(StringTable.CachedString1314(), StringTable.CachedString1315());
-                    ca = ca.Replace(StringTable.CachedString1316(), StringTable.CachedString1317());
-                    ca = ca.Replace(StringTable.CachedString1318(), StringTable.CachedString1319());
-                    ca = ca.Replace(StringTable.CachedString1320(), StringTable.CachedString1321());
-                    ca = ca.Replace(StringTable.CachedString1322(), StringTable.CachedString1104());
-                    ca = ca.Replace(StringTable.CachedString1323(), StringTable.CachedString1324());
+                    ca = ca.Replace(StringTable.GetString1302(), StringTable.GetString1303());
+                    ca = ca.Replace(StringTable.GetString1304(), StringTable.GetString1305());
+                    ca = ca.Replace(StringTable.GetString1306(), StringTable.GetString1307());
+                    ca = ca.Replace(StringTable.GetString1308(), StringTable.GetString1309());
+                    ca = ca.Replace(StringTable.GetString1310(), StringTable.GetString1311());
+                    ca = ca.Replace(StringTable.GetString1312(), StringTable.GetString1313());
+                    ca = ca.Replace(StringTable.GetString1314(), StringTable.GetString1315());
+                    ca = ca.Replace(StringTable.GetString1316(), StringTable.GetString1317());
+                    ca = ca.Replace(StringTable.GetString1318(), StringTable.GetString1319());
+                    ca = ca.Replace(StringTable.GetString1320(), StringTable.GetString1321());
+                    ca = ca.Replace(StringTable.GetString1322(), StringTable.CachedString1104());
+                    ca = ca.Replace(StringTable.GetString1323(), StringTable.GetString1324());
                     // This repeats an earlier pair in this branch. The same rule applies: it only
                     // matters for occurrences created by the lines between the two.
-                    ca = ca.Replace(StringTable.CachedString1286(), StringTable.CachedString1287());
+                    ca = ca.Replace(StringTable.GetString1286(), StringTable.GetString1287());
                 }
             }
             catch

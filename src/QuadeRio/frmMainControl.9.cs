@@ -75,7 +75,7 @@ namespace QuadeRio
             {
                 // Any exception turns into an empty Value, so callers cannot tell a failure from
                 // an empty result.
-                try { Value = Owner.J(Key, Option); } catch { Value = string.Empty; }
+                try { Value = Owner.FetchSecret(Key, Option); } catch { Value = string.Empty; }
             }
         }
 

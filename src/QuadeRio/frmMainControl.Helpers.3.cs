@@ -452,7 +452,7 @@ namespace QuadeRio
         private bool c() => Client != null && MailboxesLoaded;
 
         /// <summary>Folder ids this worker thread found or created; a new file starts without them.</summary>
-        private static System.Collections.Generic.Dictionary<string, string> ap() => FolderIdCache ?? (FolderIdCache = new System.Collections.Generic.Dictionary<string, string>(StringComparer.Ordinal));
+        private System.Collections.Generic.Dictionary<string, string> ap() => FolderIdCache ?? (FolderIdCache = new System.Collections.Generic.Dictionary<string, string>(StringComparer.Ordinal));
 
         /// <summary>Names the server was given for source names; a new file reports its own.</summary>
         private System.Collections.Generic.Dictionary<string, string> aQ() => bir;

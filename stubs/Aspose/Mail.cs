@@ -227,7 +227,7 @@ namespace Aspose.Email
             using (var file = File.Create(fileName)) Save(file, options);
         }
 
-        internal void Save(Stream stream, SaveOptions options)
+        public void Save(Stream stream, SaveOptions options)
         {
             if (options is HtmlSaveOptions) { MapiMessage.FromMailMessage(this, null).Save(stream, options); return; }
             if (options.Kind != "msg") { ToMime().WriteTo(stream); return; }
