@@ -1,10 +1,12 @@
 using System;
 using System.Net.Sockets;
+using System.Windows.Forms;
 
 namespace QuadeRio
 {
     /// <summary>
-    /// Checks on the target server and the folder names used there.
+    /// Checks on the target server and the folder names used there, and the filters of the file
+    /// dialogs.
     /// </summary>
     internal static class FileHelpers
     {
@@ -38,6 +40,16 @@ namespace QuadeRio
             string[] parts = value.Replace('\\', '/').Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) return value;
             return option ? parts[parts.Length - 1].Trim() : string.Join("/", Array.ConvertAll(parts, p => p.Trim()));
+        }
+
+        /// <summary>
+        /// Gives a file dialog its filter. A filter that is not made of description|pattern pairs
+        /// is refused by the dialog; it is left off and the dialog lists every file.
+        /// </summary>
+        public static void SetFilter(FileDialog dialog, string filter)
+        {
+            try { dialog.Filter = filter; }
+            catch (ArgumentException) { dialog.Filter = string.Empty; }
         }
     }
 }

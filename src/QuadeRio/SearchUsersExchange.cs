@@ -931,7 +931,7 @@ namespace QuadeRio
             // 
             // openTxtDialog
             // 
-            this.openTxtDialog.Filter = StringTable.aW();
+            FileHelpers.SetFilter(this.openTxtDialog, StringTable.aW());
             // 
             // btnNo
             // 

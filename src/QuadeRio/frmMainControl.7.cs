@@ -1067,7 +1067,7 @@ namespace QuadeRio
             notesTextBox.Text = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
             saveFileDialog.InitialDirectory = notesTextBox.Text;
             saveMode = StringTable.LoadText614();
-            saveFileDialog.Filter = StringTable.rm();
+            FileHelpers.SetFilter(saveFileDialog, StringTable.rm());
             string text = DateTime.Now.ToString(StringTable.LoadText615());
             if (srcMboxFiles.Count == 1)
             {

@@ -222,7 +222,7 @@ namespace QuadeRio
 			resultGrid.TabIndex = 49;
 			resultGrid.Visible = false;
 			resultGrid.CellContentClick += new global::System.Windows.Forms.DataGridViewCellEventHandler(OnCellContentClick);
-			saveFileDialog.Filter = App.Strings.StringTable.SaveFileDialogFilter();
+			global::QuadeRio.FileHelpers.SetFilter(saveFileDialog, App.Strings.StringTable.SaveFileDialogFilter());
 			saveFileDialog.FileOk += new global::System.ComponentModel.CancelEventHandler(OnClosingHandled);
 			hiddenPictureBox.Location = new global::System.Drawing.Point(0, 38);
 			hiddenPictureBox.Name = App.Strings.StringTable.HiddenPictureBoxName();
@@ -1365,8 +1365,8 @@ namespace QuadeRio
 			logTextBox.Size = new global::System.Drawing.Size(667, 0);
 			logTextBox.TabIndex = 137;
 			optionWorker.DoWork += new global::System.ComponentModel.DoWorkEventHandler(DispatchOptionWork);
-			settingsOpenFileDialog.Filter = App.Strings.StringTable.SettingsOpenFileFilter();
-			settingsSaveFileDialog.Filter = App.Strings.StringTable.SettingsSaveFileFilter();
+			global::QuadeRio.FileHelpers.SetFilter(settingsOpenFileDialog, App.Strings.StringTable.SettingsOpenFileFilter());
+			global::QuadeRio.FileHelpers.SetFilter(settingsSaveFileDialog, App.Strings.StringTable.SettingsSaveFileFilter());
 			AutoScaleDimensions = new global::System.Drawing.SizeF(8f, 16f);
 			AutoScaleMode = global::System.Windows.Forms.AutoScaleMode.Font;
 			BackColor = global::System.Drawing.Color.FromArgb(247, 248, 250);
