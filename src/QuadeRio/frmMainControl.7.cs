@@ -591,9 +591,9 @@ namespace QuadeRio
                             noticeLabel.Visible = false;
                             providerHelpLabel.Visible = false;
                         }
-                        // With more than one domain only the link is shown again, with new text.
+                        // Without OAuth only the link is shown again, with new text.
                         // The info label gets new text but stays hidden.
-                        if (!SingleDomain() && !AdminModeCheckBox.Checked)
+                        if (!IsOAuthMode() && !AdminModeCheckBox.Checked)
                         {
                             noticeLabel.Text = StringTable.Yr();
                             providerHelpLabel.Visible = true;
@@ -742,7 +742,7 @@ namespace QuadeRio
                             noticeLabel.Visible = false;
                             providerHelpLabel.Visible = false;
                         }
-                        if (!SingleDomain() && !AdminModeCheckBox.Checked)
+                        if (!IsOAuthMode() && !AdminModeCheckBox.Checked)
                         {
                             noticeLabel.Text = StringTable.YW();
                             providerHelpLabel.Visible = true;
@@ -798,15 +798,15 @@ namespace QuadeRio
                     browseButton.Visible = false;
                     emailLabel.Visible = true;
                     EmailTextBox.Visible = true;
-                    // This runs after the plan blocks. For plans 26 and 32 it shows the password
-                    // box again when SingleDomain() is false, which undoes the hiding done in the
-                    // OAuth check. Plans 27 and 29 never show it.
+                    // This runs after the plan blocks: the password box is shown unless OAuth signs
+                    // in (plans 26 and 32 with the credentials box ticked). Plans 27 and 29 never
+                    // show it.
                     if (planCode == 27 || planCode == 29)
                     {
                         passwordLabel.Visible = false;
                         PasswordTextBox.Visible = false;
                     }
-                    else if(!SingleDomain())
+                    else if(!IsOAuthMode())
                     {
                         passwordLabel.Visible = true;
                         PasswordTextBox.Visible = true;

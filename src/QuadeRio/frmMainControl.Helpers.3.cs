@@ -232,13 +232,6 @@ namespace QuadeRio
 
         private bool IsOAuthMode() => (planCode == 26 || planCode == 32) && credentialsCheckBox.Checked && !AdminModeCheckBox.Checked;
 
-        /// <summary>One domain: the account is a plain address, not a list of several domains.</summary>
-        private bool SingleDomain()
-        {
-            string text = (EmailTextBox.Text ?? string.Empty).Trim();
-            return text.IndexOf(',') < 0 && text.IndexOf(';') < 0;
-        }
-
         /// <summary>The legacy store choice applies to single-file output (plan 0).</summary>
         private bool IsLegacyFormat() => planCode == 0 && saveMode == StringTable.LoadText614();
 
