@@ -53,6 +53,7 @@ namespace QuadeRio
                         // saveMode picks the route. The folder value starts a worker chosen by
                         // planCode; the file value always starts exportToFile. Any other value
                         // starts nothing and shows no message.
+                        if (saveMode == StringTable.YN() || saveMode == StringTable.LoadText614()) StartImport();   // opens the run's report and hands the files to the tracker
                         if (saveMode == StringTable.YN())
                         {
                             // These numbers follow the order of listComboBox items, since
@@ -591,9 +592,9 @@ namespace QuadeRio
                             noticeLabel.Visible = false;
                             providerHelpLabel.Visible = false;
                         }
-                        // With more than one domain only the link is shown again, with new text.
+                        // Without OAuth only the link is shown again, with new text.
                         // The info label gets new text but stays hidden.
-                        if (!SingleDomain() && !AdminModeCheckBox.Checked)
+                        if (!IsOAuthMode() && !AdminModeCheckBox.Checked)
                         {
                             noticeLabel.Text = StringTable.Yr();
                             providerHelpLabel.Visible = true;
@@ -742,7 +743,7 @@ namespace QuadeRio
                             noticeLabel.Visible = false;
                             providerHelpLabel.Visible = false;
                         }
-                        if (!SingleDomain() && !AdminModeCheckBox.Checked)
+                        if (!IsOAuthMode() && !AdminModeCheckBox.Checked)
                         {
                             noticeLabel.Text = StringTable.YW();
                             providerHelpLabel.Visible = true;
@@ -798,15 +799,15 @@ namespace QuadeRio
                     browseButton.Visible = false;
                     emailLabel.Visible = true;
                     EmailTextBox.Visible = true;
-                    // This runs after the plan blocks. For plans 26 and 32 it shows the password
-                    // box again when SingleDomain() is false, which undoes the hiding done in the
-                    // OAuth check. Plans 27 and 29 never show it.
+                    // This runs after the plan blocks: the password box is shown unless OAuth signs
+                    // in (plans 26 and 32 with the credentials box ticked). Plans 27 and 29 never
+                    // show it.
                     if (planCode == 27 || planCode == 29)
                     {
                         passwordLabel.Visible = false;
                         PasswordTextBox.Visible = false;
                     }
-                    else if(!SingleDomain())
+                    else if(!IsOAuthMode())
                     {
                         passwordLabel.Visible = true;
                         PasswordTextBox.Visible = true;
@@ -1067,7 +1068,7 @@ namespace QuadeRio
             notesTextBox.Text = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
             saveFileDialog.InitialDirectory = notesTextBox.Text;
             saveMode = StringTable.LoadText614();
-            saveFileDialog.Filter = StringTable.rm();
+            FileHelpers.SetFilter(saveFileDialog, StringTable.rm());
             string text = DateTime.Now.ToString(StringTable.LoadText615());
             if (srcMboxFiles.Count == 1)
             {
