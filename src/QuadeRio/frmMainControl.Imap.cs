@@ -31,6 +31,7 @@ namespace QuadeRio
             try
             {
                 gmailLabelIds.Clear();
+                abortRequested = false;
                 if (IsOAuthMode() || splitLabelState == 1)
                 {
                     // A failed authorization still starts the worker, so it stops here.
