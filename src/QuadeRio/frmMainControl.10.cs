@@ -94,7 +94,7 @@ namespace QuadeRio
             {
                 String errorHandled = String.Format(Constants.TWELVE, e);
 
-                d(Constants.AttachmentFailure + errorHandled, CallerID);
+                LogMigrationError(Constants.AttachmentFailure + errorHandled, CallerID);
 
                 // Retries are chosen by searching the formatted exception text. Any other error is
                 // only logged, and whatever was posted before it is returned.
@@ -112,7 +112,7 @@ namespace QuadeRio
                         bool adminTargGooSuccess = this.RefreshAdminTargetTok();
                         if (!adminTargGooSuccess)
                         {
-                            d(Constants.nogoo, CallerID);
+                            LogMigrationError(Constants.nogoo, CallerID);
                             return null;
                         }
                     }
@@ -122,7 +122,7 @@ namespace QuadeRio
                         // admin-mode requests use the owner's mailbox.
                         if (this.RefreshOTar(organizerAccount) == false)
                         {
-                            d(Constants.nogoo, CallerID);
+                            LogMigrationError(Constants.nogoo, CallerID);
                             return null;
                         }
                     }
@@ -151,7 +151,7 @@ namespace QuadeRio
                         // A second failure is logged and not thrown, so the caller gets the last
                         // successful attachment or null.
                         String errorHandled2 = String.Format(Constants.TWELVE, ex);
-                        d(Constants.AttachmentFailure + errorHandled2, CallerID);
+                        LogMigrationError(Constants.AttachmentFailure + errorHandled2, CallerID);
                     }
                 }
             }
@@ -179,7 +179,7 @@ namespace QuadeRio
             {
                 String errorHandled = String.Format(Constants.errors,e);
 
-                d(Constants.MSGGraphCreateCalendarEventAsyncFailure + errorHandled+" ~ "+UniqueID, CallerID);
+                LogMigrationError(Constants.MSGGraphCreateCalendarEventAsyncFailure + errorHandled+" ~ "+UniqueID, CallerID);
 
                 // Only authorisation errors, matched by text, trigger a token refresh and one
                 // retry.
@@ -194,7 +194,7 @@ namespace QuadeRio
                         bool adminTargGooSuccess = this.RefreshAdminTargetTok();
                         if (!adminTargGooSuccess)
                         {
-                            d(Constants.nogoo, CallerID);
+                            LogMigrationError(Constants.nogoo, CallerID);
                             return null;
                         }
                     }
@@ -202,7 +202,7 @@ namespace QuadeRio
                     {
                         if (this.RefreshOTar(ownerAccount) == false)
                         {
-                            d(Constants.nogoo, CallerID);
+                            LogMigrationError(Constants.nogoo, CallerID);
                             return null;
                         }
                     }
@@ -223,7 +223,7 @@ namespace QuadeRio
                     catch (Exception ex)
                     {
                         String errorHandled2 = String.Format(Constants.errors,ex);
-                        d(Constants.MSGGraphCreateCalendarEventAsyncFailure + errorHandled2+" ~ "+UniqueID, CallerID);
+                        LogMigrationError(Constants.MSGGraphCreateCalendarEventAsyncFailure + errorHandled2+" ~ "+UniqueID, CallerID);
                     }
                 }
             }

@@ -83,7 +83,7 @@ namespace QuadeRio
                             {
                                 System.Exception ex3 = (System.Exception)Failure;
                                 string text = string.Format(Constants.TWELVE, ex3);
-                                frmMainControl.AppendLog(StringTable.ErrorPrefix() + text + StringTable.CreateEventFailedSuffix(), LogContext);
+                                frmMainControl.LogMigrationError(StringTable.ErrorPrefix() + text + StringTable.CreateEventFailedSuffix(), LogContext);
                                 // Only failures whose text holds one of the auth markers get a
                                 // token refresh and a single retry. Any other failure leaves
                                 // CreatedEvent null, and the method ends with a null result.
@@ -91,7 +91,7 @@ namespace QuadeRio
                                 {
                                     if (!RefreshToken(frmMainControl))
                                     {
-                                        frmMainControl.AppendLog(StringTable.CreateEventTokenRefreshFailed(), LogContext);
+                                        frmMainControl.LogMigrationError(StringTable.CreateEventTokenRefreshFailed(), LogContext);
                                         return true;
                                     }
                                     retryCreate = true;
@@ -112,7 +112,7 @@ namespace QuadeRio
                             catch (System.Exception ex2)
                             {
                                 string text2 = string.Format(Constants.TWELVE, ex2);
-                                frmMainControl.AppendLog(StringTable.ErrorPrefix() + text2 + StringTable.CreateEventRetryFailedSuffix(), LogContext);
+                                frmMainControl.LogMigrationError(StringTable.ErrorPrefix() + text2 + StringTable.CreateEventRetryFailedSuffix(), LogContext);
                             }
                         }
                         // These are cleared before the update phase; PendingEvent is rebuilt
@@ -172,7 +172,7 @@ namespace QuadeRio
                         updateError = ex4;
                     }
                     string text3 = string.Format(Constants.TWELVE, updateError);
-                    frmMainControl.AppendLog(StringTable.ErrorPrefix() + text3 + StringTable.UpdateEventFailedSuffix(), LogContext);
+                    frmMainControl.LogMigrationError(StringTable.ErrorPrefix() + text3 + StringTable.UpdateEventFailedSuffix(), LogContext);
                     // The event already exists at this point, yet a failed patch still yields a
                     // null result. Auth failures get one token refresh and one more PATCH.
                     if (!IsAuthError(text3))
@@ -181,7 +181,7 @@ namespace QuadeRio
                     }
                     if (!RefreshToken(frmMainControl))
                     {
-                        frmMainControl.AppendLog(StringTable.UpdateEventTokenRefreshFailed(), LogContext);
+                        frmMainControl.LogMigrationError(StringTable.UpdateEventTokenRefreshFailed(), LogContext);
                         return true;
                     }
                 }
@@ -198,7 +198,7 @@ namespace QuadeRio
                 catch (System.Exception ex6)
                 {
                     string text4 = string.Format(Constants.TWELVE, ex6);
-                    frmMainControl.AppendLog(StringTable.ErrorPrefix() + text4 + StringTable.UpdateEventRetryFailedSuffix(), LogContext);
+                    frmMainControl.LogMigrationError(StringTable.ErrorPrefix() + text4 + StringTable.UpdateEventRetryFailedSuffix(), LogContext);
                 }
                 return true;
             }

@@ -426,10 +426,10 @@ namespace QuadeRio
                                 // Both the shared Constants.graphClientTarget and the local
                                 // graphClient are replaced, so the inline uploads later in this
                                 // call also use the new client.
-                                AcquireTargetToken(logContext);
+                                LogOnToClient(logContext);
                                 Constants.clientTarget.ResourceId = logContext;
                                 Constants.clientTarget.ListFolders();
-                                Constants.graphClientTarget = new GraphServiceClient(new AccessTokenCredential(Constants.resultTarget.AccessToken), null, null);
+                                Constants.graphClientTarget = NewGraphClient(Constants.resultTarget.AccessToken);
                                 graphClient = Constants.graphClientTarget;
                             }
                             try
@@ -540,10 +540,10 @@ namespace QuadeRio
                                             }
                                             else
                                             {
-                                                AcquireTargetToken(logContext);
+                                                LogOnToClient(logContext);
                                                 Constants.clientTarget.ResourceId = logContext;
                                                 Constants.clientTarget.ListFolders();
-                                                Constants.graphClientTarget = new GraphServiceClient(new AccessTokenCredential(Constants.resultTarget.AccessToken), null, null);
+                                                Constants.graphClientTarget = NewGraphClient(Constants.resultTarget.AccessToken);
                                                 graphClient = Constants.graphClientTarget;
                                             }
                                             try
@@ -638,10 +638,10 @@ namespace QuadeRio
                                                 }
                                                 else
                                                 {
-                                                    AcquireTargetToken(logContext);
+                                                    LogOnToClient(logContext);
                                                     Constants.clientTarget.ResourceId = logContext;
                                                     Constants.clientTarget.ListFolders();
-                                                    Constants.graphClientTarget = new GraphServiceClient(new AccessTokenCredential(Constants.resultTarget.AccessToken), null, null);
+                                                    Constants.graphClientTarget = NewGraphClient(Constants.resultTarget.AccessToken);
                                                     graphClient = Constants.graphClientTarget;
                                                 }
                                                 try

@@ -22,9 +22,9 @@ namespace QuadeRio
         {
             // From here on FilePath holds the resolved folder id, and every PostAsync below
             // indexes MailFolders with it.
-            FilePath = ResolveTargetFolderId(FilePath);
+            FilePath = GetTargetFolderId(FilePath);
             // Both values are read before the first await, so ExportMessages gets the paths
-            // current at the start of this call even if currentFilePath changes while requests are
+            // current at the start of this call even if CurrentFilePath changes while requests are
             // pending.
             string savePath = GetTargetName();
             string tempPath = CurrentFilePath;
@@ -65,7 +65,7 @@ namespace QuadeRio
                 {
                     foreach (Aspose.Email.MailAddress snglrecip in Mail.To)
                     {
-                        AddSingleRecip(messageRecipientsTo, snglrecip);
+                        AddRecipient(messageRecipientsTo, snglrecip);
 
                     }
                 }
@@ -79,7 +79,7 @@ namespace QuadeRio
                 {
                     foreach (Aspose.Email.MailAddress snglrecip in Mail.CC)
                     {
-                        AddSingleRecip(messageRecipientsCc, snglrecip);
+                        AddRecipient(messageRecipientsCc, snglrecip);
 
                     }
                 }
@@ -93,7 +93,7 @@ namespace QuadeRio
                 {
                     foreach (Aspose.Email.MailAddress snglrecip in Mail.Bcc)
                     {
-                        AddSingleRecip(messageRecipientsBcc, snglrecip);
+                        AddRecipient(messageRecipientsBcc, snglrecip);
 
                     }
                 }
@@ -107,7 +107,7 @@ namespace QuadeRio
                 {
                     foreach (Aspose.Email.MailAddress snglrecip in Mail.ReplyToList)
                     {
-                        AddSingleRecip(messageRecipientsReplyTo, snglrecip);
+                        AddRecipient(messageRecipientsReplyTo, snglrecip);
 
                     }
                 }
@@ -407,7 +407,7 @@ namespace QuadeRio
                     {
 
                         string sMsg = string.Format(Constants.TWELVE, x);
-                        AddText(Constants.EightTwenty4 + sMsg + Constants.EightTwenty5, Body);
+                        LogMigrationError(Constants.EightTwenty4 + sMsg + Constants.EightTwenty5, Body);
                         // Only failures whose text contains one of these markers lead to a new
                         // sign-in and a single retry. Any other failure is logged and leaves
                         // savedMessage null, so the method returns null.
@@ -420,7 +420,7 @@ namespace QuadeRio
                                 // the retry below runs on the same instance.
                                 if (RefreshAdminTargetTok() == false)
                                 {
-                                    AddText(Constants.EightTwenty3, Body);
+                                    LogMigrationError(Constants.EightTwenty3, Body);
                                     return null;
                                 }
                             }
@@ -433,7 +433,7 @@ namespace QuadeRio
                                 LogOnToClient(Recipient);
                                 Constants.clientTarget.ResourceId = Recipient;
                                 Constants.clientTarget.ListFolders();
-                                Constants.graphClientTarget = new Microsoft.Graph.GraphServiceClient(new AccessTokenCredential(Constants.resultTarget.AccessToken));
+                                Constants.graphClientTarget = NewGraphClient(Constants.resultTarget.AccessToken);
 
                                 GraphClient = Constants.graphClientTarget;
                             }
@@ -448,7 +448,7 @@ namespace QuadeRio
                             catch (System.Exception xx)
                             {
                                 string ezText = string.Format(Constants.TWELVE, xx);
-                                AddText(Constants.EightTwenty4 + ezText + Constants.EightTwenty6, Body);
+                                LogMigrationError(Constants.EightTwenty4 + ezText + Constants.EightTwenty6, Body);
                             }
                         }
                     }
@@ -529,7 +529,7 @@ namespace QuadeRio
                                 {
 
                                     string sMsg = string.Format(Constants.EightTwenty2, x);
-                                    AddText(Constants.eightTwenty7 + sMsg, Body);
+                                    LogMigrationError(Constants.eightTwenty7 + sMsg, Body);
                                     if (x.Message.IndexOf(Constants.EightTwenty7, 0) != -1 || x.Message.IndexOf(Constants.e5, 0) != -1 || x.Message.IndexOf(Constants.EightTwenty8, 0) != -1 || x.Message.IndexOf(Constants.eightTwenty6, 0) != -1 || x.Message.IndexOf(Constants.e2, 0) != -1 || x.Message.IndexOf(Constants.e4, 0) != -1 || x.Message.IndexOf(Constants.e3, 0) != -1)
                                     {
                                         if (AdminModeCheckBox.Checked)
@@ -539,7 +539,7 @@ namespace QuadeRio
                                             // cannot tell this apart from a failed create.
                                             if (RefreshAdminTargetTok() == false)
                                             {
-                                                AddText(Constants.eightTwenty8, Body);
+                                                LogMigrationError(Constants.eightTwenty8, Body);
                                                 return null;
                                             }
                                         }
@@ -548,7 +548,7 @@ namespace QuadeRio
                                             LogOnToClient(Recipient);
                                             Constants.clientTarget.ResourceId = Recipient;
                                             Constants.clientTarget.ListFolders();
-                                            Constants.graphClientTarget = new Microsoft.Graph.GraphServiceClient(new AccessTokenCredential(Constants.resultTarget.AccessToken));
+                                            Constants.graphClientTarget = NewGraphClient(Constants.resultTarget.AccessToken);
 
                                             GraphClient = Constants.graphClientTarget;
                                         }
@@ -563,7 +563,7 @@ namespace QuadeRio
                                         catch (System.Exception xx)
                                         {
                                             string ezText = string.Format(Constants.TWELVE, xx);
-                                            AddText(Constants.EightTwenty4 + ezText + Constants.EIGHTTWENTYNINE, Body);
+                                            LogMigrationError(Constants.EightTwenty4 + ezText + Constants.EIGHTTWENTYNINE, Body);
                                         }
                                     }
                                 }
@@ -574,7 +574,7 @@ namespace QuadeRio
                     catch (Exception xLinkedResource)
                     {
                         string yLinkedResource = string.Format(Constants.EightTwenty2, xLinkedResource);
-                        AddText(Constants.eightTwenty7 + yLinkedResource, Body);
+                        LogMigrationError(Constants.eightTwenty7 + yLinkedResource, Body);
                     }
 
                     // Linked resources in each alternate view are posted separately from the
@@ -629,7 +629,7 @@ namespace QuadeRio
                                         {
 
                                             string sMsg = string.Format(Constants.EightTwenty2, x);
-                                            AddText(Constants.eightTwenty7 + sMsg, Body);
+                                            LogMigrationError(Constants.eightTwenty7 + sMsg, Body);
                                             // The same markers as for the create request decide
                                             // whether this attachment gets a new sign-in and one
                                             // more attempt.
@@ -639,7 +639,7 @@ namespace QuadeRio
                                                 {
                                                     if (RefreshAdminTargetTok() == false)
                                                     {
-                                                        AddText(Constants.EightTwenty9, Body);
+                                                        LogMigrationError(Constants.EightTwenty9, Body);
                                                         return null;
                                                     }
                                                 }
@@ -648,7 +648,7 @@ namespace QuadeRio
                                                     LogOnToClient(Recipient);
                                                     Constants.clientTarget.ResourceId = Recipient;
                                                     Constants.clientTarget.ListFolders();
-                                                    Constants.graphClientTarget = new Microsoft.Graph.GraphServiceClient(new AccessTokenCredential(Constants.resultTarget.AccessToken));
+                                                    Constants.graphClientTarget = NewGraphClient(Constants.resultTarget.AccessToken);
 
                                                     GraphClient = Constants.graphClientTarget;
                                                 }
@@ -663,7 +663,7 @@ namespace QuadeRio
                                                 catch (System.Exception xx)
                                                 {
                                                     string ezText = string.Format(Constants.TWELVE, xx);
-                                                    AddText(Constants.EightTwenty4 + ezText + Constants.EightTwenty0, Body);
+                                                    LogMigrationError(Constants.EightTwenty4 + ezText + Constants.EightTwenty0, Body);
                                                 }
                                             }
                                         }
@@ -675,7 +675,7 @@ namespace QuadeRio
                     catch (Exception xAlternateView)
                     {
                         string yAltView = string.Format(Constants.EightTwenty2, xAlternateView);
-                        AddText(Constants.eightTwenty7 + yAltView, Body);
+                        LogMigrationError(Constants.eightTwenty7 + yAltView, Body);
                     }
                 }
 
@@ -686,10 +686,10 @@ namespace QuadeRio
             catch (System.Exception xMsgXfer)
             {
                 string eText = string.Format(Constants.EightTwenty2, xMsgXfer);
-                AddText(Constants.EightTwenty4 + eText + Constants.eightTwenty1, Body);
+                LogMigrationError(Constants.EightTwenty4 + eText + Constants.eightTwenty1, Body);
                 // Only exceptions that catastrophicException accepts reach the caller. Every other
                 // failure ends with a null return.
-                if (frmMainControl.catastrophicException(xMsgXfer))
+                if (frmMainControl.IsFatalException(xMsgXfer))
                     throw;
             }
 

@@ -131,7 +131,7 @@ namespace QuadeRio
                         {
                             Exception ex = (Exception)this.CaughtException;
                             string text = string.Format(Constants.TWELVE, ex);
-                            owner.d(StringTable.aP() + text + StringTable.alv(), this.StatusLabel);
+                            owner.LogMigrationError(StringTable.aP() + text + StringTable.alv(), this.StatusLabel);
                             // Only failures whose message contains one of these markers get a
                             // retry. Any other failure falls through with the count still 0.
                             if (ex.Message.IndexOf(StringTable.ne(), 0) != -1 || ex.Message.IndexOf(StringTable.nF(), 0) != -1 || ex.Message.IndexOf(StringTable.nf(), 0) != -1 || ex.Message.IndexOf(StringTable.nG(), 0) != -1 || ex.Message.IndexOf(StringTable.ng(), 0) != -1 || ex.Message.IndexOf(StringTable.nH(), 0) != -1 || ex.Message.IndexOf(StringTable.nh(), 0) != -1)
@@ -147,7 +147,7 @@ namespace QuadeRio
                                     }
                                     else
                                     {
-                                        owner.d(StringTable.alW(), this.StatusLabel);
+                                        owner.LogMigrationError(StringTable.alW(), this.StatusLabel);
                                         gaveUp = true;
                                     }
                                 }
@@ -157,10 +157,10 @@ namespace QuadeRio
                                     // ConnectTarget with this ResourceId. It then rebuilds the
                                     // Graph client from the token in Constants.resultTarget and
                                     // swaps it into this machine.
-                                    owner.l(this.ResourceId);
+                                    owner.LogOnToClient(this.ResourceId);
                                     Constants.clientTarget.ResourceId = this.ResourceId;
                                     Constants.clientTarget.ListFolders();
-                                    Constants.graphClientTarget = new GraphServiceClient(new AccessTokenCredential(Constants.resultTarget.AccessToken), null, null);
+                                    Constants.graphClientTarget = NewGraphClient(Constants.resultTarget.AccessToken);
                                     this.GraphClient = Constants.graphClientTarget;
                                     retry = true;
                                 }
@@ -206,7 +206,7 @@ namespace QuadeRio
                             catch (Exception ex2)
                             {
                                 string text2 = string.Format(Constants.TWELVE, ex2);
-                                owner.d(StringTable.aP() + text2 + StringTable.alw(), this.StatusLabel);
+                                owner.LogMigrationError(StringTable.aP() + text2 + StringTable.alw(), this.StatusLabel);
                             }
                         }
                         // Cleared so the stored exception is not kept alive with the finished
@@ -498,8 +498,8 @@ namespace QuadeRio
                     owner.ResetForm();
                     return Finished;
                 }
-                owner.A(owner.Client.GetMailboxInfo(owner.EmailTextBox.Text));
-                owner.MailboxInfo = owner.h();
+                owner.ShowMailboxInfo(owner.Client.GetMailboxInfo(owner.EmailTextBox.Text));
+                owner.MailboxInfo = owner.GetResolvedMailbox();
                 // In admin mode a successful mailbox listing ends the flow here. If the listing
                 // fails, the flow goes on as a single-mailbox sign-in with MailboxesLoaded
                 // unchanged.
@@ -637,7 +637,7 @@ namespace QuadeRio
                         }
                         // With no tenant id found, the authority is DefaultCacheKey alone.
                         string text10 = Constants.DefaultCacheKey + Constants.AdminTenantTargetID;
-                        taskAwaiter = owner.af(text10).GetAwaiter();
+                        taskAwaiter = owner.GetAccessToken(text10).GetAwaiter();
                         if (!taskAwaiter.IsCompleted)
                         {
                             this.State = 1;
@@ -652,7 +652,7 @@ namespace QuadeRio
                         this.AuthAwaiter = default(TaskAwaiter<Microsoft.Identity.Client.AuthenticationResult>);
                         this.State = -1;
                     }
-                    Constants.graphClientTarget = new GraphServiceClient(new AccessTokenCredential(taskAwaiter.GetResult().AccessToken), null, null);
+                    Constants.graphClientTarget = NewGraphClient(taskAwaiter.GetResult().AccessToken);
                     Microsoft.Graph.Models.UserCollectionResponse result = Constants.graphClientTarget.Users.GetAsync(GraphClientSetup.ConfigureUsers ?? (GraphClientSetup.ConfigureUsers = new Action<Microsoft.Kiota.Abstractions.RequestConfiguration<Microsoft.Graph.Users.UsersRequestBuilder.UsersRequestBuilderGetQueryParameters>>(GraphClientSetup.Instance.SetMeChildFoldersTop)), default(CancellationToken)).Result;
                     // The loop ends on a page whose Value is null as well as on a missing next
                     // link.
@@ -745,7 +745,7 @@ namespace QuadeRio
                 {
                     Constants.clientTarget.ResourceId = StringTable.Eb();
                     Constants.clientTarget.ListFolders();
-                    Constants.graphClientTarget = new GraphServiceClient(new AccessTokenCredential(Constants.resultTarget.AccessToken), null, null);
+                    Constants.graphClientTarget = NewGraphClient(Constants.resultTarget.AccessToken);
                 }
                 catch (Exception ex2)
                 {
@@ -793,7 +793,7 @@ namespace QuadeRio
                             // Uses the tenant id found by ConnectAdminTenant; with none, the
                             // authority is DefaultCacheKey alone.
                             string aDCGroupTarget = Constants.DefaultCacheKey + Constants.AdminTenantTargetID;
-                            taskAwaiter = owner.af(aDCGroupTarget).GetAwaiter();
+                            taskAwaiter = owner.GetAccessToken(aDCGroupTarget).GetAwaiter();
                             if (!taskAwaiter.IsCompleted)
                             {
                                 this.State = 0;
@@ -808,7 +808,7 @@ namespace QuadeRio
                             this.Awaiter = default(TaskAwaiter<Microsoft.Identity.Client.AuthenticationResult>);
                             this.State = -1;
                         }
-                        Constants.graphClientTarget = new GraphServiceClient(new AccessTokenCredential(taskAwaiter.GetResult().AccessToken), null, null);
+                        Constants.graphClientTarget = NewGraphClient(taskAwaiter.GetResult().AccessToken);
                         Constants.iAsyncThreadRet = 1;
                         result = 0;
                     }
