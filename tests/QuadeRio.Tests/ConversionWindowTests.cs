@@ -43,5 +43,39 @@ namespace QuadeRio.Tests
                 Assert.False(Field<TextBox>(form, "notesTextBox").Visible);
             }
         }
+
+        [Fact]
+        public void FolderModeOffersATimestampedFolderAndFileModeGoesBackToTheFirstTarget()
+        {
+            using (var form = new frmMainControl())
+            {
+                form.Show();
+                Field<ComboBox>(form, "listComboBox").SelectedIndex = 5;
+                Field<RadioButton>(form, "folderModeRadioButton").Checked = true;
+                Assert.Equal(StringTable.YN(), form.saveMode);
+                Assert.StartsWith(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + StringTable.YO(), Field<TextBox>(form, "notesTextBox").Text);
+                Assert.False(Field<ComboBox>(form, "listComboBox").Visible);
+                Field<RadioButton>(form, "fileSaveModeRadioButton").Checked = true;
+                Assert.Equal(0, form.planCode);
+                Assert.Equal(StringTable.LoadText614(), form.saveMode);
+            }
+        }
+
+        [Fact]
+        public void AccountTargetsAskForThePasswordUnlessOAuthSignsIn()
+        {
+            using (var form = new frmMainControl())
+            {
+                form.Show();
+                var list = Field<ComboBox>(form, "listComboBox");
+                list.SelectedIndex = 30;
+                Assert.True(Field<TextBox>(form, "PasswordTextBox").Visible);
+                Assert.True(Field<TextBox>(form, "hostTextBox").Visible);
+                list.SelectedIndex = 26;
+                Assert.False(Field<TextBox>(form, "PasswordTextBox").Visible);
+                Field<CheckBox>(form, "credentialsCheckBox").Checked = false;
+                Assert.True(Field<TextBox>(form, "PasswordTextBox").Visible);
+            }
+        }
     }
 }
