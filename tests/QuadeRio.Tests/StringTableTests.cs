@@ -1,6 +1,9 @@
 using App.Strings;
 using Xunit;
 
+// Windows Forms under Mono is not safe to drive from several test threads at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace QuadeRio.Tests
 {
     public class StringTableTests
