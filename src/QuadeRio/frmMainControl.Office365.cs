@@ -73,6 +73,9 @@ namespace QuadeRio
                 SetCancelled(false);
                 if (InvokeRequired) Invoke(new Action(StartImport)); else StartImport();
                 SetRunning(true);
+                // The uploads wait for their Graph requests, so the continuations of those requests
+                // must not be posted back to this thread (StartImport may have given it a UI context).
+                SynchronizationContext.SetSynchronizationContext(null);
                 MboxWorkerLoop loop = new MboxWorkerLoop();
                 loop.Owner = this;
                 loop.Index = -1;
@@ -155,6 +158,7 @@ namespace QuadeRio
             int written = 0;
             string targetName = GetTargetName();
             string folderId = null;
+            string storeKey = mailbox + "\\" + notesTextBox.Text.Trim() + "\\" + folderName;
             NotesViewNavigator navigator = view.CreateViewNav(0);
             NotesViewEntry entry = navigator == null ? null : navigator.GetFirstDocument();
             while (entry != null)
@@ -162,7 +166,7 @@ namespace QuadeRio
                 if (j() || abortRequested) break;
                 WaitForMemoryTurn();
                 CheckMemoryPressure();
-                string noteKey = GetEntryNoteKey(entry, mailbox + "\\" + folderName);
+                string noteKey = GetEntryNoteKey(entry, storeKey);
                 NotesDocument doc = null;
                 try
                 {
@@ -207,7 +211,7 @@ namespace QuadeRio
                 string saved = string.Empty;
                 string basePath = Path.Combine(work, "item");
                 string subject = GetItemText(doc, "Subject");
-                object created;
+                object uploaded;
                 if (TrySaveAppointment(doc, basePath, subject, ref saved))
                 {
                     Aspose.Email.Calendar.Appointment appointment = Aspose.Email.Calendar.Appointment.Load(saved);
@@ -221,11 +225,11 @@ namespace QuadeRio
                         Location = new Location { DisplayName = appointment.Location },
                         Organizer = new Recipient { EmailAddress = new EmailAddress { Address = organizer.Length > 0 ? organizer : mailbox, Name = StripAfterSemicolon(GetFirstNonEmptyField(doc, "Chair", "From")) } }
                     };
-                    created = CreateEventInTarget(ev, mailbox, beh, null, EmailTextBox.Text).Result;
+                    uploaded = CreateEventInTarget(ev, mailbox, beh, null, EmailTextBox.Text).Result;
                 }
                 else if (TrySaveContact(doc, basePath, ref saved))
                 {
-                    created = CreateSingleContact(Aspose.Email.Mapi.MapiContact.FromVCard(saved), mailbox, AdminModeCheckBox.Checked, beh, null, EmailTextBox.Text).Result;
+                    uploaded = CreateSingleContact(Aspose.Email.Mapi.MapiContact.FromVCard(saved), mailbox, AdminModeCheckBox.Checked, beh, null, EmailTextBox.Text).Result;
                 }
                 else
                 {
@@ -233,14 +237,14 @@ namespace QuadeRio
                     if (!IsMessageSelected(message)) return false;
                     if (folderId == null)
                     {
-                        // CreateFolderOut splits the path at LoadText589, the separator JoinPath uses.
+                        List<string> path = new List<string>(folderName.Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries));
                         string root = notesTextBox.Text.Trim();
-                        folderId = CreateFolderOut((root.Length > 0 ? root + StringTable.LoadText589() : string.Empty) + folderName.Replace("\\", StringTable.LoadText589()), string.Empty, mailbox, EmailTextBox.Text);
-                        if (folderId.Length == 0) throw new InvalidOperationException(StringTable.DominoFolderCreateFailedLog() + folderName);
+                        if (root.Length > 0) path.Insert(0, root);
+                        folderId = GetMailFolderId(mailbox, path);
                     }
-                    created = CreateGraphMessage(Constants.graphClientTarget, message, folderId, bbj, beh, mailbox, EmailTextBox.Text).Result;
+                    uploaded = CreateGraphMessage(Constants.graphClientTarget, message, folderId, bbj, beh, mailbox, EmailTextBox.Text).Result;
                 }
-                if (created == null) throw new InvalidOperationException(StringTable.ErrorPrefix() + subject);
+                if (uploaded == null) throw new InvalidOperationException(StringTable.ErrorPrefix() + subject);
                 return true;
             }
             finally
@@ -364,6 +368,33 @@ namespace QuadeRio
                 WriteReport(StringTable.aP() + string.Format(Constants.TWELVE, ex) + StringTable.nE(), strReportPath);
             }
             return null;
+        }
+
+        /// <summary>
+        /// The id of a mail folder path in the target mailbox, each level found (FindFolderOut) or
+        /// created below the one before. CreateFolderOut walks the same way for names joined by a
+        /// one-character separator, starting from StringTable.Eb(); with the stand-in texts of
+        /// StringTable neither holds, so the worker walks the levels itself.
+        /// </summary>
+        private string GetMailFolderId(string mailbox, List<string> path)
+        {
+            GraphServiceClient graph = Constants.graphClientTarget;
+            bool admin = AdminModeCheckBox.Checked;
+            string parent = string.Empty;
+            foreach (string name in path)
+            {
+                MailFolder folder = FindFolderOut(name, parent, string.Empty, mailbox, null);
+                if (folder == null)
+                {
+                    MailFolder newFolder = new MailFolder { DisplayName = name, IsHidden = false };
+                    if (parent.Length == 0)
+                        folder = (admin ? graph.Users[mailbox].MailFolders.PostAsync(newFolder) : graph.Me.MailFolders.PostAsync(newFolder)).Result;
+                    else
+                        folder = (admin ? graph.Users[mailbox].MailFolders[parent].ChildFolders.PostAsync(newFolder) : graph.Me.MailFolders[parent].ChildFolders.PostAsync(newFolder)).Result;
+                }
+                parent = folder.Id;
+            }
+            return parent;
         }
 
         /// <summary>The id of the existing folder folderName below parentId; parentId itself when there is none.</summary>
