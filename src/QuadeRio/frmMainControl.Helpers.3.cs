@@ -186,8 +186,9 @@ namespace QuadeRio
         private void RefreshOptions()
         {
             bool admin = AdminModeCheckBox.Checked;
-            credentialsCheckBox.Visible = (planCode == 26 || planCode == 32) && !admin;
-            if (!credentialsCheckBox.Visible) credentialsCheckBox.Checked = false;
+            bool oauth = (planCode == 26 || planCode == 32) && !admin;
+            credentialsCheckBox.Visible = oauth;
+            if (!oauth) credentialsCheckBox.Checked = false;
             bool password = !IsPasswordNotNeeded() && !multiSourceMode && planCode != 27 && planCode != 29;
             passwordLabel.Visible = password;
             PasswordTextBox.Visible = password;

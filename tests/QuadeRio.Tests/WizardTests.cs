@@ -218,6 +218,7 @@ namespace QuadeRio.Tests
             {
                 Assert.Equal(new[] { Sample }, ((frmMainControl)f).srcMboxFiles.Cast<object>().Select(o => o.ToString()));
                 Assert.Equal(new[] { Sample }, ((frmMainControl)f).ListSelectedPath);
+                typeof(frmMainControl).GetField("closeConfirmed", Members).SetValue(f, true);
             });
         }
     }
