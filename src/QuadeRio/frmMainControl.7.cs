@@ -290,6 +290,8 @@ namespace QuadeRio
                     }
                     if (!(notesTextBox.Text.Trim() == string.Empty))
                     {
+                        // Every route below starts a worker, so the run's report is opened first, as in StartExport.
+                        if (folderModeRadioButton.Checked || singleModeRadioButton.Checked || saveMode == StringTable.YN() || saveMode == StringTable.LoadText614()) StartImport();
                         // This test comes before saveMode, so in folder or single mode saveMode is
                         // not consulted and exportMailboxFolders runs whatever planCode is.
                         if (folderModeRadioButton.Checked || singleModeRadioButton.Checked)

@@ -62,6 +62,14 @@ namespace QuadeRio.Tests
             Call(form, "StartExport", form, EventArgs.Empty);
             Thread worker = form.workerThread;
             Until(() => !worker.IsAlive);
+            DropReport(form);
+        }
+
+        /// <summary>Removes the run's report: the report folders share one name and its numbered clashes run out.</summary>
+        private static void DropReport(frmMainControl form)
+        {
+            string report = Field<string>(form, "bhx");
+            if (report.Length > 0) Directory.Delete(report, true);
         }
 
         [Fact]
@@ -145,6 +153,7 @@ namespace QuadeRio.Tests
                 Call(form, "SetCancelled", true);
                 Call(form, "SetPaused", false);
                 Until(() => !worker.IsAlive);
+                DropReport(form);
                 Assert.Equal(StringTable.ED(), Field<Control>(form, "startPictureBox").Text);
             }
             Assert.Empty(Directory.GetFiles(output, "*", SearchOption.AllDirectories));

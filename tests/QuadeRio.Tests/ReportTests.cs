@@ -89,6 +89,34 @@ namespace QuadeRio.Tests
         }
 
         [Fact]
+        public void StartButtonRunLeavesItsReportAndFreesTheInputs()
+        {
+            string dir = NewTempFolder();
+            string report = null;
+            try
+            {
+                using (frmMainControl form = new frmMainControl())
+                {
+                    form.srcMboxFiles.Add(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "samples", "mail.nsf"));
+                    form.Show();
+                    Get<ComboBox>(form, "listComboBox").SelectedIndex = 11;
+                    Get<TextBox>(form, "notesTextBox").Text = dir;
+                    Get<Button>(form, "nextButton").PerformClick();
+                    System.Threading.Thread worker = form.workerThread;
+                    for (int i = 0; i < 3000 && (worker.IsAlive || Get<string>(form, "bhx").Length == 0); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
+                    report = Get<string>(form, "bhx");
+                    Assert.True(Get<RadioButton>(form, "folderModeRadioButton").Enabled);
+                }
+                Assert.Contains(StringTable.aiv() + "13", File.ReadAllLines(Path.Combine(report, StringTable.ais())));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+                if (report != null && Directory.Exists(report)) Directory.Delete(report, true);
+            }
+        }
+
+        [Fact]
         public void RecordedRunLeavesReportWithItsCounts()
         {
             string dir = NewTempFolder();
