@@ -417,7 +417,12 @@ namespace QuadeRio
         private void AppendLogLine(string text)
         {
             logTextBox.AppendText((logTextBox.TextLength > 0 ? Environment.NewLine : string.Empty) + text);
-            if (logTextBox.Height == 0) logTextBox.Height = MeasureLineHeight(logTextBox.Font) + 6;
+            // The first line docks the box just above the footer, which covered its place (Mono gives the box a height of
+            // its own, so a zero height is no sign of a first line) and grows as the run adds its links.
+            if (logTextBox.Dock == DockStyle.Bottom) return;
+            logTextBox.Height = MeasureLineHeight(logTextBox.Font) + 6;
+            logTextBox.Dock = DockStyle.Bottom;
+            footerPanel.SendToBack();
         }
 
         /// <summary>Logs a problem and shows it to the user once, on top of the window.</summary>
