@@ -89,7 +89,7 @@ namespace QuadeRio.Tests
         }
 
         [Fact]
-        public void StartButtonRunLeavesItsReportAndFreesTheInputs()
+        public void StartButtonRunShowsItsLogLeavesItsReportAndFreesTheInputs()
         {
             string dir = NewTempFolder();
             string report = null;
@@ -106,6 +106,7 @@ namespace QuadeRio.Tests
                     for (int i = 0; i < 3000 && (worker.IsAlive || Get<string>(form, "bhx").Length == 0); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
                     report = Get<string>(form, "bhx");
                     Assert.True(Get<RadioButton>(form, "folderModeRadioButton").Enabled);
+                    Assert.True(Get<TextBox>(form, "logTextBox").Bottom <= Get<Control>(form, "footerPanel").Top);
                 }
                 Assert.Contains(StringTable.aiv() + "13", File.ReadAllLines(Path.Combine(report, StringTable.ais())));
             }
