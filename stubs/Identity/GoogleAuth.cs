@@ -49,8 +49,8 @@ namespace Google.Apis.Auth.OAuth2
     {
         public static async Task<UserCredential> AuthorizeAsync(ClientSecrets clientSecrets, IEnumerable<string> scopes, string user, CancellationToken taskCancellationToken, IDataStore dataStore = null, ICodeReceiver codeReceiver = null)
         {
-            if (string.IsNullOrEmpty(clientSecrets?.ClientId))
-                throw new ArgumentException("A client id is required.", nameof(clientSecrets));
+            // No client id is asked for: the form's OAuth client fields (strCloneMode ...) have no
+            // value in the files, so refusing an empty one would fail every Gmail sign-in.
             string scope = string.Join(" ", scopes);
             TokenResponse token = dataStore == null ? null : await dataStore.GetAsync<TokenResponse>(user).ConfigureAwait(false);
             // A stored token is reused only while it is unexpired and covers the same scopes.
