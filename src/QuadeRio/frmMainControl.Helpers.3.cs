@@ -113,7 +113,7 @@ namespace QuadeRio
             return auu;
         }
 
-        /// <summary>Shows the running state: the start caption becomes the stop caption and the inputs are locked.</summary>
+        /// <summary>Shows the running state: the start caption becomes the stop caption and the inputs are locked; idle unlocks them.</summary>
         private void SetRunning(bool running)
         {
             if (InvokeRequired) { Invoke(new Action<bool>(SetRunning), running); return; }
@@ -123,6 +123,16 @@ namespace QuadeRio
             backButton.Enabled = true;
             listComboBox.Enabled = !running;
             tlpnlMode.Enabled = !running;
+            if (!running)
+            {
+                // The start handlers lock the output box, Browse, the modes and the format and
+                // split choices; the choices the target shows are given back.
+                notesTextBox.Enabled = browseButton.Enabled = true;
+                fileSaveModeRadioButton.Enabled = folderModeRadioButton.Enabled = singleModeRadioButton.Enabled = true;
+                formatComboBox.Enabled = formatComboBox.Visible;
+                enableSubOptionCheckBox.Enabled = enableSubOptionCheckBox.Visible;
+                subOptionComboBox.Enabled = enableSubOptionCheckBox.Enabled && enableSubOptionCheckBox.Checked;
+            }
             SetBusyIndicators(running);
         }
 

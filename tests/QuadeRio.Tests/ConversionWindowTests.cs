@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using App.Strings;
 using Xunit;
@@ -76,6 +78,28 @@ namespace QuadeRio.Tests
                 Field<CheckBox>(form, "credentialsCheckBox").Checked = false;
                 Assert.True(Field<TextBox>(form, "PasswordTextBox").Visible);
             }
+        }
+
+        [Fact]
+        public void AFinishedExportGivesTheOutputChoicesBack()
+        {
+            string mail = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "samples", "mail.nsf");
+            string target = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            using (var form = new frmMainControl())
+            {
+                form.srcMboxFiles.Add(mail);
+                form.ListSelectedPath.Add(mail);
+                form.ListSelectedTags.Add(string.Empty);
+                form.Show();
+                Field<TextBox>(form, "notesTextBox").Text = target;
+                typeof(frmMainControl).GetMethod("StartExport", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
+                Assert.False(Field<Button>(form, "browseButton").Enabled);
+                for (int i = 0; i < 3000 && form.workerThread.IsAlive; i++) { Application.DoEvents(); Thread.Sleep(10); }
+                Assert.True(File.Exists(target));
+                Assert.True(Field<Button>(form, "browseButton").Enabled);
+                Assert.True(Field<CheckBox>(form, "enableSubOptionCheckBox").Enabled);
+            }
+            File.Delete(target);
         }
     }
 }
