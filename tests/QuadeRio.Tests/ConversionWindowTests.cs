@@ -92,12 +92,12 @@ namespace QuadeRio.Tests
                 form.ListSelectedTags.Add(string.Empty);
                 form.Show();
                 Field<TextBox>(form, "notesTextBox").Text = target;
-                typeof(frmMainControl).GetMethod("StartExport", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
-                Assert.False(Field<Button>(form, "browseButton").Enabled);
+                Field<Button>(form, "nextButton").PerformClick();
+                Assert.False(Field<RadioButton>(form, "folderModeRadioButton").Enabled);
                 for (int i = 0; i < 3000 && form.workerThread.IsAlive; i++) { Application.DoEvents(); Thread.Sleep(10); }
                 Assert.True(File.Exists(target));
+                Assert.True(Field<RadioButton>(form, "folderModeRadioButton").Enabled);
                 Assert.True(Field<Button>(form, "browseButton").Enabled);
-                Assert.True(Field<CheckBox>(form, "enableSubOptionCheckBox").Enabled);
             }
             File.Delete(target);
         }
