@@ -109,6 +109,7 @@ namespace QuadeRio
                     atv.AddRange(userAddresses);
                 }
                 SetCancelled(false);
+                abortRequested = false;
                 if (InvokeRequired) Invoke(new Action(StartImport)); else StartImport();
                 SetRunning(true);
 
@@ -144,83 +145,56 @@ namespace QuadeRio
         }
 
         /// <summary>
-        /// Copies the ticked folders of one source database. Called with the file alone, it opens a
-        /// Notes session and the database and calls itself once for each ticked folder of that file
-        /// that the folder filters let through (a ticked database brings all its views). A call for
-        /// one folder finds its path below parent (att when null), each level reused or created, and
-        /// uploads every document of the view the message filters let through with
-        /// AppendMessageChunked (modes 11 and 24); mode 22 saves them as .eml files below targetDir
-        /// instead. A failing document is logged and counted and the next one follows; STOP ends the
-        /// walk between documents.
+        /// Copies the ticked folders of one source database through the shared walk (WalkSource).
+        /// The callers give the file alone (no folder, session or database) and take a failure
+        /// of it. Each folder is found below parent (att when null), each level reused or
+        /// created, and every document the message filters let through is uploaded with
+        /// AppendMessageChunked (modes 11 and 24); mode 22 saves them as .eml files below
+        /// targetDir instead.
         /// </summary>
         internal void ReadFolderStructure(int mode, ExchangeFolderInfo parent, string targetDir, string sourcePath, string folderPath, NotesSession session, NotesDatabase database)
         {
-            if (session == null)
+            ExchangeTarget target = new ExchangeTarget();
+            target.Owner = this;
+            target.Mode = mode;
+            target.Parent = parent;
+            target.OutputRoot = targetDir;
+            WalkSource(target, sourcePath);
+        }
+
+        /// <summary>The Exchange side of the shared walk; its documents stay out of the incremental store.</summary>
+        private sealed class ExchangeTarget : ExportWriter
+        {
+            public int Mode;
+            public ExchangeFolderInfo Parent;
+            private ExchangeFolderInfo folder;
+            private string directory;
+
+            internal override string BeginFolder(string folderName)
             {
-                session = new NotesSessionClass();
-                session.Initialize(StringTable.Eb());
-                database = session.GetDatabase(StringTable.Eb(), sourcePath, false);
-                if (!database.IsOpen) database.Open();
-                CollectDatabaseViews(sourcePath, database);
-                List<string> paths, tags;
-                lock (syncRoot)
+                folder = Parent ?? Owner.att;
+                directory = OutputRoot;
+                // "Projects\Archive" is the folder Archive inside Projects.
+                foreach (string name in folderName.Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    paths = new List<string>(ListSelectedPath);
-                    tags = new List<string>(ListSelectedTags);
+                    if (Mode == 22)
+                    {
+                        directory = Path.Combine(directory, name);
+                        Directory.CreateDirectory(directory);
+                        continue;
+                    }
+                    ExchangeFolderInfo child = null;
+                    Owner.Client.FolderExists(folder.Uri, name, out child);
+                    folder = child ?? Owner.Client.CreateFolder(folder.Uri, name);
                 }
-                for (int i = 0; i < paths.Count && i < tags.Count; i++)
-                    if (paths[i].StartsWith(sourcePath + "\\", StringComparison.OrdinalIgnoreCase) && !string.IsNullOrEmpty(tags[i]) && IsFolderSelected(tags[i]))
-                        ReadFolderStructure(mode, parent, targetDir, sourcePath, tags[i], session, database);
-                return;
+                return null;
             }
 
-            NotesView view = database.GetView(folderPath);
-            if (view == null)
+            internal override string Write(NotesDocument doc, MailMessage message)
             {
-                FileLogger.WriteLine(StringTable.ViewNotFoundPrefix() + folderPath);
-                return;
-            }
-            ExchangeFolderInfo folder = parent ?? att;
-            string directory = targetDir;
-            // "Projects\Archive" is the folder Archive inside Projects.
-            foreach (string name in folderPath.Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                if (mode == 22)
-                {
-                    directory = Path.Combine(directory, name);
-                    Directory.CreateDirectory(directory);
-                    continue;
-                }
-                ExchangeFolderInfo child = null;
-                Client.FolderExists(folder.Uri, name, out child);
-                folder = child ?? Client.CreateFolder(folder.Uri, name);
-            }
-
-            string targetName = GetTargetName();
-            NotesViewNavigator navigator = view.CreateViewNav(0);
-            for (NotesViewEntry entry = navigator.GetFirstDocument(); entry != null && !j(); entry = navigator.GetNextDocument(entry))
-            {
-                MailMessage message = null;
-                try
-                {
-                    message = CreateMailMessage(session, entry.Document);
-                    if (!IsMessageSelected(message)) continue;
-                    if (mode == 22)
-                        message.Save(Path.Combine(directory, entry.Document.UniversalID + ".eml"), SaveOptions.DefaultEml);
-                    else
-                        AppendMessageChunked(folder.Uri, message);
-                    if (progressTracker != null) progressTracker.c(targetName);
-                    if (activityLog != null) activityLog.RecordHit(targetName);
-                }
-                catch (Exception ex)
-                {
-                    LogError(StringTable.Co(), message == null ? null : message.Subject, ex);
-                    if (activityLog != null) activityLog.RecordError(targetName);
-                }
-                finally
-                {
-                    if (message != null) message.Dispose();
-                }
+                if (Mode == 22) message.Save(Path.Combine(directory, doc.UniversalID + ".eml"), SaveOptions.DefaultEml);
+                else Owner.AppendMessageChunked(folder.Uri, message);
+                return string.Empty;
             }
         }
     }

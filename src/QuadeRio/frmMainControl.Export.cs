@@ -47,14 +47,13 @@ namespace QuadeRio
         private void checkExportnsf() => RunFileExport(null);
 
         /// <summary>
-        /// The shared export loop (StartExport has opened the run): checks the free space, then
-        /// walks every source database and its ticked folders and hands each document to the
-        /// writer. Stop (j()) and an abort from the memory or disk checks end it between two
-        /// documents; FinishRun writes the summary and the report either way.
+        /// The file export run (StartExport has opened it): checks the free space, then walks
+        /// every source database through the writer. Stop (j(), auu) and an abort from the memory
+        /// or disk checks end it between two documents; FinishRun writes the summary and the report
+        /// either way.
         /// </summary>
         private void RunFileExport(ExportWriter writer)
         {
-            bool stopped = false;
             try
             {
                 this.SetCancelled(false);
@@ -77,8 +76,21 @@ namespace QuadeRio
                 abortRequested = !goOn;
                 writer.Owner = this;
                 writer.OutputRoot = target;
-                for (int i = 0; i < srcMboxFiles.Count && !stopped && goOn; i++)
-                    stopped = ExportSourceFile(writer, srcMboxFiles[i].ToString());
+                for (int i = 0; i < srcMboxFiles.Count && !(auu || abortRequested); i++)
+                {
+                    string fileName = Path.GetFileName(srcMboxFiles[i].ToString());
+                    bij = fileName;
+                    if (ExportSourceFile(writer, srcMboxFiles[i].ToString()))
+                    {
+                        try
+                        {
+                            if (progressTracker != null) progressTracker.F(fileName);
+                            if (activityLog != null) activityLog.SetPageState(fileName, auu || abortRequested ? StringTable.uN() : StringTable.um());
+                        }
+                        catch { }
+                    }
+                    bij = null;
+                }
             }
             catch (Exception ex)
             {
@@ -97,127 +109,124 @@ namespace QuadeRio
         }
 
         /// <summary>
-        /// Exports the ticked folders of one source database. Returns true when the run was
-        /// stopped. A database that can't be opened is reported and counted as failed, and the
-        /// run goes on with the next one.
+        /// One source database through the target, for the file export, the mail account and the
+        /// Office 365 workers. A database that fails is logged and counted as failed for its user
+        /// and false returned, so that the run goes on with the next one.
         /// </summary>
-        private bool ExportSourceFile(ExportWriter writer, string sourcePath)
+        private bool ExportSourceFile(ExportWriter target, string sourcePath)
         {
             string fileName = Path.GetFileName(sourcePath);
-            bool stopped = false;
-            bij = fileName;
             try
             {
                 FileLogger.BeginThreadContext(fileName);
                 SetSourceFile(fileName);
-                NotesSession session = new NotesSession();
-                session.Initialize(string.Empty);
-                NotesDatabase database = session.GetDatabase(string.Empty, sourcePath, false);
-                if (!database.IsOpen) database.Open();
-                // A ticked database without ticked folders stands for all of its folders.
-                CollectDatabaseViews(sourcePath, database);
-                ReportSelectedCount(sourcePath);
-                List<string> paths, tags;
-                lock (this.syncRoot)
-                {
-                    paths = new List<string>(ListSelectedPath);
-                    tags = new List<string>(ListSelectedTags);
-                }
-                writer.BeginSource(sourcePath);
-                for (int i = 0; i < paths.Count && i < tags.Count && !stopped; i++)
-                {
-                    // Only entries below this database count. Tree nodes that only group folders
-                    // carry an empty tag and have no view of their own.
-                    if (string.IsNullOrEmpty(tags[i]) || paths[i].Length <= sourcePath.Length || paths[i].IndexOf(sourcePath, 0, StringComparison.OrdinalIgnoreCase) != 0)
-                        continue;
-                    if (!IsFolderSelected(tags[i]))
-                        continue;
-                    NotesView view = database.GetView(tags[i]);
-                    if (view == null)
-                    {
-                        FileLogger.WriteLine(StringTable.acY() + tags[i] + StringTable.acy() + StringTable.acz());
-                        continue;
-                    }
-                    stopped = ExportFolder(writer, session, view, fileName, GetExportFolderParts(tags[i]));
-                }
-                try
-                {
-                    if (progressTracker != null) progressTracker.F(fileName);
-                    if (activityLog != null) activityLog.SetPageState(fileName, stopped ? StringTable.uN() : StringTable.um());
-                }
-                catch { }
+                WalkSource(target, sourcePath);
+                return true;
             }
             catch (Exception ex)
             {
                 try
                 {
-                    FileLogger.WriteLine(StringTable.alC() + fileName + StringTable.Nm() + ex.GetType().Name + StringTable.Ce() + ex.Message);
+                    FileLogger.WriteLine(StringTable.cg() + fileName + StringTable.Nm() + ex.GetType().Name + StringTable.Ce() + ex.Message);
                     k(StringTable.aaG() + fileName + StringTable.aN() + ex.Message);
                     if (progressTracker != null) progressTracker.d(fileName);
                     if (activityLog != null) activityLog.A(fileName, sourcePath, fileName, ex.Message);
                 }
                 catch { }
+                return false;
             }
             finally
             {
-                bij = null;
                 FileLogger.EndThreadContext();
             }
-            return stopped;
         }
 
         /// <summary>
-        /// Writes every document of one view through the writer, with the memory, resume and
-        /// filter checks, and logs one line for the folder, also when the run was stopped in it.
-        /// Returns true when the run was stopped.
+        /// The walk every target shares: opens a source database and hands each ticked folder of
+        /// it that the folder filters let through to ExportFolder (a ticked database without
+        /// ticked folders stands for all of its views). Stop ends it between two folders (a pause
+        /// holds only at the documents); a
+        /// database that can't be opened, or a target folder that can't be made, throws.
         /// </summary>
-        private bool ExportFolder(ExportWriter writer, NotesSession session, NotesView view, string sourceName, string[] folder)
+        private void WalkSource(ExportWriter target, string sourcePath)
         {
-            string folderName = string.Join("\\", folder);
+            NotesSession session = new NotesSession();
+            session.Initialize(string.Empty);
+            NotesDatabase database = session.GetDatabase(string.Empty, sourcePath, false);
+            if (!database.IsOpen) database.Open();
+            CollectDatabaseViews(sourcePath, database);
+            ReportSelectedCount(sourcePath);
+            List<string> paths, tags;
+            lock (this.syncRoot)
+            {
+                paths = new List<string>(ListSelectedPath);
+                tags = new List<string>(ListSelectedTags);
+            }
+            target.Session = session;
+            target.Database = database;
+            target.SourceName = Path.GetFileName(sourcePath);
+            target.BeginSource(sourcePath);
+            for (int i = 0; i < paths.Count && i < tags.Count && !(auu || abortRequested); i++)
+            {
+                // Only entries below this database count, by the prefix rule of CollectDatabaseViews.
+                // Tree nodes that only group folders carry an empty tag and have no view of their
+                // own; the tag is the view name.
+                if (paths[i].Length <= sourcePath.Length || paths[i].IndexOf(sourcePath, 0, StringComparison.OrdinalIgnoreCase) != 0 || string.IsNullOrEmpty(tags[i]) || !IsFolderSelected(tags[i]))
+                    continue;
+                NotesView view = database.GetView(tags[i]);
+                if (view == null) FileLogger.WriteLine(StringTable.ViewNotFoundPrefix() + tags[i]);
+                else ExportFolder(target, view, tags[i]);
+            }
+        }
+
+        /// <summary>
+        /// Hands every document of one view to the target, with the memory, resume and filter
+        /// checks, and logs one line for the folder, also when the run was stopped in it. A
+        /// document that fails is logged and counted for its user; the next one still goes.
+        /// </summary>
+        private void ExportFolder(ExportWriter target, NotesView view, string folderName)
+        {
             string targetName = GetTargetName();
             int written = 0;
             FileLogger.SetThreadDetail(folderName);
-            writer.BeginFolder(sourceName, folder);
+            string storeKey = target.BeginFolder(folderName);
             NotesViewNavigator navigator = view.CreateViewNav(0);
             NotesViewEntry entry = navigator == null ? null : navigator.GetFirstDocument();
-            bool stopped = false;
-            while (entry != null)
+            while (entry != null && !(j() || abortRequested))
             {
-                if (j() || abortRequested)
-                {
-                    stopped = true;
-                    break;
-                }
                 WaitForMemoryTurn();
+                NotesDocument doc = null;
                 MailMessage message = null;
                 try
                 {
-                    string noteKey = GetEntryNoteKey(entry, sourceName + "\\" + folderName);
+                    string noteKey = storeKey == null ? null : GetEntryNoteKey(entry, storeKey);
                     if (!ShouldSkipLargeEntry(entry) && !HandleAlreadyProcessed(noteKey, folderName, entry))
                     {
-                        NotesDocument doc = entry.Document;
-                        message = CreateMailMessage(session, doc);
-                        if (IsMessageSelected(message))
+                        doc = entry.Document;
+                        message = target.Read(doc);
+                        string saved = message == null || IsMessageSelected(message) ? target.Write(doc, message) : null;
+                        if (saved != null)
                         {
-                            string saved = writer.Write(doc, message);
                             written++;
                             MarkDone(noteKey, folderName, written, null);
                             if (progressTracker != null) progressTracker.c(targetName);
                             if (activityLog != null) activityLog.RecordHit(targetName);
-                            ReportExportedFile(saved);
+                            if (saved.Length > 0) ReportExportedFile(saved);
                         }
                     }
                 }
                 catch (Exception ex)
                 {
-                    string subject = message == null ? null : message.Subject;
+                    string subject = message == null ? GetItemText(doc, "Subject") : message.Subject;
                     LogError(StringTable.Co(), subject, ex);
-                    StoragePaths.AppendDetailedLog(targetName, folderName, writer.OutputRoot, sourceName, subject, 0L, ex.Message, false);
+                    SaveDiagnosticEml(message, ex.Message);
+                    StoragePaths.AppendDetailedLog(targetName, folderName, target.OutputRoot, target.SourceName, subject, 0L, ex.Message, false);
                     if (activityLog != null) activityLog.RecordError(targetName);
                 }
                 finally
                 {
                     ReleaseMemoryTurn();
+                    if (message != null) message.Dispose();
                 }
                 CheckMemoryPressure();
                 // A failed step to the next document ends the folder instead of retrying the same
@@ -225,12 +234,8 @@ namespace QuadeRio
                 try { entry = navigator.GetNextDocument(entry); }
                 catch { break; }
             }
-            if (written > 0)
-            {
-                k("Exported " + folderName + StringTable.aN() + written.ToString());
-                StoragePaths.AppendMetricsLog(sourceName, folderName, targetName, writer.OutputRoot, written.ToString(), 0L, string.Empty);
-            }
-            return stopped;
+            k(folderName + StringTable.aN() + written.ToString() + StringTable.aN() + target.OutputRoot);
+            if (written > 0) StoragePaths.AppendMetricsLog(target.SourceName, folderName, targetName, target.OutputRoot, written.ToString(), 0L, string.Empty);
         }
 
         /// <summary>The folder names of a view: its name split at the backslashes of nested folders, each made fit for a file name.</summary>
@@ -283,17 +288,42 @@ namespace QuadeRio
 
         // ----- One writer per output format -----
 
-        /// <summary>An output format of the export loop: it gets each source, each folder and each document in turn.</summary>
+        /// <summary>
+        /// A target of the shared walk (a file format, a mail account, Exchange or Office 365): it
+        /// gets each source, each folder and each document in turn.
+        /// </summary>
         private abstract class ExportWriter
         {
             public frmMainControl Owner;
-            /// <summary>The output folder, or the output file in file mode.</summary>
+            /// <summary>Where the items go (the output folder, the output file in file mode, the root folder or the mailbox), named in each folder's log line.</summary>
             public string OutputRoot;
+            /// <summary>The source database the walk is in and its file name, set by WalkSource.</summary>
+            public NotesSession Session;
+            public NotesDatabase Database;
+            public string SourceName;
 
             internal virtual void BeginSource(string sourcePath) { }
-            internal abstract void BeginFolder(string sourceName, string[] folder);
-            /// <summary>Writes one document, made into a message already, and returns the file it went to.</summary>
+
+            /// <summary>
+            /// Opens the target folder of a Notes folder (its view name) and returns the key of
+            /// its documents in the incremental store, or null to keep them out of it. The file
+            /// formats make a folder of the names fit for a file name.
+            /// </summary>
+            internal virtual string BeginFolder(string folderName)
+            {
+                string[] folder = GetExportFolderParts(folderName);
+                OpenFolder(folder);
+                return SourceName + "\\" + string.Join("\\", folder);
+            }
+
+            internal virtual void OpenFolder(string[] folder) { }
+
+            /// <summary>The message of a document, which the message filters then check; null leaves both to Write.</summary>
+            internal virtual MailMessage Read(NotesDocument doc) => Owner.CreateMailMessage(Session, doc);
+
+            /// <summary>Writes one document and returns the file it went to, empty when it went to no file, or null when it was left out.</summary>
             internal abstract string Write(NotesDocument doc, MailMessage message);
+
             internal virtual void Close() { }
         }
 
@@ -304,9 +334,9 @@ namespace QuadeRio
             public bool AsMsg;
             private string folderPath;
 
-            internal override void BeginFolder(string sourceName, string[] folder)
+            internal override void OpenFolder(string[] folder)
             {
-                folderPath = Path.Combine(OutputRoot, StoragePaths.SanitizeFileName(sourceName));
+                folderPath = Path.Combine(OutputRoot, StoragePaths.SanitizeFileName(SourceName));
                 foreach (string part in folder) folderPath = Path.Combine(folderPath, part);
                 Directory.CreateDirectory(folderPath);
             }
@@ -335,10 +365,10 @@ namespace QuadeRio
             public bool Thunderbird;
             private string mailboxPath;
 
-            internal override void BeginFolder(string sourceName, string[] folder)
+            internal override void OpenFolder(string[] folder)
             {
                 List<string> parts = new List<string>();
-                parts.Add(StoragePaths.SanitizeFileName(sourceName));
+                parts.Add(StoragePaths.SanitizeFileName(SourceName));
                 parts.AddRange(folder);
                 string dir = OutputRoot;
                 for (int i = 0; i < parts.Count - 1; i++)
@@ -432,7 +462,7 @@ namespace QuadeRio
                 root = aue.RootFolder;
             }
 
-            internal override void BeginFolder(string sourceName, string[] folder)
+            internal override void OpenFolder(string[] folder)
             {
                 // Each level is recorded, so that GetOrCreateTargetFolder can build the same path
                 // in the next part file.

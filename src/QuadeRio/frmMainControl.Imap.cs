@@ -47,7 +47,14 @@ namespace QuadeRio
                 loop.Owner = this;
                 loop.Index = -1;
                 loop.Count = srcMboxFiles.Count;
-                loop.Processor = new Action<int>(MigrateMailDatabase);
+                MailTarget target = new MailTarget();
+                target.Owner = this;
+                target.OutputRoot = notesTextBox.Text.Trim();
+                loop.Processor = delegate (int index)
+                {
+                    CurrentFilePath = srcMboxFiles[index].ToString();
+                    ExportSourceFile(target, CurrentFilePath);
+                };
                 loop.RunWorkerLoop();
             }
             catch (Exception ex)
@@ -64,122 +71,38 @@ namespace QuadeRio
         }
 
         /// <summary>
-        /// Migrates the ticked folders of srcMboxFiles[index]. A ticked database brings all its
-        /// views. Each folder that passes the folder filters goes to the target folder (or Gmail
-        /// label) of the same name below the folder named in the output box. A failing database
-        /// is logged and reported for its user, and the loop goes on with the next one.
+        /// The mail account side of the shared walk: each Notes folder goes to the IMAP folder
+        /// (or Gmail label) of the same name below the folder named in the output box, created
+        /// when missing.
         /// </summary>
-        private void MigrateMailDatabase(int index)
+        private sealed class MailTarget : ExportWriter
         {
-            string databasePath = srcMboxFiles[index].ToString();
-            string fileName = Path.GetFileName(databasePath);
-            try
-            {
-                CurrentFilePath = databasePath;
-                SetSourceFile(fileName);
-                NotesSession session = new NotesSession();
-                session.Initialize(string.Empty);
-                NotesDatabase database = session.GetDatabase(string.Empty, databasePath, false);
-                if (!database.IsOpen) database.Open();
-                CollectDatabaseViews(databasePath, database);
-                ReportSelectedCount(databasePath);
-                string root = notesTextBox.Text.Trim();
-                List<string> paths, tags;
-                lock (syncRoot)
-                {
-                    paths = new List<string>(ListSelectedPath);
-                    tags = new List<string>(ListSelectedTags);
-                }
-                for (int i = 0; i < paths.Count && i < tags.Count; i++)
-                {
-                    if (j() || abortRequested) break;
-                    // Entries of other databases, and the database entry itself, are not folders
-                    // of this one. The tag is the view name.
-                    if (!paths[i].StartsWith(databasePath + "\\", StringComparison.OrdinalIgnoreCase) || string.IsNullOrEmpty(tags[i])) continue;
-                    if (!IsFolderSelected(tags[i])) continue;
-                    NotesView view = database.GetView(tags[i]);
-                    if (view == null) continue;
-                    MigrateMailFolder(session, database, view, tags[i], (root.Length > 0 ? root + "/" : string.Empty) + tags[i].Replace('\\', '/'));
-                }
-            }
-            catch (Exception ex)
-            {
-                try
-                {
-                    FileLogger.WriteLine(StringTable.cg() + fileName + StringTable.Nm() + ex.GetType().Name + StringTable.Ce() + ex.Message);
-                    k(StringTable.aaG() + fileName + StringTable.aN() + ex.Message);
-                    if (progressTracker != null) progressTracker.d(fileName);
-                    if (activityLog != null) activityLog.A(fileName, CurrentFilePath, fileName, ex.Message);
-                }
-                catch { }
-            }
-        }
+            private NotesSessionContext context;
+            private string labelId;
 
-        /// <summary>
-        /// Creates the target folder (IMAP) or finds the label (Gmail API), then uploads every
-        /// document of the view that the incremental store does not already hold and the message
-        /// filters let through. A message that fails is logged and counted for its user; the next
-        /// one still goes.
-        /// </summary>
-        private void MigrateMailFolder(NotesSession session, NotesDatabase database, NotesView view, string folderName, string targetFolder)
-        {
-            int written = 0;
-            string targetName = GetTargetName();
-            NotesSessionContext context = new NotesSessionContext();
-            context.Owner = this;
-            context.ImapClient = mailTarget;
-            context.FolderName = targetFolder;
-            context.NotesSession = session;
-            context.NotesDatabase = database;
-            string labelId = null;
-            if (mailTarget != null)
+            internal override string BeginFolder(string folderName)
             {
-                if (!mailTarget.ExistFolder(targetFolder)) mailTarget.CreateFolder(targetFolder);
+                string folder = (OutputRoot.Length > 0 ? OutputRoot + "/" : string.Empty) + folderName.Replace('\\', '/');
+                context = new NotesSessionContext();
+                context.Owner = Owner;
+                context.ImapClient = Owner.mailTarget;
+                context.FolderName = folder;
+                context.NotesSession = Session;
+                context.NotesDatabase = Database;
+                if (Owner.mailTarget == null) labelId = Owner.GetGmailLabelId(folder);
+                else if (!Owner.mailTarget.ExistFolder(folder)) Owner.mailTarget.CreateFolder(folder);
+                return folder;
             }
-            else labelId = GetGmailLabelId(targetFolder);
 
-            NotesViewNavigator navigator = view.CreateViewNav(0);
-            NotesViewEntry entry = navigator == null ? null : navigator.GetFirstDocument();
-            while (entry != null)
+            internal override string Write(NotesDocument doc, MailMessage message)
             {
-                if (j() || abortRequested) break;
-                WaitForMemoryTurn();
-                CheckMemoryPressure();
-                string noteKey = GetEntryNoteKey(entry, targetFolder);
-                MailMessage message = null;
-                try
-                {
-                    if (!ShouldSkipLargeEntry(entry) && !HandleAlreadyProcessed(noteKey, folderName, entry))
-                    {
-                        message = CreateMailMessage(session, entry.Document);
-                        if (IsMessageSelected(message))
-                        {
-                            MessageContext upload = new MessageContext();
-                            upload.Message = message;
-                            upload.Context = context;
-                            if (mailTarget != null) upload.SaveAndAppend();
-                            else ImportGmailMessage(message, labelId);
-                            written++;
-                            MarkDone(noteKey, folderName, written, null);
-                            if (progressTracker != null) progressTracker.c(targetName);
-                            if (activityLog != null) activityLog.RecordHit(targetName);
-                        }
-                    }
-                }
-                catch (Exception ex)
-                {
-                    LogError(StringTable.Co(), message == null ? null : message.Subject, ex);
-                    SaveDiagnosticEml(message, ex.Message);
-                    if (activityLog != null) activityLog.RecordError(targetName);
-                }
-                finally
-                {
-                    ReleaseMemoryTurn();
-                }
-                try { entry = navigator.GetNextDocument(entry); }
-                catch { break; }
+                MessageContext upload = new MessageContext();
+                upload.Message = message;
+                upload.Context = context;
+                if (Owner.mailTarget != null) upload.SaveAndAppend();
+                else Owner.ImportGmailMessage(message, labelId);
+                return string.Empty;
             }
-            k(folderName + StringTable.aN() + written.ToString() + StringTable.aN() + targetFolder);
         }
 
         /// <summary>

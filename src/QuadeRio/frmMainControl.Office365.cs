@@ -71,6 +71,7 @@ namespace QuadeRio
             try
             {
                 SetCancelled(false);
+                abortRequested = false;
                 if (InvokeRequired) Invoke(new Action(StartImport)); else StartImport();
                 SetRunning(true);
                 // The uploads wait for their Graph requests, so the continuations of those requests
@@ -80,7 +81,11 @@ namespace QuadeRio
                 loop.Owner = this;
                 loop.Index = -1;
                 loop.Count = srcMboxFiles.Count;
-                loop.Processor = new Action<int>(MigrateOffice365Database);
+                loop.Processor = delegate (int index)
+                {
+                    CurrentFilePath = srcMboxFiles[index].ToString();
+                    ExportSourceFile(new GraphTarget { Owner = this, Index = index }, CurrentFilePath);
+                };
                 loop.RunWorkerLoop();
             }
             catch (Exception ex)
@@ -94,107 +99,39 @@ namespace QuadeRio
         }
 
         /// <summary>
-        /// Takes the ticked folders of srcMboxFiles[index] to its mailbox. A failing database is
-        /// logged and reported, and the loop goes on with the next one.
+        /// The Office 365 side of the shared walk: the documents of srcMboxFiles[Index] go to the
+        /// signed-in mailbox or, in admin mode, to the address of its row in the users grid.
         /// </summary>
-        private void MigrateOffice365Database(int index)
+        private sealed class GraphTarget : ExportWriter
         {
-            string databasePath = srcMboxFiles[index].ToString();
-            string fileName = Path.GetFileName(databasePath);
-            try
-            {
-                string mailbox = EmailTextBox.Text.Trim();
-                if (AdminModeCheckBox.Checked)
-                {
-                    mailbox = index < userAddresses.Count ? userAddresses[index].Trim() : string.Empty;
-                    if (mailbox.Length == 0) throw new InvalidOperationException(StringTable.yj());
-                    int user = MailAddresses.IndexOf(mailbox);
-                    p(user == -1 ? mailbox : UserIds[user]);
-                }
-                N(mailbox);
-                CurrentFilePath = databasePath;
-                SetSourceFile(fileName);
-                NotesSession session = new NotesSession();
-                session.Initialize(string.Empty);
-                NotesDatabase database = session.GetDatabase(string.Empty, databasePath, false);
-                if (!database.IsOpen) database.Open();
-                CollectDatabaseViews(databasePath, database);
-                ReportSelectedCount(databasePath);
-                List<string> paths, tags;
-                lock (syncRoot)
-                {
-                    paths = new List<string>(ListSelectedPath);
-                    tags = new List<string>(ListSelectedTags);
-                }
-                for (int i = 0; i < paths.Count && i < tags.Count; i++)
-                {
-                    if (j() || abortRequested) break;
-                    if (!paths[i].StartsWith(databasePath + "\\", StringComparison.OrdinalIgnoreCase) || string.IsNullOrEmpty(tags[i]) || !IsFolderSelected(tags[i])) continue;
-                    NotesView view = database.GetView(tags[i]);
-                    if (view != null) MigrateOffice365Folder(session, view, tags[i], mailbox);
-                }
-            }
-            catch (Exception ex)
-            {
-                try
-                {
-                    FileLogger.WriteLine(StringTable.cg() + fileName + StringTable.Nm() + ex.GetType().Name + StringTable.Ce() + ex.Message);
-                    k(StringTable.aaG() + fileName + StringTable.aN() + ex.Message);
-                    if (progressTracker != null) progressTracker.d(fileName);
-                    if (activityLog != null) activityLog.A(fileName, CurrentFilePath, fileName, ex.Message);
-                }
-                catch { }
-            }
-        }
+            public int Index;
+            private string folderName, folderId;
 
-        /// <summary>
-        /// Uploads every document of one view that the incremental store does not hold yet: a
-        /// calendar entry as an event, a contact as a contact, anything else as a message in the
-        /// mail folder of the view's name below the folder named in the output box (created on
-        /// the first message). A failing document is logged and counted; the next one still goes.
-        /// </summary>
-        private void MigrateOffice365Folder(NotesSession session, NotesView view, string folderName, string mailbox)
-        {
-            int written = 0;
-            string targetName = GetTargetName();
-            string folderId = null;
-            string storeKey = mailbox + "\\" + notesTextBox.Text.Trim() + "\\" + folderName;
-            NotesViewNavigator navigator = view.CreateViewNav(0);
-            NotesViewEntry entry = navigator == null ? null : navigator.GetFirstDocument();
-            while (entry != null)
+            internal override void BeginSource(string sourcePath)
             {
-                if (j() || abortRequested) break;
-                WaitForMemoryTurn();
-                CheckMemoryPressure();
-                string noteKey = GetEntryNoteKey(entry, storeKey);
-                NotesDocument doc = null;
-                try
+                OutputRoot = Owner.EmailTextBox.Text.Trim();
+                if (Owner.AdminModeCheckBox.Checked)
                 {
-                    if (!ShouldSkipLargeEntry(entry) && !HandleAlreadyProcessed(noteKey, folderName, entry))
-                    {
-                        doc = entry.Document;
-                        if (UploadOffice365Item(session, doc, folderName, mailbox, ref folderId))
-                        {
-                            written++;
-                            MarkDone(noteKey, folderName, written, null);
-                            if (progressTracker != null) progressTracker.c(targetName);
-                            if (activityLog != null) activityLog.RecordHit(targetName);
-                        }
-                    }
+                    OutputRoot = Index < Owner.userAddresses.Count ? Owner.userAddresses[Index].Trim() : string.Empty;
+                    if (OutputRoot.Length == 0) throw new InvalidOperationException(StringTable.yj());
+                    int user = Owner.MailAddresses.IndexOf(OutputRoot);
+                    Owner.p(user == -1 ? OutputRoot : Owner.UserIds[user]);
                 }
-                catch (Exception ex)
-                {
-                    LogError(StringTable.Co(), GetItemText(doc, "Subject"), ex);
-                    if (activityLog != null) activityLog.RecordError(targetName);
-                }
-                finally
-                {
-                    ReleaseMemoryTurn();
-                }
-                try { entry = navigator.GetNextDocument(entry); }
-                catch { break; }
+                Owner.N(OutputRoot);
             }
-            k(folderName + StringTable.aN() + written.ToString() + StringTable.aN() + mailbox);
+
+            /// <summary>The mail folder is found or made on the first message of the folder.</summary>
+            internal override string BeginFolder(string folderName)
+            {
+                this.folderName = folderName;
+                folderId = null;
+                return OutputRoot + "\\" + Owner.notesTextBox.Text.Trim() + "\\" + folderName;
+            }
+
+            /// <summary>UploadOffice365Item tells the items apart before it makes a message.</summary>
+            internal override Aspose.Email.MailMessage Read(NotesDocument doc) => null;
+
+            internal override string Write(NotesDocument doc, Aspose.Email.MailMessage message) => Owner.UploadOffice365Item(Session, doc, folderName, OutputRoot, ref folderId) ? string.Empty : null;
         }
 
         /// <summary>
