@@ -145,8 +145,8 @@ namespace QuadeRio
         /// The walk every target shares: opens a source database and hands each ticked folder of
         /// it that the folder filters let through to ExportFolder (a ticked database without
         /// ticked folders stands for all of its views). Stop ends it between two folders (a pause
-        /// holds only at the documents); a
-        /// database that can't be opened, or a target folder that can't be made, throws.
+        /// holds only at the documents); a database that can't be opened, or a target folder that
+        /// can't be made, throws.
         /// </summary>
         private void WalkSource(ExportWriter target, string sourcePath)
         {
