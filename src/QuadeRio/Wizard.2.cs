@@ -162,12 +162,14 @@ namespace QuadeRio
                 if (startButton != null)
                 {
                     startButton.Text = isCompact ? StringTable.aCp() : StringTable.aCP();
-                    // The button uses the first caption's font and the row height, so it matches
-                    // the first row.
+                    // The button uses the first caption's font and at least the row height, so it
+                    // matches the first row.
                     startButton.Font = labelControl[0].Font;
                     Size sz = TextRenderer.MeasureText(startButton.Text, startButton.Font);
                     int w = sz.Width + (int)Math.Round(18f * dpiScale);
-                    int h = metaRowH;
+                    // At least the text height plus 8: Mono draws no button text that does not
+                    // fit the button whole, and the row height alone leaves too little.
+                    int h = Math.Max(metaRowH, sz.Height + 8);
                     // The button is pinned to the top-right corner at the first row's top.
                     startButton.SetBounds(contentPanel.ClientSize.Width - w - (int)Math.Round(12f * dpiScale), topPad, w, h);
                     startButton.BringToFront();
@@ -316,6 +318,7 @@ namespace QuadeRio
                 // fields.
                 startButton.TabStop = false;
                 startButton.UseVisualStyleBackColor = false;
+                startButton.Padding = Padding.Empty;
                 startButton.Click += new EventHandler(this.OnToggleClick);
                 contentPanel.Controls.Add(startButton);
                 startButton.BringToFront();

@@ -11,6 +11,10 @@ namespace App.Icons
             System.Windows.Forms.Application.EnableVisualStyles();
             System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
             try { FileLogger.RegisterGlobalHandlers(); } catch { }
+            // The UI context is installed on this thread before the splash thread starts: Mono's
+            // context posts through one shared control made on the first UI thread, and the
+            // splash thread ends, which would lose every worker's completion (IsBusy stays true).
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
 
             // Create and show the splash screen on its own STA thread
             bsn = null;

@@ -83,6 +83,9 @@ namespace App.Icons
             matchLabel.ForeColor = FormTheme.SecondaryTextColor;
             matchLabel.Location = new System.Drawing.Point(btnNone.Right + 10, 40);
             matchLabel.Text = string.Empty;
+            // The count's width follows its text, so the row is laid out again when it changes;
+            // a count that no longer fits after the buttons then moves to its own row.
+            matchLabel.SizeChanged += new System.EventHandler(this.OnMatchLabelSizeChanged);
 
             Controls.Add(searchBox);
             Controls.Add(btnExpand);
@@ -105,6 +108,14 @@ namespace App.Icons
         private void OnButtonFontChanged(object sender, System.EventArgs e)
         {
             LayoutControls();
+        }
+
+        private void OnMatchLabelSizeChanged(object sender, System.EventArgs e)
+        {
+            // Deferred: the label is still being sized when this runs, and would keep its old
+            // place.
+            try { if (IsHandleCreated) BeginInvoke(new System.Windows.Forms.MethodInvoker(LayoutControls)); }
+            catch { }
         }
 
         /// <summary>
