@@ -10,6 +10,9 @@ using App.Strings;
 using Domino;
 using Xunit;
 
+// Windows Forms under Mono is not safe to drive from several test threads at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace QuadeRio.Tests
 {
     /// <summary>Jobs 1-13: the main window, driven through its own handlers on a shown window.</summary>
