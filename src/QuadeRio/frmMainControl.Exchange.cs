@@ -169,7 +169,7 @@ namespace QuadeRio
                     tags = new List<string>(ListSelectedTags);
                 }
                 for (int i = 0; i < paths.Count && i < tags.Count; i++)
-                    if (paths[i].StartsWith(sourcePath + "\\", StringComparison.OrdinalIgnoreCase) && !string.IsNullOrEmpty(tags[i]) && IsFolderSelected(tags[i]))
+                    if (paths[i].Length > sourcePath.Length && paths[i].StartsWith(sourcePath, StringComparison.OrdinalIgnoreCase) && !string.IsNullOrEmpty(tags[i]) && IsFolderSelected(tags[i]))
                         ReadFolderStructure(mode, parent, targetDir, sourcePath, tags[i], session, database);
                 return;
             }

@@ -43,6 +43,9 @@ namespace QuadeRio
                     mailTarget = CreateImapClient(strimapounterhost, impimapouterport, GetEmailAddress(), GetPassword());
                     mailTarget.ExistFolder(notesTextBox.Text.Trim());
                 }
+                // The run's session, report and progress, as for the other account workers.
+                if (InvokeRequired) Invoke(new Action(StartImport)); else StartImport();
+                SetRunning(true);
                 MboxWorkerLoop loop = new MboxWorkerLoop();
                 loop.Owner = this;
                 loop.Index = -1;
@@ -94,8 +97,9 @@ namespace QuadeRio
                 {
                     if (j() || abortRequested) break;
                     // Entries of other databases, and the database entry itself, are not folders
-                    // of this one. The tag is the view name.
-                    if (!paths[i].StartsWith(databasePath + "\\", StringComparison.OrdinalIgnoreCase) || string.IsNullOrEmpty(tags[i])) continue;
+                    // of this one (the tree joins with the system's separator, CollectDatabaseViews
+                    // with its own, so only the prefix counts). The tag is the view name.
+                    if (paths[i].Length <= databasePath.Length || !paths[i].StartsWith(databasePath, StringComparison.OrdinalIgnoreCase) || string.IsNullOrEmpty(tags[i])) continue;
                     if (!IsFolderSelected(tags[i])) continue;
                     NotesView view = database.GetView(tags[i]);
                     if (view == null) continue;

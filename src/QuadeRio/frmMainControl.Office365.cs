@@ -129,7 +129,7 @@ namespace QuadeRio
                 for (int i = 0; i < paths.Count && i < tags.Count; i++)
                 {
                     if (j() || abortRequested) break;
-                    if (!paths[i].StartsWith(databasePath + "\\", StringComparison.OrdinalIgnoreCase) || string.IsNullOrEmpty(tags[i]) || !IsFolderSelected(tags[i])) continue;
+                    if (paths[i].Length <= databasePath.Length || !paths[i].StartsWith(databasePath, StringComparison.OrdinalIgnoreCase) || string.IsNullOrEmpty(tags[i]) || !IsFolderSelected(tags[i])) continue;
                     NotesView view = database.GetView(tags[i]);
                     if (view != null) MigrateOffice365Folder(session, view, tags[i], mailbox);
                 }

@@ -27,7 +27,7 @@ namespace QuadeRio.Tests
                 form.srcMboxFiles.Add(nsf);
                 foreach (string folder in new[] { "Inbox", "Projects\\Archive" })
                 {
-                    form.ListSelectedPath.Add(nsf + "\\" + folder);
+                    form.ListSelectedPath.Add(nsf + Path.DirectorySeparatorChar + folder);
                     form.ListSelectedTags.Add(folder);
                 }
                 Field<TextBox>(form, "EmailTextBox").Text = "ann.lee@example.com";

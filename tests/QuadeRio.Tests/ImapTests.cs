@@ -77,9 +77,10 @@ namespace QuadeRio.Tests
             form.planCode = plan;
             form.strMessageBoxCaption = "QuadeRio";
             form.srcMboxFiles.Add(nsf);
+            // The main window's tree joins its paths with the system's separator.
             foreach (string folder in folders)
             {
-                form.ListSelectedPath.Add(nsf + "\\" + folder);
+                form.ListSelectedPath.Add(nsf + Path.DirectorySeparatorChar + folder);
                 form.ListSelectedTags.Add(folder);
             }
             return form;
