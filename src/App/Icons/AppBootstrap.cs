@@ -11,6 +11,10 @@ namespace App.Icons
             System.Windows.Forms.Application.EnableVisualStyles();
             System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
             try { FileLogger.RegisterGlobalHandlers(); } catch { }
+            // Mono's WindowsFormsSynchronizationContext posts through one control, made on the
+            // thread that first uses the class; made here it belongs to the wizard's thread, not
+            // to the splash thread, whose end would drop every later post (worker completions).
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
 
             // Create and show the splash screen on its own STA thread
             bsn = null;
