@@ -845,11 +845,17 @@ namespace QuadeRio
             // 
             // imageList1
             // 
-            this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
-            this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
-            this.imageList1.Images.SetKeyName(0, "folder_with_attachment.gif");
-            this.imageList1.Images.SetKeyName(1, "folder_with_note.gif");
-            this.imageList1.Images.SetKeyName(2, "foldertree.gif");
+            // The dialog's resources are not in the sources: without them the list and the load
+            // button have no pictures and the window keeps the default icon.
+            try
+            {
+                this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
+                this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
+                this.imageList1.Images.SetKeyName(0, "folder_with_attachment.gif");
+                this.imageList1.Images.SetKeyName(1, "folder_with_note.gif");
+                this.imageList1.Images.SetKeyName(2, "foldertree.gif");
+            }
+            catch { }
             // 
             // listView1
             // 
@@ -920,7 +926,7 @@ namespace QuadeRio
             this.btnLoadDataFolder.FlatAppearance.BorderSize = 0;
             this.btnLoadDataFolder.Font = new System.Drawing.Font(StringTable.aS(), 10.8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.btnLoadDataFolder.ForeColor = System.Drawing.Color.Black;
-            this.btnLoadDataFolder.Image = ((System.Drawing.Image)(resources.GetObject("btnLoadDataFolder.Image")));
+            try { this.btnLoadDataFolder.Image = ((System.Drawing.Image)(resources.GetObject("btnLoadDataFolder.Image"))); } catch { }
             this.btnLoadDataFolder.Location = new System.Drawing.Point(767, 66);
             this.btnLoadDataFolder.Margin = new System.Windows.Forms.Padding(4);
             this.btnLoadDataFolder.Name = "btnLoadDataFolder";
@@ -1040,7 +1046,7 @@ namespace QuadeRio
             this.Controls.Add(this.tabWizard);
             this.Controls.Add(this.btnNo);
             this.Controls.Add(this.btnYes);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            try { this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon"))); } catch { }
             this.Margin = new System.Windows.Forms.Padding(4);
             this.MaximizeBox = false;
             this.MinimizeBox = false;

@@ -404,9 +404,9 @@ namespace QuadeRio
                 try
                 {
                     string fileName = string.Empty;
-                    // Without a backslash, fileName stays empty and targetDir is just TargetRoot
+                    // Without a path separator, fileName stays empty and targetDir is just TargetRoot
                     // plus the separator.
-                    int slash = Owner.srcMboxFiles[index].ToString().LastIndexOf('\\');
+                    int slash = Owner.srcMboxFiles[index].ToString().LastIndexOf(Path.DirectorySeparatorChar);
                     if (slash != (-1))
                         fileName = Owner.srcMboxFiles[index].ToString().Substring(slash + 1);
 
@@ -451,9 +451,9 @@ namespace QuadeRio
                     Owner.ap().Clear();
                     Owner.aQ().Clear();
                     folderName = string.Empty;
-                    // The file name is the part after the last backslash. Without a backslash
+                    // The file name is the part after the last path separator. Without one
                     // folderName stays empty and SetSourceFile() is not called.
-                    int slash = Owner.srcMboxFiles[index].ToString().LastIndexOf('\\');
+                    int slash = Owner.srcMboxFiles[index].ToString().LastIndexOf(Path.DirectorySeparatorChar);
                     if (slash != (-1))
                     {
                         folderName = Owner.srcMboxFiles[index].ToString().Substring(slash + 1);
@@ -496,12 +496,12 @@ namespace QuadeRio
                         {
                             string mailbox = string.Empty;
                             string userFolder = Owner.srcMboxFiles[index].ToString();
-                            // The path relative to strSourceDirectory, cut at the first backslash,
+                            // The path relative to strSourceDirectory, cut at the first path separator,
                             // gives the user folder. With strSourceDirectory "C:\mbox" and the
                             // file "C:\mbox\jdoe\Inbox.mbx" it yields "jdoe". The + 1 skips the
                             // separator, so the file must lie below strSourceDirectory.
                             userFolder = userFolder.Substring(Owner.strSourceDirectory.Length + 1);
-                            int separator = userFolder.IndexOf('\\');
+                            int separator = userFolder.IndexOf(Path.DirectorySeparatorChar);
                             if (separator != (-1))
                                 userFolder = userFolder.Substring(0, separator);
 
@@ -648,7 +648,7 @@ namespace QuadeRio
                                         string argFolder = string.Empty;
                                         for (int i = 0; i < Owner.srcMboxFiles.Count; i++)
                                         {
-                                            int pos = Owner.srcMboxFiles[i].ToString().IndexOf('\\', StartIndex);
+                                            int pos = Owner.srcMboxFiles[i].ToString().IndexOf(Path.DirectorySeparatorChar, StartIndex);
                                             if (pos != (-1))
                                             {
                                                 folderName = Owner.srcMboxFiles[i].ToString().Substring(pos + 1);
@@ -741,7 +741,7 @@ namespace QuadeRio
                     Owner.auv = false;
 
                     folderName = string.Empty;
-                    int slash = Owner.srcMboxFiles[index].ToString().LastIndexOf('\\');
+                    int slash = Owner.srcMboxFiles[index].ToString().LastIndexOf(Path.DirectorySeparatorChar);
                     if (slash != (-1))
                     {
                         folderName = Owner.srcMboxFiles[index].ToString().Substring(slash + 1);
@@ -779,7 +779,7 @@ namespace QuadeRio
                             string mailbox = string.Empty;
                             string userFolder = Owner.srcMboxFiles[index].ToString();
                             userFolder = userFolder.Substring(Owner.strSourceDirectory.Length + 1);
-                            int separator = userFolder.IndexOf('\\');
+                            int separator = userFolder.IndexOf(Path.DirectorySeparatorChar);
                             if (separator != (-1))
                                 userFolder = userFolder.Substring(0, separator);
 
@@ -900,7 +900,7 @@ namespace QuadeRio
                                     string argFolder2 = string.Empty;
                                     for (int i = 0; i < Owner.srcMboxFiles.Count; i++)
                                     {
-                                        int pos = Owner.srcMboxFiles[i].ToString().IndexOf('\\', StartIndex);
+                                        int pos = Owner.srcMboxFiles[i].ToString().IndexOf(Path.DirectorySeparatorChar, StartIndex);
                                         if (pos != (-1))
                                         {
                                             folderName = Owner.srcMboxFiles[i].ToString().Substring(pos + 1);
