@@ -43,6 +43,9 @@ namespace QuadeRio
                     mailTarget = CreateImapClient(strimapounterhost, impimapouterport, GetEmailAddress(), GetPassword());
                     mailTarget.ExistFolder(notesTextBox.Text.Trim());
                 }
+                // The run's session, report and progress, as for the other account workers.
+                if (InvokeRequired) Invoke(new Action(StartImport)); else StartImport();
+                SetRunning(true);
                 MboxWorkerLoop loop = new MboxWorkerLoop();
                 loop.Owner = this;
                 loop.Index = -1;
