@@ -110,14 +110,7 @@ namespace QuadeRio
                 }
                 SetCancelled(false);
                 abortRequested = false;
-                if (InvokeRequired) Invoke(new Action(StartImport)); else StartImport();
-                SetRunning(true);
-
-                MboxWorkerLoop loop = new MboxWorkerLoop();
-                loop.Owner = this;
-                // RunWorkerLoop increments before reading, so -1 starts at the first file.
-                loop.Index = -1;
-                loop.Count = srcMboxFiles.Count;
+                MboxWorkerLoop loop = OpenAccountRun();
                 if (AdminModeCheckBox.Checked)
                 {
                     MboxUserImporter importer = new MboxUserImporter();

@@ -109,6 +109,23 @@ namespace QuadeRio
         }
 
         /// <summary>
+        /// Opens an account run on the UI thread (its session, report and progress), marks it
+        /// running and gives the per-file loop over the source files, as the IMAP/Gmail, Office 365
+        /// and Exchange workers start it. RunWorkerLoop increments before reading, so -1 starts at
+        /// the first file.
+        /// </summary>
+        private MboxWorkerLoop OpenAccountRun()
+        {
+            if (InvokeRequired) Invoke(new Action(StartImport)); else StartImport();
+            SetRunning(true);
+            MboxWorkerLoop loop = new MboxWorkerLoop();
+            loop.Owner = this;
+            loop.Index = -1;
+            loop.Count = srcMboxFiles.Count;
+            return loop;
+        }
+
+        /// <summary>
         /// One source database through the target, for the file export, the mail account and the
         /// Office 365 workers. A database that fails is logged and counted as failed for its user
         /// and false returned, so that the run goes on with the next one.

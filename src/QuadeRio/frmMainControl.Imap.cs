@@ -43,13 +43,7 @@ namespace QuadeRio
                     mailTarget = CreateImapClient(strimapounterhost, impimapouterport, GetEmailAddress(), GetPassword());
                     mailTarget.ExistFolder(notesTextBox.Text.Trim());
                 }
-                // The run's session, report and progress, as for the other account workers.
-                if (InvokeRequired) Invoke(new Action(StartImport)); else StartImport();
-                SetRunning(true);
-                MboxWorkerLoop loop = new MboxWorkerLoop();
-                loop.Owner = this;
-                loop.Index = -1;
-                loop.Count = srcMboxFiles.Count;
+                MboxWorkerLoop loop = OpenAccountRun();
                 MailTarget target = new MailTarget();
                 target.Owner = this;
                 target.OutputRoot = notesTextBox.Text.Trim();

@@ -72,15 +72,10 @@ namespace QuadeRio
             {
                 SetCancelled(false);
                 abortRequested = false;
-                if (InvokeRequired) Invoke(new Action(StartImport)); else StartImport();
-                SetRunning(true);
+                MboxWorkerLoop loop = OpenAccountRun();
                 // The uploads wait for their Graph requests, so the continuations of those requests
                 // must not be posted back to this thread (StartImport may have given it a UI context).
                 SynchronizationContext.SetSynchronizationContext(null);
-                MboxWorkerLoop loop = new MboxWorkerLoop();
-                loop.Owner = this;
-                loop.Index = -1;
-                loop.Count = srcMboxFiles.Count;
                 loop.Processor = delegate (int index)
                 {
                     CurrentFilePath = srcMboxFiles[index].ToString();
