@@ -180,7 +180,7 @@ namespace QuadeRio
                     Owner.Client.FolderExists(folder.Uri, name, out child);
                     folder = child ?? Owner.Client.CreateFolder(folder.Uri, name);
                 }
-                return null;
+                return Mode == 22 ? directory : folder.Uri;
             }
 
             internal override string Write(NotesDocument doc, MailMessage message)

@@ -183,6 +183,8 @@ namespace QuadeRio
             target.Database = database;
             target.SourceName = Path.GetFileName(sourcePath);
             target.BeginSource(sourcePath);
+            // The run's incremental store is opened on demand by its first source; FinishRun closes it.
+            if (activeStore == null) activeStore = new IncrementalStore(L(), true);
             for (int i = 0; i < paths.Count && i < tags.Count && !(auu || abortRequested); i++)
             {
                 // Only entries below this database count, by the prefix rule of CollectDatabaseViews.
@@ -330,7 +332,7 @@ namespace QuadeRio
             {
                 string[] folder = GetExportFolderParts(folderName);
                 OpenFolder(folder);
-                return SourceName + "\\" + string.Join("\\", folder);
+                return OutputRoot + "\\" + SourceName + "\\" + string.Join("\\", folder);
             }
 
             internal virtual void OpenFolder(string[] folder) { }
@@ -474,7 +476,8 @@ namespace QuadeRio
             private void Open(string path, string displayName)
             {
                 Owner.InitializeOutputTarget(path, displayName, string.Empty);
-                aue = PersonalStorage.Create(path, FileFormatVersion.Unicode);
+                // A file of an earlier run is added to, as the incremental store skips what it holds.
+                aue = File.Exists(path) ? PersonalStorage.FromFile(path) : PersonalStorage.Create(path, FileFormatVersion.Unicode);
                 try { aue.Store.ChangeDisplayName(displayName); } catch { }
                 root = aue.RootFolder;
             }

@@ -88,7 +88,7 @@ namespace QuadeRio
                 context.NotesDatabase = Database;
                 if (Owner.mailTarget == null) labelId = Owner.GetGmailLabelId(folder);
                 else if (!Owner.mailTarget.ExistFolder(folder)) Owner.mailTarget.CreateFolder(folder);
-                return folder;
+                return Owner.GetEmailAddress() + "/" + folder;
             }
 
             internal override string Write(NotesDocument doc, MailMessage message)

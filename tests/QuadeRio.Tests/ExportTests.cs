@@ -97,6 +97,28 @@ namespace QuadeRio.Tests
             }
         }
 
+        /// <summary>Issue 17: a second run into the same target skips what the first one wrote and says so.</summary>
+        [Fact]
+        public void SecondRunIntoTheSameTargetSkipsWhatIsDone()
+        {
+            using (var form = Open(11, output, Mail)) Run(form);
+            string log;
+            using (var form = Open(11, output, Mail))
+            {
+                Run(form);
+                log = Field<TextBox>(form, "logTextBox").Text;
+            }
+            Assert.Contains("Skipped (already done): ", log);
+            Assert.Contains("migrated 0 mails; skipped ", log);
+            using (var stream = File.OpenRead(Path.Combine(output, "mail.nsf", "Inbox.mbox")))
+            {
+                var parser = new MimeParser(stream, MimeFormat.Mbox);
+                parser.ParseMessage();
+                parser.ParseMessage();
+                Assert.True(parser.IsEndOfStream);
+            }
+        }
+
         [Fact]
         public void ThunderbirdKeepsSubfoldersBesideTheirMailbox()
         {
