@@ -993,8 +993,9 @@ namespace QuadeRio
         }
 
         /// <summary>
-        /// Reports the innermost exception. The message text depends on FileHelpers.IsPortOpen(aua,
-        /// atx), which runs before the box is shown.
+        /// Reports the innermost exception. The message text depends on
+        /// FileHelpers.IsPortOpen(strimapounterhost, impimapouterport), which runs before the box is
+        /// shown.
         /// </summary>
         private void ShowFatalError(Exception exception)
         {
@@ -1009,7 +1010,7 @@ namespace QuadeRio
             catch { }
             try
             {
-                FileLogger.WriteLine(StringTable.Xy() + aua + StringTable.LoadText582() + atx.ToString() + StringTable.XY() + detail);
+                FileLogger.WriteLine(StringTable.Xy() + strimapounterhost + StringTable.LoadText582() + impimapouterport.ToString() + StringTable.XY() + detail);
             }
             catch { }
             try
@@ -1017,10 +1018,10 @@ namespace QuadeRio
                 k(StringTable.XZ());
             }
             catch { }
-            if (FileHelpers.IsPortOpen(aua, atx))
+            if (FileHelpers.IsPortOpen(strimapounterhost, impimapouterport))
                 text = StringTable.Xz();
             else
-                text = StringTable.xA() + aua + StringTable.LoadText582() + atx.ToString() + StringTable.xa();
+                text = StringTable.xA() + strimapounterhost + StringTable.LoadText582() + impimapouterport.ToString() + StringTable.xa();
             if (detail.Length > 0) text = text + StringTable.xB() + detail;
             A(text, MessageBoxIcon.Exclamation);
         }

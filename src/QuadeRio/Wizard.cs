@@ -361,6 +361,8 @@ namespace QuadeRio
 			{
 
 			}
+			// The log files, and the sign-in tokens beside them, go to the program's own folder.
+			strLogDirectoryPath = _logFilePath = logFileName = StoragePaths.GetRootPath();
 			// The order matters here. Fonts are scaled and label sizes fixed only after
 			// InitializeComponent has built the controls. Layout is refreshed after the first
 			// settings load, and the second settings load runs last, after the icons are

@@ -844,7 +844,7 @@ namespace QuadeRio
             {
                 // Controls may only be changed on the UI thread, so a call from another thread
                 // re-enters through Invoke.
-                if (statusLabel.InvokeRequired)
+                if (InvokeRequired)
                 {
                     CompletedHandler handler = new CompletedHandler(ResetForm);
                     this.Invoke(handler, new object[] { });

@@ -150,9 +150,6 @@ namespace QuadeRio
         private static List<string[]> bjh = new List<string[]>();
         internal bool auu, auv, bbj;
         internal string beh = string.Empty;
-        /// <summary>Host and port of the account server, reported when a connection fails.</summary>
-        internal string aua = string.Empty;
-        internal int atx;
         private List<string> auw = new List<string>();
         private bool ave, avf, bcw, bfg, bhf, bho, bic, bid, biq, bis;
         private string bci = string.Empty, bhs = string.Empty, bhu = string.Empty, bhx = string.Empty, bif = string.Empty, bii = string.Empty, bik = string.Empty;

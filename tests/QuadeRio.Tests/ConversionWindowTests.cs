@@ -80,6 +80,26 @@ namespace QuadeRio.Tests
             }
         }
 
+        /// <summary>Issue 19: a sign-in error path resets the form from a worker thread; the window's own thread does the reset.</summary>
+        [Fact]
+        public void ResetFromAWorkerThreadRunsOnTheWindowsThread()
+        {
+            using (var form = new frmMainControl())
+            {
+                form.Show();
+                Control start = Field<Control>(form, "startPictureBox");
+                start.Enabled = false;
+                int resetOn = 0;
+                start.EnabledChanged += (s, e) => resetOn = Thread.CurrentThread.ManagedThreadId;
+                var worker = new Thread(() => typeof(frmMainControl).GetMethod("ResetForm", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, null));
+                worker.Start();
+                for (int i = 0; i < 500 && worker.IsAlive; i++) { Application.DoEvents(); Thread.Sleep(10); }
+                Assert.False(worker.IsAlive);
+                Assert.True(start.Enabled);
+                Assert.Equal(Thread.CurrentThread.ManagedThreadId, resetOn);
+            }
+        }
+
         [Fact]
         public void AFinishedExportGivesTheOutputChoicesBack()
         {
