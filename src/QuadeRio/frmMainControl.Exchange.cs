@@ -155,7 +155,7 @@ namespace QuadeRio
             WalkSource(target, sourcePath);
         }
 
-        /// <summary>The Exchange side of the shared walk; its documents stay out of the incremental store.</summary>
+        /// <summary>The Exchange side of the shared walk: calendar entries and contacts are appended through their contexts (MessageUriReader, ContactUriReader).</summary>
         private sealed class ExchangeTarget : ExportWriter
         {
             public int Mode;
@@ -185,7 +185,10 @@ namespace QuadeRio
 
             internal override string Write(NotesDocument doc, MailMessage message)
             {
+                NotesSessionContext context = new NotesSessionContext { Owner = Owner, ExchangeFolder = folder };
                 if (Mode == 22) message.Save(Path.Combine(directory, doc.UniversalID + ".eml"), SaveOptions.DefaultEml);
+                else if (Calendar != null) new MessageUriReader { Message = message, Context = new CalendarContext { Calendar = Calendar, Context = context } }.ReadMessageAsText();
+                else if (Contact != null) new ContactUriReader { Message = message, Context = new ContactContext { Contact = Contact, Context = context } }.ReadMessageAsText();
                 else Owner.AppendMessageChunked(folder.Uri, message);
                 return string.Empty;
             }

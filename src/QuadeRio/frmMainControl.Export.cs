@@ -294,6 +294,41 @@ namespace QuadeRio
             return null;
         }
 
+        /// <summary>
+        /// The message of a calendar entry or a contact, made as the main window's preview makes
+        /// it: the .vcs or .vcf that TrySaveAppointment / TrySaveContact write, read into a
+        /// MapiCalendar or MapiContact, saved from it and loaded as a message. Null, with neither
+        /// item, for any other document.
+        /// </summary>
+        private static MailMessage CreateItemMessage(NotesDocument doc, out MapiCalendar calendar, out MapiContact contact)
+        {
+            calendar = null;
+            contact = null;
+            string work = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(work);
+            try
+            {
+                string saved = string.Empty;
+                if (TrySaveAppointment(doc, Path.Combine(work, "item"), GetItemText(doc, "Subject"), ref saved))
+                {
+                    Aspose.Email.Calendar.Appointment appointment = Aspose.Email.Calendar.Appointment.Load(saved);
+                    calendar = new MapiCalendar(appointment.Location, appointment.Summary, appointment.Description, appointment.StartDate, appointment.EndDate);
+                    calendar.Save(saved, Aspose.Email.Calendar.AppointmentSaveFormat.Ics);
+                }
+                else if (TrySaveContact(doc, Path.Combine(work, "item"), ref saved))
+                {
+                    contact = MapiContact.FromVCard(saved);
+                    contact.Save(saved, ContactSaveFormat.VCard);
+                }
+                else return null;
+                return MailMessage.Load(saved);
+            }
+            finally
+            {
+                try { Directory.Delete(work, true); } catch { }
+            }
+        }
+
         /// <summary>File name of an item without its extension: the subject, cut to 60 characters, then "~" and the head of its UniversalID.</summary>
         private static string GetItemFileName(NotesDocument doc)
         {
@@ -337,8 +372,12 @@ namespace QuadeRio
 
             internal virtual void OpenFolder(string[] folder) { }
 
-            /// <summary>The message of a document, which the message filters then check; null leaves both to Write.</summary>
-            internal virtual MailMessage Read(NotesDocument doc) => Owner.CreateMailMessage(Session, doc);
+            /// <summary>The calendar entry or contact of the document Read took last; null for any other.</summary>
+            protected MapiCalendar Calendar;
+            protected MapiContact Contact;
+
+            /// <summary>The message of a document (of its calendar entry or contact, else its memo), which the message filters then check; null leaves both to Write.</summary>
+            internal virtual MailMessage Read(NotesDocument doc) => CreateItemMessage(doc, out Calendar, out Contact) ?? Owner.CreateMailMessage(Session, doc);
 
             /// <summary>Writes one document and returns the file it went to, empty when it went to no file, or null when it was left out.</summary>
             internal abstract string Write(NotesDocument doc, MailMessage message);

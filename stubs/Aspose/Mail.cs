@@ -203,10 +203,13 @@ namespace Aspose.Email
                 Body = System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html, "<(br|/p|/div|/tr)[^>]*>", "\n", RegexOptions.IgnoreCase), "<[^>]*>", string.Empty));
         }
 
-        /// <summary>Reads an EML file (or an MSG file, converted by MsgKit).</summary>
+        /// <summary>Reads an EML file (or an MSG file, converted by MsgKit); a vCard or iCalendar
+        /// file gives a message that carries it (see FromCard).</summary>
         public static MailMessage Load(string fileName)
         {
             var bytes = File.ReadAllBytes(fileName);
+            var text = Encoding.UTF8.GetString(bytes);
+            if (text.StartsWith("BEGIN:VCARD", StringComparison.OrdinalIgnoreCase) || text.StartsWith("BEGIN:VCALENDAR", StringComparison.OrdinalIgnoreCase)) return FromCard(text);
             var stream = new MemoryStream(bytes);
             if (bytes.Length > 8 && bytes[0] == 0xD0 && bytes[1] == 0xCF && bytes[2] == 0x11 && bytes[3] == 0xE0)
             {
@@ -215,6 +218,19 @@ namespace Aspose.Email
                 stream = new MemoryStream(eml.ToArray());
             }
             return FromMime(MimeMessage.Load(stream));
+        }
+
+        /// <summary>The contact's name (FN) or the event's title (SUMMARY) as subject, the event's
+        /// start as date, and the card itself as a text/vcard or text/calendar body.</summary>
+        private static MailMessage FromCard(string text)
+        {
+            var props = Calendar.CalendarText.Read(text);
+            bool card = props[0].Value.Equals("VCARD", StringComparison.OrdinalIgnoreCase);
+            var mail = new MailMessage { Subject = props.FirstOrDefault(p => p.Name == (card ? "FN" : "SUMMARY"))?.Text ?? string.Empty };
+            var start = props.FirstOrDefault(p => p.Name == "DTSTART");
+            if (start != null) mail.Date = Calendar.CalendarText.ParseDate(start.Value);
+            mail.AlternateViews.Add(AlternateView.CreateAlternateViewFromString(text, Encoding.UTF8, card ? "text/vcard" : "text/calendar"));
+            return mail;
         }
 
         public void Save(string fileName)

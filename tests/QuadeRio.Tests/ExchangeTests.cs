@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using App.Strings;
+using MimeKit;
 using Xunit;
 
 namespace QuadeRio.Tests
@@ -18,19 +19,35 @@ namespace QuadeRio.Tests
         [Fact]
         public void TickedFoldersEndUpInTheSignedInMailbox()
         {
+            string mailbox = RunSignedIn("Inbox", "Projects\\Archive");
+            // Each message with the name of the folder it landed in.
+            string[] landed = Directory.GetFiles(mailbox, "*.eml", SearchOption.AllDirectories)
+                .Select(f => Path.GetFileName(Path.GetDirectoryName(f)) + ": " + Aspose.Email.MailMessage.Load(f).Subject).OrderBy(s => s).ToArray();
+            Assert.Equal(new[] { "Archive: Kick-off notes 2023", "Inbox: Quarterly figures", "Inbox: Team lunch on Friday" }, landed);
+        }
+
+        /// <summary>Issue 18: calendar entries keep start, end and location; contacts their name and address.</summary>
+        [Fact]
+        public void CalendarEntriesAndContactsKeepTheirData()
+        {
+            string mailbox = RunSignedIn("Calendar", "Contacts");
+            MimeMessage[] landed = Directory.GetFiles(mailbox, "*.eml", SearchOption.AllDirectories).Select(f => MimeMessage.Load(f)).ToArray();
+            MimeMessage review = landed.Single(m => m.Subject == "Quarterly review");
+            Assert.Equal(new DateTime(2024, 3, 7, 10, 0, 0), review.Date.LocalDateTime);
+            string ics = review.BodyParts.OfType<TextPart>().Single().Text;
+            Assert.Contains("LOCATION:Room 2.14", ics);
+            Assert.Contains("DTEND:" + new DateTime(2024, 3, 7, 11, 0, 0).ToUniversalTime().ToString("yyyyMMdd'T'HHmmss'Z'"), ics);
+            MimeMessage bob = landed.Single(m => m.Subject == "Bob Stone");
+            Assert.Contains("EMAIL;TYPE=INTERNET:bob.stone@example.com", bob.BodyParts.OfType<TextPart>().Single().Text);
+        }
+
+        /// <summary>Plan 30 signed in as ann.lee@example.com with the given folders of the sample ticked; returns the mailbox's folder in the stand-in's store.</summary>
+        private static string RunSignedIn(params string[] folders)
+        {
             string store = Path.Combine(Path.GetTempPath(), "exchange-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("QUADERIO_EXCHANGE_DIR", store);
-            string nsf = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".nsf");
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "samples", "mail.nsf"), nsf);
-            using (frmMainControl form = new frmMainControl())
+            using (frmMainControl form = ImapTests.NewForm(30, folders))
             {
-                form.planCode = 30;
-                form.srcMboxFiles.Add(nsf);
-                foreach (string folder in new[] { "Inbox", "Projects\\Archive" })
-                {
-                    form.ListSelectedPath.Add(nsf + Path.DirectorySeparatorChar + folder);
-                    form.ListSelectedTags.Add(folder);
-                }
                 Field<TextBox>(form, "EmailTextBox").Text = "ann.lee@example.com";
                 Field<TextBox>(form, "PasswordTextBox").Text = "secret";
                 Field<TextBox>(form, "hostTextBox").Text = "127.0.0.1";
@@ -39,10 +56,7 @@ namespace QuadeRio.Tests
                 for (int waited = 0; !worker.Join(50) && waited < 120000; waited += 50) Application.DoEvents();
                 Assert.False(worker.IsAlive);
             }
-            // Each message with the name of the folder it landed in.
-            string[] landed = Directory.GetFiles(Path.Combine(store, "ann.lee@example.com"), "*.eml", SearchOption.AllDirectories)
-                .Select(f => Path.GetFileName(Path.GetDirectoryName(f)) + ": " + Aspose.Email.MailMessage.Load(f).Subject).OrderBy(s => s).ToArray();
-            Assert.Equal(new[] { "Archive: Kick-off notes 2023", "Inbox: Quarterly figures", "Inbox: Team lunch on Friday" }, landed);
+            return Path.Combine(store, "ann.lee@example.com");
         }
 
         /// <summary>
