@@ -360,14 +360,15 @@ namespace QuadeRio
 
             /// <summary>
             /// Opens the target folder of a Notes folder (its view name) and returns the key of
-            /// its documents in the incremental store, or null to keep them out of it. The file
-            /// formats make a folder of the names fit for a file name.
+            /// its documents in the incremental store (named by the target: plan, output and folder),
+            /// or null to keep them out of it. The file formats make a folder of the names fit for a
+            /// file name.
             /// </summary>
             internal virtual string BeginFolder(string folderName)
             {
                 string[] folder = GetExportFolderParts(folderName);
                 OpenFolder(folder);
-                return OutputRoot + "\\" + SourceName + "\\" + string.Join("\\", folder);
+                return Owner.planCode.ToString() + ":" + OutputRoot + "\\" + SourceName + "\\" + string.Join("\\", folder);
             }
 
             internal virtual void OpenFolder(string[] folder) { }

@@ -97,7 +97,7 @@ namespace QuadeRio.Tests
             }
         }
 
-        /// <summary>Issue 17: a second run into the same target skips what the first one wrote and says so.</summary>
+        /// <summary>Issue 17: a second run into the same target skips what the first one wrote and says so; another target still gets everything.</summary>
         [Fact]
         public void SecondRunIntoTheSameTargetSkipsWhatIsDone()
         {
@@ -117,6 +117,8 @@ namespace QuadeRio.Tests
                 parser.ParseMessage();
                 Assert.True(parser.IsEndOfStream);
             }
+            using (var form = Open(2, output, Mail)) Run(form);
+            Assert.Equal(2, Directory.GetFiles(Path.Combine(output, "mail.nsf", "Inbox"), "*.eml").Length);
         }
 
         [Fact]
