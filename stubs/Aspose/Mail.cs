@@ -1,6 +1,7 @@
 // Stands in for Aspose.Email (only the members the program calls): messages, addresses,
 // attachments, linked resources and views, saved and loaded as EML through MimeKit and as MSG
-// through MsgKit; License refuses every licence.
+// through MsgKit (a vCard or iCalendar file loads as a message carrying it); License refuses every
+// licence.
 using System;
 using System.Collections.Generic;
 using System.IO;
