@@ -21,7 +21,7 @@
 // type is an IT_TYPE name. A view's name may carry aliases after '|'; GetView finds any of them,
 // Name is the first. A view lists its documents by id in "entries", in view order. Note ids are
 // hex numbers 4, 8, C ... given in file order (views, then documents); a document's UniversalID is
-// the MD5 of its id. A missing file or one that is not such XML leaves the database unopened, and
+// the MD5 of the database's title and its id, so a copy of a database (same title) keeps its ids. A missing file or one that is not such XML leaves the database unopened, and
 // Open throws.
 using System;
 using System.Collections.Generic;

@@ -36,8 +36,9 @@ namespace Domino
 
         internal IEnumerable<NotesEmbeddedObject> Attachments => note.Elements("attachment").Select(a => new NotesEmbeddedObject(a));
 
-        /// <summary>32 hex digits: the MD5 of the document's id in the file.</summary>
-        public string UniversalID => string.Concat(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes((string)note.Attribute("id") ?? NoteID)).Select(b => b.ToString("X2")));
+        /// <summary>32 hex digits: the MD5 of the database's title and the document's id in the file, so a
+        /// copy of a database keeps its ids and another database has its own.</summary>
+        public string UniversalID => string.Concat(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(database.Title + "\n" + ((string)note.Attribute("id") ?? NoteID))).Select(b => b.ToString("X2")));
 
         /// <summary>Bytes the note takes in the file.</summary>
         public int Size => Encoding.UTF8.GetByteCount(note.ToString());
