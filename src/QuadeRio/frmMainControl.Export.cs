@@ -304,18 +304,17 @@ namespace QuadeRio
         {
             calendar = null;
             contact = null;
-            string work = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(work);
+            string basePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string saved = string.Empty;
             try
             {
-                string saved = string.Empty;
-                if (TrySaveAppointment(doc, Path.Combine(work, "item"), GetItemText(doc, "Subject"), ref saved))
+                if (TrySaveAppointment(doc, basePath, GetItemText(doc, "Subject"), ref saved))
                 {
                     Aspose.Email.Calendar.Appointment appointment = Aspose.Email.Calendar.Appointment.Load(saved);
                     calendar = new MapiCalendar(appointment.Location, appointment.Summary, appointment.Description, appointment.StartDate, appointment.EndDate);
                     calendar.Save(saved, Aspose.Email.Calendar.AppointmentSaveFormat.Ics);
                 }
-                else if (TrySaveContact(doc, Path.Combine(work, "item"), ref saved))
+                else if (TrySaveContact(doc, basePath, ref saved))
                 {
                     contact = MapiContact.FromVCard(saved);
                     contact.Save(saved, ContactSaveFormat.VCard);
@@ -325,7 +324,7 @@ namespace QuadeRio
             }
             finally
             {
-                try { Directory.Delete(work, true); } catch { }
+                try { if (saved.Length > 0) File.Delete(saved); } catch { }
             }
         }
 
