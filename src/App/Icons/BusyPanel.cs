@@ -22,6 +22,7 @@ namespace App.Icons
         private string operationName = string.Empty;
         private int total;
         private int done;
+        private readonly object counterLock = new object();
         /// <summary>
         /// The last percentage and refresh time that were pushed to the UI. Advance uses them to
         /// throttle repaints.
@@ -106,18 +107,30 @@ namespace App.Icons
         {
             try
             {
-                // A call from a worker thread is re-posted to the UI thread with the same
-                // arguments. BeginInvoke does not wait, so the panel may not be visible yet when
-                // this returns.
-                if (InvokeRequired) { BeginInvoke(new System.Action<string, int>(this.ShowProgress), operation, count); return; }
+                // The counters are reset on the calling thread. From a worker thread the display
+                // work is posted to the UI thread. BeginInvoke does not wait, so the panel may not
+                // be visible yet when this returns.
                 operationName = NormalizeOperationName(operation);
-                // A count of zero or less switches to a marquee bar. The counter then shows only
-                // the number done.
-                total = count > 0 ? count : 0;
-                done = 0;
-                lastPercent = -1;
-                // Resetting lastPercent and lastRefresh makes the next Advance repaint at once.
-                lastRefresh = System.DateTime.MinValue;
+                lock (counterLock)
+                {
+                    // A count of zero or less switches to a marquee bar. The counter then shows only
+                    // the number done.
+                    total = count > 0 ? count : 0;
+                    done = 0;
+                    lastPercent = -1;
+                    // Resetting lastPercent and lastRefresh makes the next Advance repaint at once.
+                    lastRefresh = System.DateTime.MinValue;
+                }
+                if (InvokeRequired) { BeginInvoke((System.Windows.Forms.MethodInvoker)this.ShowProgressUi); return; }
+                ShowProgressUi();
+            }
+            catch { }
+        }
+
+        private void ShowProgressUi()
+        {
+            try
+            {
                 progressBar.Style = total > 0 ? System.Windows.Forms.ProgressBarStyle.Continuous : System.Windows.Forms.ProgressBarStyle.Marquee;
                 progressBar.Value = 0;
                 if (cancelButton != null) cancelButton.Visible = true;
@@ -167,17 +180,20 @@ namespace App.Icons
             {
                 // The counter and throttle fields are updated on the calling thread. Only the
                 // repaint is posted to the UI thread.
-                done++;
-                int pct = GetPercent();
-                System.DateTime now = System.DateTime.Now;
-                bool pctChanged = pct != lastPercent;
-                // Repaints happen when the whole-number percentage changes or at least every 250
-                // ms. This also keeps the counter moving when total is zero and the percentage
-                // stays at 0.
-                bool dueToRepaint = now - lastRefresh >= System.TimeSpan.FromMilliseconds(250);
-                if (!pctChanged && !dueToRepaint) return;
-                lastPercent = pct;
-                lastRefresh = now;
+                lock (counterLock)
+                {
+                    done++;
+                    int pct = GetPercent();
+                    System.DateTime now = System.DateTime.Now;
+                    bool pctChanged = pct != lastPercent;
+                    // Repaints happen when the whole-number percentage changes or at least every 250
+                    // ms. This also keeps the counter moving when total is zero and the percentage
+                    // stays at 0.
+                    bool dueToRepaint = now - lastRefresh >= System.TimeSpan.FromMilliseconds(250);
+                    if (!pctChanged && !dueToRepaint) return;
+                    lastPercent = pct;
+                    lastRefresh = now;
+                }
                 if (InvokeRequired) BeginInvoke((System.Windows.Forms.MethodInvoker)this.UpdateDisplay); else this.UpdateDisplay();
             }
             catch { }
