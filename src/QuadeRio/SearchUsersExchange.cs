@@ -1191,13 +1191,12 @@ namespace QuadeRio
             strAccountsSelected.Clear();
             strUserName.Clear();
 
-            // Only rows currently shown are read, so checked rows hidden by the filter are not
-            // returned.
-            for (int i = 0; i < listView1.Items.Count; i++)
+            // All rows are read, so checked rows hidden by the filter are returned as well.
+            for (int i = 0; i < _allItems.Count; i++)
             {
-                if (listView1.Items[i].Checked)
+                if (_allItems[i].Checked)
                 {
-                    string[] pair = listView1.Items[i].Tag as string[];
+                    string[] pair = _allItems[i].Tag as string[];
                     if (pair != null && pair.Length >= 2)
                     {
                         strUserName.Add(pair[0]);

@@ -86,7 +86,10 @@ namespace QuadeRio.Tests
                     ListView list = (ListView)typeof(SearchUsersExchange).GetField("listView1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(picker);
                     listed = list.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text).ToArray();
                     list.Items.Cast<ListViewItem>().Last().Checked = true;
+                    // A filter that hides the checked row keeps it picked.
+                    ((TextBox)typeof(SearchUsersExchange).GetField("txtFilter", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(picker)).Text = listed[0];
                     ((Button)picker.AcceptButton).PerformClick();
+                    if (picker.Visible) picker.Close();
                 }));
                 Assert.Contains("bob.ray@example.com", listed);
                 DataGridView grid = Field<DataGridView>(form, "mailboxesGrid");
