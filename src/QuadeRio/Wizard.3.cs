@@ -639,7 +639,7 @@ namespace QuadeRio
 
 									strArrSplitArray = System.Text.RegularExpressions.Regex.Split(strEntireContents, StringTable.CachedString856());
 
-									if (strArrSplitArray.Length > 0)
+									if (strArrSplitArray.Length > 1)
 									{
 										Boolean blnBody = false;
 										Boolean blnSubject = false;
