@@ -187,11 +187,10 @@ namespace QuadeRio
         /// </summary>
         public void MakeTreeViewMenu(Aspose.Email.Storage.Pst.FolderInfo folderInfo, Aspose.Email.Storage.Pst.PersonalStorage pst, System.Windows.Forms.TreeNodeCollection node, int nodepos)
         {
-            // Finds the last existing node among the first 30 entries by indexing until the
-            // collection throws. The caller's nodepos is overwritten; with 30 or more nodes no
-            // exception occurs, so the passed nodepos is kept.
+            // Finds the last existing node by indexing until the collection throws. The caller's
+            // nodepos is overwritten.
             int index;
-            for (index = 0; index < 30; index++)
+            for (index = 0; index <= node.Count; index++)
             {
                 try
                 {
@@ -200,9 +199,9 @@ namespace QuadeRio
                 catch
                 {
                     nodepos = index - 1;
-                    // Setting index past the bound of 30 ends the loop after the first missing
-                    // position.
-                    index = 100;
+                    // Setting index past the collection's count ends the loop after the first
+                    // missing position.
+                    index = node.Count + 1;
                 }
             }
             // basedir is form-level state: it is read before this node is added and then reset by
