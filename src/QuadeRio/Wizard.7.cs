@@ -387,10 +387,9 @@ namespace QuadeRio
             // restore the folder
             try
             {
-                // The folder is moved back only when the run has created a new folder at the
-                // original path. Moving onto an existing folder throws, so in practice this branch
-                // falls through to the copy in the catch block.
-                if (Directory.Exists(strWT_folder))
+                // The backup folder is moved back to the original path. If the run has created a
+                // new folder there, the move throws and the catch block copies the files instead.
+                if (Directory.Exists(strWT_folder_backup))
                 {
                     Directory.Move(strWT_folder_backup, strWT_folder);
                 }
