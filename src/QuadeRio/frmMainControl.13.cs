@@ -232,7 +232,7 @@ namespace QuadeRio
                             byte[] contentBytes = null;
                             string AttachmentName = BuildFileName(atchntmp.Name, atchntmp.ContentDisposition == null ? null : atchntmp.ContentDisposition.FileName, atchntmp.ContentId, atchntmp.ContentType == null ? null : atchntmp.ContentType.MediaType);
 
-                            if (atchntmp.ContentType.MediaType.IndexOf("image") != -1)
+                            if (atchntmp.ContentType != null && atchntmp.ContentType.MediaType.IndexOf("image") != -1)
                             {
                                 // The search starts four characters from the end. A name shorter
                                 // than four characters gives a negative start index, which throws
@@ -259,7 +259,7 @@ namespace QuadeRio
                                 // Keeps name, media type, inline flag, content id and bytes so the
                                 // attachment can be uploaded against savedMessage.Id once the
                                 // message exists.
-                                AttachmentEntry ftemp = new AttachmentEntry(AttachmentName, atchntmp.ContentType.MediaType, atchntmp.ContentDisposition.Inline, atchntmp.ContentId, contentBytes);
+                                AttachmentEntry ftemp = new AttachmentEntry(AttachmentName, atchntmp.ContentType == null ? null : atchntmp.ContentType.MediaType, atchntmp.ContentDisposition != null && atchntmp.ContentDisposition.Inline, atchntmp.ContentId, contentBytes);
                                 attachmentList.Add(ftemp);
                             }
                             else
@@ -269,9 +269,9 @@ namespace QuadeRio
                                     Name = AttachmentName,
                                     ContentId = atchntmp.ContentId,
                                     ContentBytes = contentBytes,
-                                    ContentType = atchntmp.ContentType.MediaType,
+                                    ContentType = atchntmp.ContentType == null ? null : atchntmp.ContentType.MediaType,
                                     OdataType = OType,
-                                    IsInline = atchntmp.ContentDisposition.Inline,
+                                    IsInline = atchntmp.ContentDisposition != null && atchntmp.ContentDisposition.Inline,
                                     Size = (int)atchntmp.ContentStream.Length,
                                 };
 
@@ -282,7 +282,8 @@ namespace QuadeRio
                 }
                 catch (Exception xDate)
                 {
-                    string.Format(Constants.EightTwenty2, xDate);
+                    string yDate = string.Format(Constants.EightTwenty2, xDate);
+                    LogMigrationError(Constants.eightTwenty7 + yDate, Body);
                 }
 
                 // These checks only set hasAttachments. The linked resources themselves are posted
