@@ -697,6 +697,7 @@ namespace QuadeRio
                         }
                         catch (Exception)
                         {
+                            throw;
                         }
                     }
                     FileLogger.WriteLine(StringTable.aMm() + owner.MailAddresses.Count.ToString() + StringTable.aMN());
