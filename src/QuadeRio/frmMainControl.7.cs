@@ -913,7 +913,7 @@ namespace QuadeRio
                                 // The first line is skipped. Only the second line names the
                                 // profile folder, with the table's marker removed.
                                 streamReader.ReadLine();
-                                text6 = streamReader.ReadLine();
+                                text6 = streamReader.ReadLine() ?? string.Empty;
                                 text6 = text6.Replace(StringTable.yC(), StringTable.Eb());
                             }
                         }
