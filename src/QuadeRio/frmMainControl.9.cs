@@ -685,12 +685,13 @@ namespace QuadeRio
                         }
                         catch
                         {
+                            throw;
                         }
                     }
 
-                    // Exceptions inside the admin-mode block are swallowed, so this call still
-                    // runs after a failed folder step, with att holding its earlier value. Only
-                    // the explicit returns above skip it.
+                    // Exceptions inside the admin-mode block go to the outer catch, which reports
+                    // the file as failed, so this call does not run after a failed folder step.
+                    // The explicit returns above skip it as well.
                     Owner.ReadFolderStructure(11, null, StringTable.Eb(), Owner.srcMboxFiles[index].ToString(), StringTable.Eb(),
                             null, null);
                 }
@@ -934,11 +935,12 @@ namespace QuadeRio
                         }
                         catch
                         {
+                            throw;
                         }
                     }
 
-                    // As in ImportMbox, swallowed exceptions in the admin block still lead here.
-                    // Only the explicit returns skip the import.
+                    // As in ImportMbox, exceptions in the admin block go to the outer catch and
+                    // skip the import, as do the explicit returns.
                     Owner.ReadFolderStructure(24, null, StringTable.Eb(), Owner.srcMboxFiles[index].ToString(), StringTable.Eb(),
                             null, null);
                 }
