@@ -252,7 +252,8 @@ namespace QuadeRio
                                                  .AcquireTokenSilent(this.scope1, account)
                                                  .WithForceRefresh(true)
                                                  .ExecuteAsync()
-                                                 .Result;
+                                                 .GetAwaiter()
+                                                 .GetResult();
                     Console.WriteLine(StringTable.aLQ());
                 } catch (MsalServiceException ex) when (ex.Message.Contains(StringTable.aLq()))
                 {
@@ -355,7 +356,8 @@ namespace QuadeRio
                                            .AcquireTokenSilent(this.scope1, account)
                                            .WithForceRefresh(true)
                                            .ExecuteAsync()
-                                           .Result;
+                                           .GetAwaiter()
+                                           .GetResult();
 
                     Console.WriteLine(StringTable.aLQ());
                 } catch (MsalServiceException ex) when (ex.Message.Contains(StringTable.aLq()))
