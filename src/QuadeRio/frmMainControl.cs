@@ -13,10 +13,12 @@ namespace QuadeRio
 // its own prefix, otherwise the folder of the selection is opened.
 private void OpenLocation()
 {
+    bool started = false;
     try
     {
         if (isRunning) return;
         isRunning = true;
+        started = true;
 
         string target = string.Empty;
         System.Collections.Generic.List<string> snap;
@@ -56,6 +58,7 @@ private void OpenLocation()
             System.Diagnostics.Process.Start("explorer.exe", "\"" + folder + "\"");
     }
     catch { }
+    finally { if (started) isRunning = false; }
 }
 
 private void ResetSelection()
