@@ -231,7 +231,7 @@ namespace QuadeRio
                             // Media types containing ExtensionMediaType() get DefaultExtension()
                             // appended unless the name already has it within its last four
                             // characters.
-                            if (attachment.ContentType.MediaType.IndexOf(StringTable.ExtensionMediaType()) != -1
+                            if (attachment.ContentType != null && attachment.ContentType.MediaType.IndexOf(StringTable.ExtensionMediaType()) != -1
                                 && fileName.IndexOf(StringTable.DefaultExtension(), fileName.Length - 4) == -1)
                                 fileName += StringTable.DefaultExtension();
                             string odataType = StringTable.FileAttachmentODataType();
@@ -246,7 +246,7 @@ namespace QuadeRio
                             // still goes in the request.
                             if (bytes != null && bytes.Length > 3145728)
                             {
-                                attachmentQueue.Add(new AttachmentEntry(fileName, attachment.ContentType.MediaType, attachment.ContentDisposition.Inline, attachment.ContentId, bytes));
+                                attachmentQueue.Add(new AttachmentEntry(fileName, attachment.ContentType == null ? null : attachment.ContentType.MediaType, attachment.ContentDisposition != null && attachment.ContentDisposition.Inline, attachment.ContentId, bytes));
                             }
                             else
                             {
@@ -257,9 +257,9 @@ namespace QuadeRio
                                     Name = fileName,
                                     ContentId = attachment.ContentId,
                                     ContentBytes = bytes,
-                                    ContentType = attachment.ContentType.MediaType,
+                                    ContentType = attachment.ContentType == null ? null : attachment.ContentType.MediaType,
                                     OdataType = odataType,
-                                    IsInline = attachment.ContentDisposition.Inline,
+                                    IsInline = attachment.ContentDisposition != null && attachment.ContentDisposition.Inline,
                                     Size = (int)attachment.ContentStream.Length
                                 });
                             }
