@@ -141,7 +141,7 @@ namespace QuadeRio
         internal UserCredential gmailCredential;
         private DateTime lastSecretRefresh = DateTime.MinValue;
 
-        // ----- IMAP upload and file output (Program.cs, frmMainControl.9.cs) -----
+        // ----- IMAP upload and file output (Program.cs, frmMainControl.ImportRunners.cs) -----
         /// <summary>Per-file state of the worker loop; static so the nested workers share it.</summary>
         internal static string bij, bcx, senderName;
         internal static bool asz;
@@ -158,7 +158,7 @@ namespace QuadeRio
         private readonly Dictionary<string, string> bir = new Dictionary<string, string>();
         private System.Windows.Forms.Timer bhw;
 
-        // ----- Controls the code builds at run time (frmMainControl.5.cs, .6.cs, Program.cs) -----
+        // ----- Controls the code builds at run time (frmMainControl.OutputAndMemory.cs, frmMainControl.UsersGrid.cs, Program.cs) -----
         private Label pathLabel, pathStatusLabel, sizeLabel, limitLabel, limitUnitLabel, secondLimitLabel, secondLimitUnitLabel;
         private Label statusLabel, logPathLabel, logNoteLabel, usersSummaryLabel, footerLabel, bhz;
         private TextBox pathTextBox, logPathTextBox;

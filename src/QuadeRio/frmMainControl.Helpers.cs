@@ -419,9 +419,9 @@ namespace QuadeRio
             public static string   RedirectUri         = StringTable.aLp();
             public static string   TWELVE              = StringTable.nM();
 
-            // The texts of the upload paths in TransferMessageToFolder2 (.13) and GraphAttachCalendar /
-            // GraphCreateCalendarEvent (.10): the same texts CreateGraphMessageAsync (.12) and
-            // CreateEventStateMachine (.11) take from StringTable at the same places.
+            // The texts of the upload paths in TransferMessageToFolder2 (GraphTransfer) and GraphAttachCalendar /
+            // GraphCreateCalendarEvent (GraphCalendar): the same texts CreateGraphMessageAsync (GraphMessage) and
+            // CreateEventStateMachine (GraphRequests) take from StringTable at the same places.
             public static string   EightTwenty2 = StringTable.ExceptionFormat(), errors = StringTable.ExceptionFormat();
             public static string   EightTwenty4 = StringTable.ErrorPrefix(), AttachmentFailure = StringTable.ErrorPrefix(), MSGGraphCreateCalendarEventAsyncFailure = StringTable.ErrorPrefix();
             public static string   EightTwenty5 = StringTable.PostErrorSuffix(), eightTwenty1 = StringTable.UnexpectedErrorSuffix(), eightTwenty7 = StringTable.InlineErrorPrefix();
