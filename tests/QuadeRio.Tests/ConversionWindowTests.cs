@@ -8,7 +8,7 @@ using Xunit;
 
 namespace QuadeRio.Tests
 {
-    /// <summary>Job 14: choosing target, format and mode on the conversion window.</summary>
+    /// <summary>Choosing target, format and mode on the conversion window.</summary>
     public class ConversionWindowTests
     {
         private static T Field<T>(frmMainControl form, string name) =>
@@ -80,7 +80,7 @@ namespace QuadeRio.Tests
             }
         }
 
-        /// <summary>Issue 19: a sign-in error path resets the form from a worker thread; the window's own thread does the reset.</summary>
+        /// <summary>A sign-in error path resets the form from a worker thread; the window's own thread does the reset.</summary>
         [Fact]
         public void ResetFromAWorkerThreadRunsOnTheWindowsThread()
         {

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace QuadeRio.Tests
 {
-    /// <summary>Job 18: Exchange (plan 30) into the local store of the EWS stand-in (QUADERIO_EXCHANGE_DIR).</summary>
+    /// <summary>Exchange (plan 30) into the local store of the EWS stand-in (QUADERIO_EXCHANGE_DIR).</summary>
     public class ExchangeTests
     {
         private static T Field<T>(frmMainControl form, string name) =>
@@ -26,7 +26,7 @@ namespace QuadeRio.Tests
             Assert.Equal(new[] { "Archive: Kick-off notes 2023", "Inbox: Quarterly figures", "Inbox: Team lunch on Friday" }, landed);
         }
 
-        /// <summary>Issue 18: calendar entries keep start, end and location; contacts their name and address.</summary>
+        /// <summary>Calendar entries keep start, end and location; contacts their name and address.</summary>
         [Fact]
         public void CalendarEntriesAndContactsKeepTheirData()
         {
@@ -60,7 +60,7 @@ namespace QuadeRio.Tests
         }
 
         /// <summary>
-        /// Job 19: admin mode lists the server's mailboxes in SearchUsersExchange; the pick fills the
+        /// Admin mode lists the server's mailboxes in SearchUsersExchange; the pick fills the
         /// users grid, Proceed warns while the row has no address and then migrates into the mailbox
         /// chosen for the row.
         /// </summary>

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace QuadeRio.Tests
 {
-    /// <summary>Job 15: exporting the ticked folders of a sample database to files through StartExport.</summary>
+    /// <summary>Exporting the ticked folders of a sample database to files through StartExport.</summary>
     public class ExportTests : IDisposable
     {
         private static readonly string Samples = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "samples");
@@ -97,7 +97,7 @@ namespace QuadeRio.Tests
             }
         }
 
-        /// <summary>Issue 17: a second run into the same target skips what the first one wrote and says so; another target still gets everything.</summary>
+        /// <summary>A second run into the same target skips what the first one wrote and says so; another target still gets everything.</summary>
         [Fact]
         public void SecondRunIntoTheSameTargetSkipsWhatIsDone()
         {

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace QuadeRio.Tests
 {
-    /// <summary>Job 17: Office 365 (plan 27) through the sign-in stand-in into the loopback Graph service (stubs/Office365).</summary>
+    /// <summary>Office 365 (plan 27) through the sign-in stand-in into the loopback Graph service (stubs/Office365).</summary>
     public class Office365Tests
     {
         [Fact]
