@@ -5,6 +5,7 @@ using System.Xml.Serialization;
 using System.Drawing.Printing;
 
 using Microsoft.Win32;
+using App.Strings;
 
 using Aspose.Email.Mapi;
 using Aspose.Email;
@@ -94,7 +95,7 @@ namespace QuadeRio
             {
                 String errorHandled = String.Format(Constants.TWELVE, e);
 
-                LogMigrationError(Constants.AttachmentFailure + errorHandled, CallerID);
+                LogMigrationError(StringTable.ErrorPrefix() + errorHandled, CallerID);
 
                 // Retries are chosen by searching the formatted exception text. Any other error is
                 // only logged, and whatever was posted before it is returned.
@@ -112,7 +113,7 @@ namespace QuadeRio
                         bool adminTargGooSuccess = this.RefreshAdminTargetTok();
                         if (!adminTargGooSuccess)
                         {
-                            LogMigrationError(Constants.nogoo, CallerID);
+                            LogMigrationError(StringTable.CreateEventTokenRefreshFailed(), CallerID);
                             return null;
                         }
                     }
@@ -122,7 +123,7 @@ namespace QuadeRio
                         // admin-mode requests use the owner's mailbox.
                         if (this.RefreshOTar(organizerAccount) == false)
                         {
-                            LogMigrationError(Constants.nogoo, CallerID);
+                            LogMigrationError(StringTable.CreateEventTokenRefreshFailed(), CallerID);
                             return null;
                         }
                     }
@@ -151,7 +152,7 @@ namespace QuadeRio
                         // A second failure is logged and not thrown, so the caller gets the last
                         // successful attachment or null.
                         String errorHandled2 = String.Format(Constants.TWELVE, ex);
-                        LogMigrationError(Constants.AttachmentFailure + errorHandled2, CallerID);
+                        LogMigrationError(StringTable.ErrorPrefix() + errorHandled2, CallerID);
                     }
                 }
             }
@@ -177,9 +178,9 @@ namespace QuadeRio
             }
             catch (Exception e)
             {
-                String errorHandled = String.Format(Constants.errors,e);
+                String errorHandled = String.Format(StringTable.ExceptionFormat(),e);
 
-                LogMigrationError(Constants.MSGGraphCreateCalendarEventAsyncFailure + errorHandled+" ~ "+UniqueID, CallerID);
+                LogMigrationError(StringTable.ErrorPrefix() + errorHandled+" ~ "+UniqueID, CallerID);
 
                 // Only authorisation errors, matched by text, trigger a token refresh and one
                 // retry.
@@ -194,7 +195,7 @@ namespace QuadeRio
                         bool adminTargGooSuccess = this.RefreshAdminTargetTok();
                         if (!adminTargGooSuccess)
                         {
-                            LogMigrationError(Constants.nogoo, CallerID);
+                            LogMigrationError(StringTable.CreateEventTokenRefreshFailed(), CallerID);
                             return null;
                         }
                     }
@@ -202,7 +203,7 @@ namespace QuadeRio
                     {
                         if (this.RefreshOTar(ownerAccount) == false)
                         {
-                            LogMigrationError(Constants.nogoo, CallerID);
+                            LogMigrationError(StringTable.CreateEventTokenRefreshFailed(), CallerID);
                             return null;
                         }
                     }
@@ -222,8 +223,8 @@ namespace QuadeRio
                     }
                     catch (Exception ex)
                     {
-                        String errorHandled2 = String.Format(Constants.errors,ex);
-                        LogMigrationError(Constants.MSGGraphCreateCalendarEventAsyncFailure + errorHandled2+" ~ "+UniqueID, CallerID);
+                        String errorHandled2 = String.Format(StringTable.ExceptionFormat(),ex);
+                        LogMigrationError(StringTable.ErrorPrefix() + errorHandled2+" ~ "+UniqueID, CallerID);
                     }
                 }
             }

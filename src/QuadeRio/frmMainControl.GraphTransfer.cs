@@ -4,6 +4,7 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Microsoft.Graph.Models;
+using App.Strings;
 
 
 namespace QuadeRio
@@ -14,8 +15,8 @@ namespace QuadeRio
         /// Builds a Graph message from the parsed Mail and posts it into folder FilePath, then adds
         /// linked resources one at a time to the created item. Subject is the mailbox key for
         /// Users[...] in admin mode, and Recipient is the account signed in again otherwise. The
-        /// message subject always comes from Mail.Subject. Body is only the target passed to
-        /// AddText. Returns the created message, or null when creation fails or a token refresh
+        /// message subject always comes from Mail.Subject. Body is only the mailbox passed to
+        /// LogMigrationError. Returns the created message, or null when creation fails or a token refresh
         /// fails. The exception is rethrown only when catastrophicException says so.
         /// </summary>
         public async Task<Microsoft.Graph.Models.Message> TransferMessageToFolder2(Aspose.Email.MailMessage Mail, String Subject, String FilePath, String Recipient, String Body, Boolean ReplaceExisting, Microsoft.Graph.GraphServiceClient GraphClient)
@@ -71,7 +72,7 @@ namespace QuadeRio
                 }
                 catch (Exception xRecip)
                 {
-                    string.Format(Constants.EightTwenty2, xRecip);
+                    string.Format(StringTable.ExceptionFormat(), xRecip);
                 }
 
                 List<Recipient> messageRecipientsCc = new List<Recipient>();
@@ -85,7 +86,7 @@ namespace QuadeRio
                 }
                 catch (Exception xRecip)
                 {
-                    string.Format(Constants.EightTwenty2, xRecip);
+                    string.Format(StringTable.ExceptionFormat(), xRecip);
                 }
 
                 List<Recipient> messageRecipientsBcc = new List<Recipient>();
@@ -99,7 +100,7 @@ namespace QuadeRio
                 }
                 catch (Exception xRecip)
                 {
-                    string.Format(Constants.EightTwenty2, xRecip);
+                    string.Format(StringTable.ExceptionFormat(), xRecip);
                 }
 
                 List<Recipient> messageRecipientsReplyTo = new List<Recipient>();
@@ -113,7 +114,7 @@ namespace QuadeRio
                 }
                 catch (Exception xRecip)
                 {
-                    string.Format(Constants.EightTwenty2, xRecip);
+                    string.Format(StringTable.ExceptionFormat(), xRecip);
                 }
 
                 // Each date part is padded to two digits. Month 3 becomes "03", and minute 45
@@ -131,7 +132,7 @@ namespace QuadeRio
                 }
                 catch (Exception xMonth)
                 {
-                    string yMonth = string.Format(Constants.EightTwenty2, xMonth);
+                    string yMonth = string.Format(StringTable.ExceptionFormat(), xMonth);
                     monthStr = string.Empty;
                 }
 
@@ -147,7 +148,7 @@ namespace QuadeRio
                 }
                 catch (Exception xDay)
                 {
-                    string yDay = string.Format(Constants.EightTwenty2, xDay);
+                    string yDay = string.Format(StringTable.ExceptionFormat(), xDay);
                     dayStr = string.Empty;
                 }
 
@@ -163,7 +164,7 @@ namespace QuadeRio
                 }
                 catch (Exception xHour)
                 {
-                    string yHour = string.Format(Constants.EightTwenty2, xHour);
+                    string yHour = string.Format(StringTable.ExceptionFormat(), xHour);
                     hourStr = string.Empty;
                 }
 
@@ -179,7 +180,7 @@ namespace QuadeRio
                 }
                 catch (Exception xMin)
                 {
-                    string yMin = string.Format(Constants.EightTwenty2, xMin);
+                    string yMin = string.Format(StringTable.ExceptionFormat(), xMin);
                     minStr = string.Empty;
                 }
 
@@ -195,7 +196,7 @@ namespace QuadeRio
                 }
                 catch (Exception xSec)
                 {
-                    string ySec = string.Format(Constants.EightTwenty2, xSec);
+                    string ySec = string.Format(StringTable.ExceptionFormat(), xSec);
                 }
 
                 // The same string is written to both extended properties on the new message.
@@ -237,13 +238,13 @@ namespace QuadeRio
                                 // The search starts four characters from the end. A name shorter
                                 // than four characters gives a negative start index, which throws
                                 // and ends the attachment loop.
-                                if (AttachmentName.IndexOf(Constants.eightTwenty4, AttachmentName.Length - 4) == -1)
+                                if (AttachmentName.IndexOf(StringTable.DefaultExtension(), AttachmentName.Length - 4) == -1)
                                 {
-                                    AttachmentName = AttachmentName + Constants.eightTwenty4;
+                                    AttachmentName = AttachmentName + StringTable.DefaultExtension();
                                 }
                             }
 
-                            string OType = Constants.twentyFile;
+                            string OType = StringTable.FileAttachmentODataType();
                             using (var ms = new MemoryStream())
                             {
                                 atchStr.CopyTo(ms);
@@ -282,8 +283,8 @@ namespace QuadeRio
                 }
                 catch (Exception xDate)
                 {
-                    string yDate = string.Format(Constants.EightTwenty2, xDate);
-                    LogMigrationError(Constants.eightTwenty7 + yDate, Body);
+                    string yDate = string.Format(StringTable.ExceptionFormat(), xDate);
+                    LogMigrationError(StringTable.InlineErrorPrefix() + yDate, Body);
                 }
 
                 // These checks only set hasAttachments. The linked resources themselves are posted
@@ -295,7 +296,7 @@ namespace QuadeRio
                 }
                 catch (System.Exception xLinkedResource)
                 {
-                    string.Format(Constants.EightTwenty2, xLinkedResource);
+                    string.Format(StringTable.ExceptionFormat(), xLinkedResource);
                 }
 
                 try
@@ -309,7 +310,7 @@ namespace QuadeRio
                 }
                 catch (Exception xAlternateView)
                 {
-                    string.Format(Constants.EightTwenty2, xAlternateView);
+                    string.Format(StringTable.ExceptionFormat(), xAlternateView);
                 }
 
                 try
@@ -324,7 +325,7 @@ namespace QuadeRio
                 }
                 catch (Exception xSubject)
                 {
-                    string.Format(Constants.EightTwenty2, xSubject);
+                    string.Format(StringTable.ExceptionFormat(), xSubject);
                 }
 
                 string sfromaddr = string.Empty;
@@ -374,12 +375,12 @@ namespace QuadeRio
                         {
                             new SingleValueLegacyExtendedProperty
                             {
-                                Id = Constants.eightTwenty9,
+                                Id = StringTable.SubmitTimePropertyId(),
                                 Value = sDateSent
                             },
                             new SingleValueLegacyExtendedProperty
                             {
-                                Id = Constants.eightTwenty0,
+                                Id = StringTable.DeliveryTimePropertyId(),
                                 Value = sDateSent
                             }
                         }
@@ -389,7 +390,7 @@ namespace QuadeRio
                 }
                 catch (Exception xMsg)
                 {
-                    string.Format(Constants.EightTwenty2, xMsg);
+                    string.Format(StringTable.ExceptionFormat(), xMsg);
                 }
 
                 Microsoft.Graph.Models.Message savedMessage = null;
@@ -408,11 +409,11 @@ namespace QuadeRio
                     {
 
                         string sMsg = string.Format(Constants.TWELVE, x);
-                        LogMigrationError(Constants.EightTwenty4 + sMsg + Constants.EightTwenty5, Body);
+                        LogMigrationError(StringTable.ErrorPrefix() + sMsg + StringTable.PostErrorSuffix(), Body);
                         // Only failures whose text contains one of these markers lead to a new
                         // sign-in and a single retry. Any other failure is logged and leaves
                         // savedMessage null, so the method returns null.
-                        if (x.Message.IndexOf(Constants.EightTwenty7, 0) != -1 || x.Message.IndexOf(Constants.e5, 0) != -1 || x.Message.IndexOf(Constants.EightTwenty8, 0) != -1 || x.Message.IndexOf(Constants.eightTwenty6, 0) != -1 || x.Message.IndexOf(Constants.e2, 0) != -1 || x.Message.IndexOf(Constants.e4, 0) != -1 || x.Message.IndexOf(Constants.e3, 0) != -1)
+                        if (x.Message.IndexOf(StringTable.AuthErrorText1(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText2(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText3(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText4(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText5(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText6(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText7(), 0) != -1)
                         {
                             if (AdminModeCheckBox.Checked)
                             {
@@ -421,7 +422,7 @@ namespace QuadeRio
                                 // the retry below runs on the same instance.
                                 if (RefreshAdminTargetTok() == false)
                                 {
-                                    LogMigrationError(Constants.EightTwenty3, Body);
+                                    LogMigrationError(StringTable.AdminRefreshFailedMessage(), Body);
                                     return null;
                                 }
                             }
@@ -449,7 +450,7 @@ namespace QuadeRio
                             catch (System.Exception xx)
                             {
                                 string ezText = string.Format(Constants.TWELVE, xx);
-                                LogMigrationError(Constants.EightTwenty4 + ezText + Constants.EightTwenty6, Body);
+                                LogMigrationError(StringTable.ErrorPrefix() + ezText + StringTable.RetryErrorSuffix(), Body);
                             }
                         }
                     }
@@ -492,7 +493,7 @@ namespace QuadeRio
                                 }
                                 catch (Exception xCopy)
                                 {
-                                    string.Format(Constants.EightTwenty2, xCopy);
+                                    string.Format(StringTable.ExceptionFormat(), xCopy);
                                 }
 
                                 // For linked resources the disposition file name comes first and
@@ -509,13 +510,13 @@ namespace QuadeRio
                                     ContentId = lr.ContentId,
                                     ContentBytes = contentBytes,
                                     ContentType = lr.ContentType.MediaType,
-                                    OdataType = Constants.twentyFile,
+                                    OdataType = StringTable.FileAttachmentODataType(),
                                     IsInline = lr.ContentDisposition.Inline,
                                     Size = (int)lr.ContentStream.Length,
                                     AdditionalData = new Dictionary<string, object>()
                                     {
-                                        {Constants.Odata_type, Constants.Odata_type},
-                                        {Constants.Content_type,lr.ContentType.MediaType }
+                                        {StringTable.InlineMarker(), StringTable.InlineMarker()},
+                                        {StringTable.MediaTypeKey(),lr.ContentType.MediaType }
                                     }
                                 };
 
@@ -529,9 +530,9 @@ namespace QuadeRio
                                 catch (System.Exception x)
                                 {
 
-                                    string sMsg = string.Format(Constants.EightTwenty2, x);
-                                    LogMigrationError(Constants.eightTwenty7 + sMsg, Body);
-                                    if (x.Message.IndexOf(Constants.EightTwenty7, 0) != -1 || x.Message.IndexOf(Constants.e5, 0) != -1 || x.Message.IndexOf(Constants.EightTwenty8, 0) != -1 || x.Message.IndexOf(Constants.eightTwenty6, 0) != -1 || x.Message.IndexOf(Constants.e2, 0) != -1 || x.Message.IndexOf(Constants.e4, 0) != -1 || x.Message.IndexOf(Constants.e3, 0) != -1)
+                                    string sMsg = string.Format(StringTable.ExceptionFormat(), x);
+                                    LogMigrationError(StringTable.InlineErrorPrefix() + sMsg, Body);
+                                    if (x.Message.IndexOf(StringTable.AuthErrorText1(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText2(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText3(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText4(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText5(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText6(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText7(), 0) != -1)
                                     {
                                         if (AdminModeCheckBox.Checked)
                                         {
@@ -540,7 +541,7 @@ namespace QuadeRio
                                             // cannot tell this apart from a failed create.
                                             if (RefreshAdminTargetTok() == false)
                                             {
-                                                LogMigrationError(Constants.eightTwenty8, Body);
+                                                LogMigrationError(StringTable.AdminRefreshFailedResource(), Body);
                                                 return null;
                                             }
                                         }
@@ -564,7 +565,7 @@ namespace QuadeRio
                                         catch (System.Exception xx)
                                         {
                                             string ezText = string.Format(Constants.TWELVE, xx);
-                                            LogMigrationError(Constants.EightTwenty4 + ezText + Constants.EIGHTTWENTYNINE, Body);
+                                            LogMigrationError(StringTable.ErrorPrefix() + ezText + StringTable.RetryErrorSuffix(), Body);
                                         }
                                     }
                                 }
@@ -574,8 +575,8 @@ namespace QuadeRio
                     }
                     catch (Exception xLinkedResource)
                     {
-                        string yLinkedResource = string.Format(Constants.EightTwenty2, xLinkedResource);
-                        LogMigrationError(Constants.eightTwenty7 + yLinkedResource, Body);
+                        string yLinkedResource = string.Format(StringTable.ExceptionFormat(), xLinkedResource);
+                        LogMigrationError(StringTable.InlineErrorPrefix() + yLinkedResource, Body);
                     }
 
                     // Linked resources in each alternate view are posted separately from the
@@ -610,13 +611,13 @@ namespace QuadeRio
                                             ContentId = lr.ContentId,
                                             ContentBytes = contentBytes,
                                             ContentType = lr.ContentType.MediaType,
-                                            OdataType = Constants.twentyFile,
+                                            OdataType = StringTable.FileAttachmentODataType(),
                                             IsInline = lr.ContentDisposition.Inline,
                                             Size = (int)lr.ContentStream.Length,
                                             AdditionalData = new Dictionary<string, object>()
                                             {
-                                                {Constants.Odata_type, Constants.Odata_type},
-                                                {Constants.Content_type,lr.ContentType.MediaType }
+                                                {StringTable.InlineMarker(), StringTable.InlineMarker()},
+                                                {StringTable.MediaTypeKey(),lr.ContentType.MediaType }
                                             }
                                         };
                                         try
@@ -629,18 +630,18 @@ namespace QuadeRio
                                         catch (System.Exception x)
                                         {
 
-                                            string sMsg = string.Format(Constants.EightTwenty2, x);
-                                            LogMigrationError(Constants.eightTwenty7 + sMsg, Body);
+                                            string sMsg = string.Format(StringTable.ExceptionFormat(), x);
+                                            LogMigrationError(StringTable.InlineErrorPrefix() + sMsg, Body);
                                             // The same markers as for the create request decide
                                             // whether this attachment gets a new sign-in and one
                                             // more attempt.
-                                            if (x.Message.IndexOf(Constants.EightTwenty7, 0) != -1 || x.Message.IndexOf(Constants.e5, 0) != -1 || x.Message.IndexOf(Constants.EightTwenty8, 0) != -1 || x.Message.IndexOf(Constants.eightTwenty6, 0) != -1 || x.Message.IndexOf(Constants.e2, 0) != -1 || x.Message.IndexOf(Constants.e4, 0) != -1 || x.Message.IndexOf(Constants.e3, 0) != -1)
+                                            if (x.Message.IndexOf(StringTable.AuthErrorText1(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText2(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText3(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText4(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText5(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText6(), 0) != -1 || x.Message.IndexOf(StringTable.AuthErrorText7(), 0) != -1)
                                             {
                                                 if (AdminModeCheckBox.Checked)
                                                 {
                                                     if (RefreshAdminTargetTok() == false)
                                                     {
-                                                        LogMigrationError(Constants.EightTwenty9, Body);
+                                                        LogMigrationError(StringTable.AdminRefreshFailedView(), Body);
                                                         return null;
                                                     }
                                                 }
@@ -664,7 +665,7 @@ namespace QuadeRio
                                                 catch (System.Exception xx)
                                                 {
                                                     string ezText = string.Format(Constants.TWELVE, xx);
-                                                    LogMigrationError(Constants.EightTwenty4 + ezText + Constants.EightTwenty0, Body);
+                                                    LogMigrationError(StringTable.ErrorPrefix() + ezText + StringTable.RetryErrorSuffix(), Body);
                                                 }
                                             }
                                         }
@@ -675,19 +676,19 @@ namespace QuadeRio
                     }
                     catch (Exception xAlternateView)
                     {
-                        string yAltView = string.Format(Constants.EightTwenty2, xAlternateView);
-                        LogMigrationError(Constants.eightTwenty7 + yAltView, Body);
+                        string yAltView = string.Format(StringTable.ExceptionFormat(), xAlternateView);
+                        LogMigrationError(StringTable.InlineErrorPrefix() + yAltView, Body);
                     }
                 }
 
                 // Returns the created message even when some linked resources or large attachments
-                // failed. Those failures only show up through AddText.
+                // failed. Those failures only show up through LogMigrationError.
                 return savedMessage;
             }
             catch (System.Exception xMsgXfer)
             {
-                string eText = string.Format(Constants.EightTwenty2, xMsgXfer);
-                LogMigrationError(Constants.EightTwenty4 + eText + Constants.eightTwenty1, Body);
+                string eText = string.Format(StringTable.ExceptionFormat(), xMsgXfer);
+                LogMigrationError(StringTable.ErrorPrefix() + eText + StringTable.UnexpectedErrorSuffix(), Body);
                 // Only exceptions that catastrophicException accepts reach the caller. Every other
                 // failure ends with a null return.
                 if (frmMainControl.IsFatalException(xMsgXfer))

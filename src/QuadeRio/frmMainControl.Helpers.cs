@@ -419,20 +419,6 @@ namespace QuadeRio
             public static string   RedirectUri         = StringTable.aLp();
             public static string   TWELVE              = StringTable.nM();
 
-            // The texts of the upload paths in TransferMessageToFolder2 (GraphTransfer) and GraphAttachCalendar /
-            // GraphCreateCalendarEvent (GraphCalendar): the same texts CreateGraphMessageAsync (GraphMessage) and
-            // CreateEventStateMachine (GraphRequests) take from StringTable at the same places.
-            public static string   EightTwenty2 = StringTable.ExceptionFormat(), errors = StringTable.ExceptionFormat();
-            public static string   EightTwenty4 = StringTable.ErrorPrefix(), AttachmentFailure = StringTable.ErrorPrefix(), MSGGraphCreateCalendarEventAsyncFailure = StringTable.ErrorPrefix();
-            public static string   EightTwenty5 = StringTable.PostErrorSuffix(), eightTwenty1 = StringTable.UnexpectedErrorSuffix(), eightTwenty7 = StringTable.InlineErrorPrefix();
-            public static string   EightTwenty6 = StringTable.RetryErrorSuffix(), EIGHTTWENTYNINE = StringTable.RetryErrorSuffix(), EightTwenty0 = StringTable.RetryErrorSuffix();
-            public static string   EightTwenty3 = StringTable.AdminRefreshFailedMessage(), eightTwenty8 = StringTable.AdminRefreshFailedResource(), EightTwenty9 = StringTable.AdminRefreshFailedView();
-            public static string   nogoo = StringTable.CreateEventTokenRefreshFailed();
-            public static string   EightTwenty7 = StringTable.AuthErrorText1(), e5 = StringTable.AuthErrorText2(), EightTwenty8 = StringTable.AuthErrorText3(), eightTwenty6 = StringTable.AuthErrorText4();
-            public static string   e2 = StringTable.AuthErrorText5(), e4 = StringTable.AuthErrorText6(), e3 = StringTable.AuthErrorText7();
-            public static string   eightTwenty4 = StringTable.DefaultExtension(), twentyFile = StringTable.FileAttachmentODataType();
-            public static string   eightTwenty9 = StringTable.SubmitTimePropertyId(), eightTwenty0 = StringTable.DeliveryTimePropertyId();
-            public static string   Odata_type = StringTable.InlineMarker(), Content_type = StringTable.MediaTypeKey();
             /// <summary>Graph's error code for a missing or invalid token, and the type of attached files with no type of their own.</summary>
             public static string   INAUTHORIZATION = "InvalidAuthenticationToken", AttachmentContentType = "application/octet-stream";
         }
