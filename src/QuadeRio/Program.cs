@@ -331,7 +331,7 @@ namespace QuadeRio
                 var reportFolder = activityLog.SaveReport();
                 if (string.IsNullOrEmpty(reportFolder)) return;
                 bhx = reportFolder;
-                k(StringTable.wx() + reportFolder);
+                AddLogLine(StringTable.wx() + reportFolder);
                 bho = true;
                 if (progressTracker != null) progressTracker.cel = true;
                 RefreshActionButton();
@@ -360,7 +360,7 @@ namespace QuadeRio
 
         /// <summary>
         /// Takes the bie semaphore for a named task. It returns true at once when the semaphore is
-        /// free. Otherwise it shows a waiting message and retries every 500 ms until j() returns
+        /// free. Otherwise it shows a waiting message and retries every 500 ms until IsStopRequested() returns
         /// true, then returns false. This blocks the calling thread while it waits.
         /// </summary>
         private bool TryBeginTask(string name)
@@ -373,7 +373,7 @@ namespace QuadeRio
                     return true;
                 }
                 SetStatusMessage(StringTable.wZ(), false);
-                while (!j())
+                while (!IsStopRequested())
                 {
                     if (bie.Wait(500))
                     {
@@ -480,7 +480,7 @@ namespace QuadeRio
                 bic = true;
                 if (bia != null) bia.Enabled = false;
                 if (bhz != null) bhz.Text = StringTable.Xb();
-                try { k(StringTable.XC()); } catch { }
+                try { AddLogLine(StringTable.XC()); } catch { }
             }
             catch { }
         }
@@ -556,7 +556,7 @@ namespace QuadeRio
                     if (!bcw)
                     {
                         bcw = true;
-                        S(StringTable.Xh() + A(cException) + StringTable.XI());
+                        ReportProblem(StringTable.Xh() + A(cException) + StringTable.XI());
                     }
                     throw;
                 }
@@ -594,7 +594,7 @@ namespace QuadeRio
                     }
                     try
                     {
-                        k(StringTable.bH() + (message == null || string.IsNullOrEmpty(message.Subject) ? StringTable.br() : message.Subject) + StringTable.aN() + FormatFileSize(size) + StringTable.Xi() + (capRaised ? StringTable.XJ() : string.Empty));
+                        AddLogLine(StringTable.bH() + (message == null || string.IsNullOrEmpty(message.Subject) ? StringTable.br() : message.Subject) + StringTable.aN() + FormatFileSize(size) + StringTable.Xi() + (capRaised ? StringTable.XJ() : string.Empty));
                     }
                     catch { }
                 }
@@ -885,7 +885,7 @@ namespace QuadeRio
                     if (bir.ContainsKey(original)) return;
                     bir[original] = resolved;
                 }
-                k(StringTable.XP() + original + StringTable.Xp() + resolved + StringTable.Bz());
+                AddLogLine(StringTable.XP() + original + StringTable.Xp() + resolved + StringTable.Bz());
             }
             catch { }
         }
@@ -947,7 +947,7 @@ namespace QuadeRio
                         bis = true;
                         try
                         {
-                            k(StringTable.Xs() + StringTable.XT() + fixes.Trim() + StringTable.Xt() + StringTable.XU());
+                            AddLogLine(StringTable.Xs() + StringTable.XT() + fixes.Trim() + StringTable.Xt() + StringTable.XU());
                         }
                         catch { }
                     }
@@ -980,7 +980,7 @@ namespace QuadeRio
                 message.Save(path, SaveOptions.DefaultEml);
                 try
                 {
-                    k(StringTable.Xw() + StringTable.XX() + path);
+                    AddLogLine(StringTable.Xw() + StringTable.XX() + path);
                 }
                 catch { }
                 try
@@ -1015,7 +1015,7 @@ namespace QuadeRio
             catch { }
             try
             {
-                k(StringTable.XZ());
+                AddLogLine(StringTable.XZ());
             }
             catch { }
             if (FileHelpers.IsPortOpen(strimapounterhost, impimapouterport))
@@ -1181,7 +1181,7 @@ namespace QuadeRio
                 {
                     // Size in whole MiB by integer division. For example, 10,737,418,241 bytes
                     // logs as 10240.
-                    k(StringTable.xC() + (length / 1024L / 1024L).ToString() + StringTable.xc() + nextPath);
+                    AddLogLine(StringTable.xC() + (length / 1024L / 1024L).ToString() + StringTable.xc() + nextPath);
                 }
                 catch { }
                 var folder = aue.RootFolder;
@@ -1371,7 +1371,7 @@ namespace QuadeRio
         {
             SetRunning(false);
             SetInputLocked(false);
-            k(stopped ? StringTable.uN() : StringTable.um());
+            AddLogLine(stopped ? StringTable.uN() : StringTable.um());
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace QuadeRio
         private ExchangeMailboxInfo GetResolvedMailbox() => resolvedMailbox;
 
         /// <summary>Shows in the on-screen log which mailbox the current source user goes to.</summary>
-        private void A(ExchangeMailboxInfo info, string mailbox) => k(StringTable.ala() + StringTable.Br() + mailbox + (info == null || string.IsNullOrEmpty(info.MailboxUri) ? string.Empty : StringTable.Ce() + info.MailboxUri));
+        private void A(ExchangeMailboxInfo info, string mailbox) => AddLogLine(StringTable.ala() + StringTable.Br() + mailbox + (info == null || string.IsNullOrEmpty(info.MailboxUri) ? string.Empty : StringTable.Ce() + info.MailboxUri));
 
         // The MIME scratch of the main window's converter (Wizard.GetMultipartMime and the image
         // loops), shared by every worker; the worker loop releases it after each file.
@@ -66,7 +66,7 @@ namespace QuadeRio
                 if (step == 0)
                 {
                     targetAddresses.Clear();
-                    atv.Clear();
+                    rowMailboxes.Clear();
                     ForwardAccountStatus(-1);
                     ShowStatusDetail(StringTable.LoadingUserDetailsText());
                     return;
@@ -94,7 +94,7 @@ namespace QuadeRio
 
         /// <summary>
         /// Worker of plans 30 and 31, started by StartWorkerThread. In admin mode the target mailbox
-        /// of each source user is the address of its grid row (atv runs in step with MdaemonUsers).
+        /// of each source user is the address of its grid row (rowMailboxes runs in step with MdaemonUsers).
         /// The per-file loop then takes the source files, through ImportMboxForUsers in admin mode
         /// or ImportMbox for the signed-in mailbox, and the run ends with the store summary and the
         /// report, also after STOP or a failure.
@@ -105,8 +105,8 @@ namespace QuadeRio
             {
                 if (AdminModeCheckBox.Checked)
                 {
-                    atv.Clear();
-                    atv.AddRange(userAddresses);
+                    rowMailboxes.Clear();
+                    rowMailboxes.AddRange(userAddresses);
                 }
                 SetCancelled(false);
                 abortRequested = false;
@@ -129,7 +129,7 @@ namespace QuadeRio
             }
             catch (Exception ex)
             {
-                k(StringTable.aaG() + GetTargetName() + StringTable.aN() + ex.Message);
+                AddLogLine(StringTable.aaG() + GetTargetName() + StringTable.aN() + ex.Message);
             }
             finally
             {
@@ -140,7 +140,7 @@ namespace QuadeRio
         /// <summary>
         /// Copies the ticked folders of one source database through the shared walk (WalkSource).
         /// The callers give the file alone (no folder, session or database) and take a failure
-        /// of it. Each folder is found below parent (att when null), each level reused or
+        /// of it. Each folder is found below parent (targetFolderInfo when null), each level reused or
         /// created, and every document the message filters let through is uploaded with
         /// AppendMessageChunked (modes 11 and 24); mode 22 saves them as .eml files below
         /// targetDir instead.
@@ -165,7 +165,7 @@ namespace QuadeRio
 
             internal override string BeginFolder(string folderName)
             {
-                folder = Parent ?? Owner.att;
+                folder = Parent ?? Owner.targetFolderInfo;
                 directory = OutputRoot;
                 // "Projects\Archive" is the folder Archive inside Projects.
                 foreach (string name in folderName.Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries))

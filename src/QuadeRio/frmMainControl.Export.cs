@@ -48,7 +48,7 @@ namespace QuadeRio
 
         /// <summary>
         /// The file export run (StartExport has opened it): checks the free space, then walks
-        /// every source database through the writer. Stop (j(), auu) and an abort from the memory
+        /// every source database through the writer. Stop (IsStopRequested(), cancelRequested) and an abort from the memory
         /// or disk checks end it between two documents; FinishRun writes the summary and the report
         /// either way.
         /// </summary>
@@ -60,7 +60,7 @@ namespace QuadeRio
                 abortRequested = false;
                 if (writer == null)
                 {
-                    k("No file format is known for this target; nothing was exported.");
+                    AddLogLine("No file format is known for this target; nothing was exported.");
                     return;
                 }
                 string target = string.Empty;
@@ -76,7 +76,7 @@ namespace QuadeRio
                 abortRequested = !goOn;
                 writer.Owner = this;
                 writer.OutputRoot = target;
-                for (int i = 0; i < srcMboxFiles.Count && !(auu || abortRequested); i++)
+                for (int i = 0; i < srcMboxFiles.Count && !(cancelRequested || abortRequested); i++)
                 {
                     string fileName = Path.GetFileName(srcMboxFiles[i].ToString());
                     bij = fileName;
@@ -85,7 +85,7 @@ namespace QuadeRio
                         try
                         {
                             if (progressTracker != null) progressTracker.F(fileName);
-                            if (activityLog != null) activityLog.SetPageState(fileName, auu || abortRequested ? StringTable.uN() : StringTable.um());
+                            if (activityLog != null) activityLog.SetPageState(fileName, cancelRequested || abortRequested ? StringTable.uN() : StringTable.um());
                         }
                         catch { }
                     }
@@ -97,7 +97,7 @@ namespace QuadeRio
                 try
                 {
                     FileLogger.WriteLine(StringTable.alC() + ex.GetType().Name + StringTable.Ce() + ex.Message);
-                    k(StringTable.aaG() + ex.Message);
+                    AddLogLine(StringTable.aaG() + ex.Message);
                 }
                 catch { }
             }
@@ -145,7 +145,7 @@ namespace QuadeRio
                 try
                 {
                     FileLogger.WriteLine(StringTable.cg() + fileName + StringTable.Nm() + ex.GetType().Name + StringTable.Ce() + ex.Message);
-                    k(StringTable.aaG() + fileName + StringTable.aN() + ex.Message);
+                    AddLogLine(StringTable.aaG() + fileName + StringTable.aN() + ex.Message);
                     if (progressTracker != null) progressTracker.d(fileName);
                     if (activityLog != null) activityLog.A(fileName, sourcePath, fileName, ex.Message);
                 }
@@ -185,7 +185,7 @@ namespace QuadeRio
             target.BeginSource(sourcePath);
             // The run's incremental store is opened on demand by its first source; FinishRun closes it.
             if (activeStore == null) activeStore = new IncrementalStore(L(), true);
-            for (int i = 0; i < paths.Count && i < tags.Count && !(auu || abortRequested); i++)
+            for (int i = 0; i < paths.Count && i < tags.Count && !(cancelRequested || abortRequested); i++)
             {
                 // Only entries below this database count, by the prefix rule of CollectDatabaseViews.
                 // Tree nodes that only group folders carry an empty tag and have no view of their
@@ -211,7 +211,7 @@ namespace QuadeRio
             string storeKey = target.BeginFolder(folderName);
             NotesViewNavigator navigator = view.CreateViewNav(0);
             NotesViewEntry entry = navigator == null ? null : navigator.GetFirstDocument();
-            while (entry != null && !(j() || abortRequested))
+            while (entry != null && !(IsStopRequested() || abortRequested))
             {
                 WaitForMemoryTurn();
                 NotesDocument doc = null;
@@ -253,7 +253,7 @@ namespace QuadeRio
                 try { entry = navigator.GetNextDocument(entry); }
                 catch { break; }
             }
-            k(folderName + StringTable.aN() + written.ToString() + StringTable.aN() + target.OutputRoot);
+            AddLogLine(folderName + StringTable.aN() + written.ToString() + StringTable.aN() + target.OutputRoot);
             if (written > 0) StoragePaths.AppendMetricsLog(target.SourceName, folderName, targetName, target.OutputRoot, written.ToString(), 0L, string.Empty);
         }
 

@@ -111,8 +111,8 @@ namespace QuadeRio
         internal Aspose.Email.PersonalInfo.Contact[] Mailboxes;
         internal ExchangeMailboxInfo MailboxInfo;
         internal bool MailboxesLoaded;
-        internal ExchangeFolderInfo att;
-        internal List<string> atv = new List<string>();
+        internal ExchangeFolderInfo targetFolderInfo;
+        internal List<string> rowMailboxes = new List<string>();
         internal List<string> DisplayNames = new List<string>();
         internal List<string> MailAddresses = new List<string>();
         internal List<string> UserIds = new List<string>();
@@ -148,7 +148,7 @@ namespace QuadeRio
         internal static PersonalStorage aue;
         private static string bjb, bjc, bjd, bje;
         private static List<string[]> bjh = new List<string[]>();
-        internal bool auu, auv, bbj;
+        internal bool cancelRequested, auv, bbj;
         internal string beh = string.Empty;
         private List<string> auw = new List<string>();
         private bool ave, avf, bcw, bfg, bhf, bho, bic, bid, biq, bis;

@@ -14,7 +14,7 @@ namespace QuadeRio
     /// </summary>
     public partial class frmMainControl
     {
-        /// <summary>Set while the user answers the stop question; j() waits until it is cleared.</summary>
+        /// <summary>Set while the user answers the stop question; IsStopRequested() waits until it is cleared.</summary>
         private volatile bool pauseRequested;
         /// <summary>Account and secret the workers sign in with (see LogSessionState).</summary>
         private string currentAccount = string.Empty, currentSecret = string.Empty;
@@ -100,17 +100,17 @@ namespace QuadeRio
 
         // ----- Run state -----
 
-        /// <summary>Holds the workers at their next j() check while the stop question is open.</summary>
+        /// <summary>Holds the workers at their next IsStopRequested() check while the stop question is open.</summary>
         private void SetPaused(bool paused) => pauseRequested = paused;
 
-        /// <summary>Records the stop answer; workers read it through j() and auu.</summary>
-        private void SetCancelled(bool cancelled) => auu = cancelled;
+        /// <summary>Records the stop answer; workers read it through IsStopRequested() and cancelRequested.</summary>
+        private void SetCancelled(bool cancelled) => cancelRequested = cancelled;
 
         /// <summary>True when the user asked to stop. A paused worker waits here first.</summary>
-        private bool j()
+        private bool IsStopRequested()
         {
-            while (pauseRequested && !auu) Thread.Sleep(100);
-            return auu;
+            while (pauseRequested && !cancelRequested) Thread.Sleep(100);
+            return cancelRequested;
         }
 
         /// <summary>Shows the running state: the start caption becomes the stop caption and the inputs are locked; idle unlocks them.</summary>
@@ -412,7 +412,7 @@ namespace QuadeRio
         // ----- On-screen log and messages -----
 
         /// <summary>Adds a line to the on-screen log and to the log file.</summary>
-        private void k(string text)
+        private void AddLogLine(string text)
         {
             try { FileLogger.WriteLine(text); } catch { }
             try
@@ -436,9 +436,9 @@ namespace QuadeRio
         }
 
         /// <summary>Logs a problem and shows it to the user once, on top of the window.</summary>
-        private void S(string text)
+        private void ReportProblem(string text)
         {
-            k(text);
+            AddLogLine(text);
             A(text, MessageBoxIcon.Exclamation);
         }
 
@@ -455,7 +455,7 @@ namespace QuadeRio
         /// Office 365 (plans 27 and 29) is reached through Microsoft Graph, which signs in without a
         /// password; the Exchange plans go through EWS.
         /// </summary>
-        private bool Bi() => planCode == 27 || planCode == 29;
+        private bool IsGraphPlan() => planCode == 27 || planCode == 29;
 
         /// <summary>The admin sign-in holds a client and read the server's mailboxes, so it may act for the users.</summary>
         private bool c() => Client != null && MailboxesLoaded;
@@ -520,7 +520,7 @@ namespace QuadeRio
         /// </summary>
         private void g(string fileName, string filePath)
         {
-            k(fileName + StringTable.Ce() + bfm);
+            AddLogLine(fileName + StringTable.Ce() + bfm);
             if (progressTracker != null) progressTracker.F(fileName);
             if (activityLog != null)
             {

@@ -77,16 +77,16 @@ namespace QuadeRio
                 // signed-in account. It is read again before the retry.
                 if (AdminModeCheckBox.Checked)
                 {
-                    foreach (var att in attachments)
+                    foreach (var targetFolderInfo in attachments)
                     {
-                        attachment = await Constants.graphClientTarget.Users[ownerAccount].Events[UniqueID].Attachments.PostAsync(att);
+                        attachment = await Constants.graphClientTarget.Users[ownerAccount].Events[UniqueID].Attachments.PostAsync(targetFolderInfo);
                     }
                 }
                 else
                 {
-                    foreach (var att in attachments)
+                    foreach (var targetFolderInfo in attachments)
                     {
-                        attachment = await Constants.graphClientTarget.Me.Events[UniqueID].Attachments.PostAsync(att);
+                        attachment = await Constants.graphClientTarget.Me.Events[UniqueID].Attachments.PostAsync(targetFolderInfo);
                     }
                 }
 
@@ -134,16 +134,16 @@ namespace QuadeRio
                     {
                         if (AdminModeCheckBox.Checked)
                         {
-                            foreach (var att in attachments)
+                            foreach (var targetFolderInfo in attachments)
                             {
-                                attachment = await Constants.graphClientTarget.Users[ownerAccount].Events[UniqueID].Attachments.PostAsync(att);
+                                attachment = await Constants.graphClientTarget.Users[ownerAccount].Events[UniqueID].Attachments.PostAsync(targetFolderInfo);
                             }
                         }
                         else
                         {
-                            foreach (var att in attachments)
+                            foreach (var targetFolderInfo in attachments)
                             {
-                                attachment = await Constants.graphClientTarget.Me.Events[UniqueID].Attachments.PostAsync(att);
+                                attachment = await Constants.graphClientTarget.Me.Events[UniqueID].Attachments.PostAsync(targetFolderInfo);
                             }
                         }
                     }

@@ -57,7 +57,7 @@ namespace QuadeRio
             catch (Exception ex)
             {
                 try { FileLogger.WriteLine(StringTable.SignInLogPrefix() + ex.GetType().Name + StringTable.Ce() + ex.Message); } catch { }
-                S(StringTable.LoginFailedText());
+                ReportProblem(StringTable.LoginFailedText());
             }
             finally
             {

@@ -467,9 +467,9 @@ namespace QuadeRio
                     string targetName;
                     targetName = Owner.Q(folderName);
                     Owner.B(targetName);
-                    // With admin mode off and Bi() true, neither branch runs, and att keeps the
+                    // With admin mode off and IsGraphPlan() true, neither branch runs, and targetFolderInfo keeps the
                     // value it already had.
-                    if (Owner.AdminModeCheckBox.Checked == false && Owner.Bi() == false)
+                    if (Owner.AdminModeCheckBox.Checked == false && Owner.IsGraphPlan() == false)
                     {
                         IEWSClient client = Owner.Client;
                         string parentUri = string.Empty;
@@ -483,11 +483,11 @@ namespace QuadeRio
                         // without checking for an existing one.
                         if (Owner.ayy.Checked == true)
                         {
-                            Owner.att = client.GetFolderInfo(parentUri);
+                            Owner.targetFolderInfo = client.GetFolderInfo(parentUri);
                         }
                         else
                         {
-                            Owner.att = client.CreateFolder(parentUri, targetName);
+                            Owner.targetFolderInfo = client.CreateFolder(parentUri, targetName);
                         }
                     }
                     else if (Owner.AdminModeCheckBox.Checked == true)
@@ -507,7 +507,7 @@ namespace QuadeRio
 
                             if (userFolder == StringTable.Eb())
                             {
-                                Owner.S(StringTable.aLZ());
+                                Owner.ReportProblem(StringTable.aLZ());
                                 return;
                             }
                             for (int i = 0; i < Owner.MdaemonUsers.Count; i++)
@@ -515,7 +515,7 @@ namespace QuadeRio
                                 try
                                 {
                                     // A user matches when either name starts with the other,
-                                    // ignoring case, and the first match in list order wins. atv
+                                    // ignoring case, and the first match in list order wins. rowMailboxes
                                     // is read at the same index, so the two lists must stay
                                     // aligned. When the user name is shorter than userFolder, the
                                     // count in the second IndexOf is out of range and throws, and
@@ -523,7 +523,7 @@ namespace QuadeRio
                                     if (userFolder.IndexOf(Owner.MdaemonUsers[i], 0, userFolder.Length, StringComparison.OrdinalIgnoreCase) == 0
                                         || Owner.MdaemonUsers[i].IndexOf(userFolder, 0, userFolder.Length, StringComparison.OrdinalIgnoreCase) == 0)
                                     {
-                                        mailbox = Owner.atv[i]; break;
+                                        mailbox = Owner.rowMailboxes[i]; break;
                                     }
                                 }
                                 catch
@@ -533,14 +533,14 @@ namespace QuadeRio
 
                             if (mailbox.Length == 0)
                             {
-                                Owner.S(StringTable.aLz());
+                                Owner.ReportProblem(StringTable.aLz());
                                 return;
                             }
                             if (mailbox != StringTable.aK())
                             {
                                 try
                                 {
-                                    if (!Owner.Bi())
+                                    if (!Owner.IsGraphPlan())
                                     {
                                         ExchangeMailboxInfo eachMi = null;
                                         try
@@ -608,9 +608,9 @@ namespace QuadeRio
                                             {
                                                 string message = string.Empty;
                                                 message = StringTable.alA() + StringTable.Br() + userFolder;
-                                                Owner.k(message);
+                                                Owner.AddLogLine(message);
                                                 message = StringTable.ala() + StringTable.Br() + argUserName;
-                                                Owner.k(message);
+                                                Owner.AddLogLine(message);
                                             }
                                             catch
                                             {
@@ -621,17 +621,17 @@ namespace QuadeRio
                                 }
                                 catch (Exception ex)
                                 {
-                                    Owner.S(StringTable.alB() + ex.Message);
+                                    Owner.ReportProblem(StringTable.alB() + ex.Message);
                                     return;
                                 }
                             }
                             else
                             {
-                                Owner.S(StringTable.alb());
+                                Owner.ReportProblem(StringTable.alb());
                                 return;
                             }
 
-                            if (Owner.Bi() == false)
+                            if (Owner.IsGraphPlan() == false)
                             {
                                 IEWSClient client = Owner.Client;
                                 string parentUri = string.Empty;
@@ -669,7 +669,7 @@ namespace QuadeRio
                                     catch
                                     {
                                     }
-                                    Owner.att = client.GetFolderInfo(parentUri);
+                                    Owner.targetFolderInfo = client.GetFolderInfo(parentUri);
                                 }
                                 else
                                 {
@@ -679,7 +679,7 @@ namespace QuadeRio
                                     client.FolderExists(parentUri, targetName, out argDestFolderInfo);
                                     if (argDestFolderInfo == null)
                                         argDestFolderInfo = client.CreateFolder(parentUri, targetName);
-                                    Owner.att = argDestFolderInfo;
+                                    Owner.targetFolderInfo = argDestFolderInfo;
                                 }
                             }
                         }
@@ -704,7 +704,7 @@ namespace QuadeRio
                     {
                         string mboxFileName = Path.GetFileName(Owner.srcMboxFiles[index].ToString());
                         FileLogger.WriteLine(StringTable.alC() + mboxFileName + StringTable.Nm() + ex.GetType().Name + StringTable.Ce() + ex.Message);
-                        Owner.k(StringTable.aaG() + mboxFileName + StringTable.aN() + ex.Message);
+                        Owner.AddLogLine(StringTable.aaG() + mboxFileName + StringTable.aN() + ex.Message);
                         // Add error to user report
                         if (Owner.progressTracker != null)
                         {
@@ -737,7 +737,7 @@ namespace QuadeRio
                 try
                 {
                     // Bail out if the user pressed STOP during a prior file.
-                    if (Owner.auu) return;
+                    if (Owner.cancelRequested) return;
 
                     Owner.auv = false;
 
@@ -753,7 +753,7 @@ namespace QuadeRio
                     string targetName;
                     targetName = Owner.Q(folderName);
                     Owner.B(targetName);
-                    // Unlike ImportMbox, this condition does not test Bi(), so the EWS client is
+                    // Unlike ImportMbox, this condition does not test IsGraphPlan(), so the EWS client is
                     // always used here.
                     if (Owner.AdminModeCheckBox.Checked == false)
                     {
@@ -766,11 +766,11 @@ namespace QuadeRio
 
                         if (Owner.ayy.Checked == true)
                         {
-                            Owner.att = client.GetFolderInfo(parentUri);
+                            Owner.targetFolderInfo = client.GetFolderInfo(parentUri);
                         }
                         else
                         {
-                            Owner.att = client.CreateFolder(parentUri, targetName);
+                            Owner.targetFolderInfo = client.CreateFolder(parentUri, targetName);
                         }
                     }
                     else if (Owner.AdminModeCheckBox.Checked == true)
@@ -786,7 +786,7 @@ namespace QuadeRio
 
                             if (userFolder == StringTable.Eb())
                             {
-                                Owner.S(StringTable.aLZ());
+                                Owner.ReportProblem(StringTable.aLZ());
                                 return;
                             }
                             for (int i = 0; i < Owner.MdaemonUsers.Count; i++)
@@ -796,7 +796,7 @@ namespace QuadeRio
                                     if (userFolder.IndexOf(Owner.MdaemonUsers[i], 0, userFolder.Length, StringComparison.OrdinalIgnoreCase) == 0
                                         || Owner.MdaemonUsers[i].IndexOf(userFolder, 0, userFolder.Length, StringComparison.OrdinalIgnoreCase) == 0)
                                     {
-                                        mailbox = Owner.atv[i]; break;
+                                        mailbox = Owner.rowMailboxes[i]; break;
                                     }
                                 }
                                 catch
@@ -810,7 +810,7 @@ namespace QuadeRio
                                 // stops the file whenever c() is false.
                                 if (Owner.c() == false && frmMainControl.asz == true)
                                 {
-                                    Owner.S(StringTable.alc() + mailbox + StringTable.alD());
+                                    Owner.ReportProblem(StringTable.alc() + mailbox + StringTable.alD());
                                     return;
                                 }
 
@@ -831,7 +831,7 @@ namespace QuadeRio
                                     }
                                     if (!impOk)
                                     {
-                                        Owner.S(StringTable.ald() + mailbox + StringTable.alE());
+                                        Owner.ReportProblem(StringTable.ald() + mailbox + StringTable.alE());
                                         return;
                                     }
 
@@ -840,7 +840,7 @@ namespace QuadeRio
                                     // is touched.
                                     if (eachMi == null)
                                     {
-                                        Owner.S(StringTable.ale() + mailbox + StringTable.alF());
+                                        Owner.ReportProblem(StringTable.ale() + mailbox + StringTable.alF());
                                         return;
                                     }
                                     Owner.A(eachMi, mailbox);
@@ -874,17 +874,17 @@ namespace QuadeRio
                                 }
                                 catch (Exception ex)
                                 {
-                                    Owner.S(StringTable.alB() + ex.Message);
+                                    Owner.ReportProblem(StringTable.alB() + ex.Message);
                                     return;
                                 }
                             }
                             else
                             {
-                                Owner.S(StringTable.alb());
+                                Owner.ReportProblem(StringTable.alb());
                                 return;
                             }
 
-                            // This folder step also runs without testing Bi(), unlike the one in
+                            // This folder step also runs without testing IsGraphPlan(), unlike the one in
                             // ImportMbox.
                             IEWSClient targetClient = Owner.Client;
                             string targetParentUri = string.Empty;
@@ -922,7 +922,7 @@ namespace QuadeRio
                                 catch
                                 {
                                 }
-                                Owner.att = targetClient.GetFolderInfo(targetParentUri);
+                                Owner.targetFolderInfo = targetClient.GetFolderInfo(targetParentUri);
                             }
                             else
                             {
@@ -930,7 +930,7 @@ namespace QuadeRio
                                 targetClient.FolderExists(targetParentUri, targetName, out argDestFolderInfo2);
                                 if (argDestFolderInfo2 == null)
                                     argDestFolderInfo2 = targetClient.CreateFolder(targetParentUri, targetName);
-                                Owner.att = argDestFolderInfo2;
+                                Owner.targetFolderInfo = argDestFolderInfo2;
                             }
                         }
                         catch
@@ -950,7 +950,7 @@ namespace QuadeRio
                     {
                         string script = Path.GetFileName(Owner.srcMboxFiles[index].ToString());
                         FileLogger.WriteLine(StringTable.cg() + script + StringTable.Nm() + ex.GetType().Name + StringTable.Ce() + ex.Message);
-                        Owner.k(StringTable.aaG() + script + StringTable.aN() + ex.Message);
+                        Owner.AddLogLine(StringTable.aaG() + script + StringTable.aN() + ex.Message);
                         // Add error to user report
                         if (Owner.progressTracker != null)
                         {
@@ -1088,7 +1088,7 @@ namespace QuadeRio
                     int index = System.Threading.Interlocked.Increment(ref Index);
                     // The stop flag is read only here, between files, so a file already being
                     // processed is finished before the thread leaves.
-                    if (index >= Count || Owner.auu)
+                    if (index >= Count || Owner.cancelRequested)
                     {
                         break;
                     }
@@ -1140,7 +1140,7 @@ namespace QuadeRio
                                 }
                                 if (Owner.activityLog != null && fileName.Length > 0)
                                 {
-                                    Owner.activityLog.SetPageState(fileName, Owner.auu ? StringTable.uN() : StringTable.um());
+                                    Owner.activityLog.SetPageState(fileName, Owner.cancelRequested ? StringTable.uN() : StringTable.um());
                                 }
                             }
                         }

@@ -85,7 +85,7 @@ namespace QuadeRio
             }
             catch (Exception ex)
             {
-                k(StringTable.aaG() + GetTargetName() + StringTable.aN() + ex.Message);
+                AddLogLine(StringTable.aaG() + GetTargetName() + StringTable.aN() + ex.Message);
             }
             finally
             {

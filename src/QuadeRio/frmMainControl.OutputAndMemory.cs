@@ -944,7 +944,7 @@ namespace QuadeRio
                 int iWaitedMs = 0;
                 while (true)
                 {
-                    if (this.abortRequested || this.j())
+                    if (this.abortRequested || this.IsStopRequested())
                         return;
                     long lManagedBytes = GC.GetTotalMemory(false);
                     long lSoftLimit = (Environment.Is64BitProcess ? 768L : 256L) * 1048576L;

@@ -299,15 +299,15 @@ namespace QuadeRio
                                     step = this.CheckAccount(owner);
                                     if (step == Continue)
                                     {
-                                        // Path order: without Bi() the mailbox is reached through
+                                        // Path order: without IsGraphPlan() the mailbox is reached through
                                         // EWS. With it, admin mode under plan 29 loads the
                                         // tenant's users, and every other case connects the Graph
                                         // target.
-                                        if (!owner.Bi())
+                                        if (!owner.IsGraphPlan())
                                         {
                                             step = this.ConnectExchange(owner, state);
                                         }
-                                        else if (owner.Bi() && owner.AdminModeCheckBox.Checked && owner.planCode == 29)
+                                        else if (owner.IsGraphPlan() && owner.AdminModeCheckBox.Checked && owner.planCode == 29)
                                         {
                                             step = this.ConnectAdminTenant(owner, state);
                                         }
@@ -363,13 +363,13 @@ namespace QuadeRio
             }
 
             /// <summary>
-            /// For plan codes 27 and 29, when Bi() holds outside admin mode, checks the typed
+            /// For plan codes 27 and 29, when IsGraphPlan() holds outside admin mode, checks the typed
             /// address. It then starts the user list or the status display. Returns Finished after
             /// showing a message and resetting the form.
             /// </summary>
             private int CheckAccount(frmMainControl owner)
             {
-                if ((owner.planCode == 27 || owner.planCode == 29) && owner.Bi() && !owner.AdminModeCheckBox.Checked)
+                if ((owner.planCode == 27 || owner.planCode == 29) && owner.IsGraphPlan() && !owner.AdminModeCheckBox.Checked)
                 {
                     string text2 = owner.EmailTextBox.Text;
                     if (text2.Contains(StringTable.aLa()))

@@ -169,32 +169,32 @@ private void FinishRun()
         // this one.
         if (store == null) return;
 
-        store.EndScope(j());
+        store.EndScope(IsStopRequested());
 
         // The store's counters are read before Dispose at the end of this method.
         if (store.Enabled)
         {
-            k("Added to importer store and migrated " + store.Migrated.ToString() + " mails; skipped " + store.Skipped.ToString() + " (already done in a previous run).");
+            AddLogLine("Added to importer store and migrated " + store.Migrated.ToString() + " mails; skipped " + store.Skipped.ToString() + " (already done in a previous run).");
             if (store.Duplicates > 0)
-                k("NOTE: " + store.Duplicates.ToString() + " message(s) share one Message-ID with a DIFFERENT entity (skipped so no data is overwritten). See the log for details.");
+                AddLogLine("NOTE: " + store.Duplicates.ToString() + " message(s) share one Message-ID with a DIFFERENT entity (skipped so no data is overwritten). See the log for details.");
         }
         try
         {
             if (activityLog != null) if (infoCount > 0 || skippedCount > 0) activityLog.SetPageSize(GetTargetName(), infoCount, skippedCount);
         }
         catch { }
-        if (errorCount > 0) k("Skipped " + errorCount.ToString() + " item(s) that could not be read (see log).");
-        if (infoCount > 0) k("Wrote " + infoCount.ToString() + " email(s) to the 1-file-per-object HTML export.");
-        if (noticeCount > 0) k("1-file-per-object export: " + noticeCount.ToString() + " message(s) had no parseable RFC-822 envelope and were saved under a .eml extension as-is (most Calendar/Task/Note items have no SMTP envelope to preserve).");
-        if (skippedCount > 0) k("PST: added " + skippedCount.ToString() + " email(s) to the campaign mapping file (the rows A. inserts into the mapping database are internal plumbing — only this log line is the count).");
-        if (failedCount > 0) k("Copied " + failedCount.ToString() + " attachment(s) from the source folder to the import folder.");
-        if (invalidCount > 0) k("Wrote " + invalidCount.ToString() + " vCard (.vcf) file(s) for Contact / Personal Address Book items.");
-        if (savedCount > 0) k("Wrote " + savedCount.ToString() + " non-mail item(s) as native files (.vcs calendar / .vcf contact) in the import\\" + StoragePaths.GetStateFilePath());
-        if (activityCount > 0) k("  " + activityCount.ToString() + " non-mail item(s) were converted to 1-file-per-object HTML in the import\\" + StoragePaths.GetSettingsFilePath() + "\\ folder");
+        if (errorCount > 0) AddLogLine("Skipped " + errorCount.ToString() + " item(s) that could not be read (see log).");
+        if (infoCount > 0) AddLogLine("Wrote " + infoCount.ToString() + " email(s) to the 1-file-per-object HTML export.");
+        if (noticeCount > 0) AddLogLine("1-file-per-object export: " + noticeCount.ToString() + " message(s) had no parseable RFC-822 envelope and were saved under a .eml extension as-is (most Calendar/Task/Note items have no SMTP envelope to preserve).");
+        if (skippedCount > 0) AddLogLine("PST: added " + skippedCount.ToString() + " email(s) to the campaign mapping file (the rows A. inserts into the mapping database are internal plumbing — only this log line is the count).");
+        if (failedCount > 0) AddLogLine("Copied " + failedCount.ToString() + " attachment(s) from the source folder to the import folder.");
+        if (invalidCount > 0) AddLogLine("Wrote " + invalidCount.ToString() + " vCard (.vcf) file(s) for Contact / Personal Address Book items.");
+        if (savedCount > 0) AddLogLine("Wrote " + savedCount.ToString() + " non-mail item(s) as native files (.vcs calendar / .vcf contact) in the import\\" + StoragePaths.GetStateFilePath());
+        if (activityCount > 0) AddLogLine("  " + activityCount.ToString() + " non-mail item(s) were converted to 1-file-per-object HTML in the import\\" + StoragePaths.GetSettingsFilePath() + "\\ folder");
         store.Dispose();
     }
     catch { }
-    finally { FinishRun(abortRequested || j()); }   // every run ends here, also without a store: report saved, link shown
+    finally { FinishRun(abortRequested || IsStopRequested()); }   // every run ends here, also without a store: report saved, link shown
 }
 
 // Key of a view entry's document in the incremental store.
@@ -412,8 +412,8 @@ private void ExportEntries(Domino.NotesSession session, Domino.NotesViewNavigato
         Domino.NotesViewEntry entry = firstEntry;
         while (entry != null)
         {
-            // The loop ends as soon as j() returns true, even in the middle of a folder.
-            if (j())
+            // The loop ends as soon as IsStopRequested() returns true, even in the middle of a folder.
+            if (IsStopRequested())
             {
                 break;
             }
@@ -458,7 +458,7 @@ private void ExportEntries(Domino.NotesSession session, Domino.NotesViewNavigato
             folderPath = StoragePaths.ResolveInDataFolder(GetTargetName(), folderName, out unused);
         }
         catch { }
-        k("Exported " + folderName + StringTable.aN() + written.ToString() + " " + kind + (written == 1 ? string.Empty : StringTable.CE()) + ": " + r() + StringTable.CF() + (folderPath.Length > 0 ? StringTable.Cf() + folderPath : string.Empty));
+        AddLogLine("Exported " + folderName + StringTable.aN() + written.ToString() + " " + kind + (written == 1 ? string.Empty : StringTable.CE()) + ": " + r() + StringTable.CF() + (folderPath.Length > 0 ? StringTable.Cf() + folderPath : string.Empty));
     }
     catch { }
 }
@@ -814,7 +814,7 @@ private bool HandleAlreadyProcessed(string noteKey, string folderName, Domino.No
                 if (duplicateNoticeCount < 40)
                 {
                     duplicateNoticeCount++;
-                    k("NOTE: " + BuildEntryLabel(folderName, entry) + (duplicateNoticeCount == 40 ? " (…further ones suppressed; see the log file)" : string.Empty));
+                    AddLogLine("NOTE: " + BuildEntryLabel(folderName, entry) + (duplicateNoticeCount == 40 ? " (…further ones suppressed; see the log file)" : string.Empty));
                 }
             }
             catch { }
@@ -826,7 +826,7 @@ private bool HandleAlreadyProcessed(string noteKey, string folderName, Domino.No
             if (skipNoticeCount < 40)
             {
                 skipNoticeCount++;
-                k("Skipped (already done): " + BuildEntryLabel(folderName, entry) + (skipNoticeCount == 40 ? " (…further ones suppressed; see the log file)" : string.Empty));
+                AddLogLine("Skipped (already done): " + BuildEntryLabel(folderName, entry) + (skipNoticeCount == 40 ? " (…further ones suppressed; see the log file)" : string.Empty));
             }
         }
         catch { }
