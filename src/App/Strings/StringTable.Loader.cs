@@ -15,8 +15,6 @@ namespace App.Strings
         /// </summary>
         internal static string LoadString(int slot, int start, int length) => StringCache[slot] = "S" + slot;
 
-        internal static string ckk(int slot, int start, int length) => LoadString(slot, start, length);
-
         internal static string ReadString(int slot, int start, int length) => LoadString(slot, start, length);
 
         /// <summary>
