@@ -281,10 +281,10 @@ namespace QuadeRio
                         }
                     }
                 }
-                catch (Exception xDate)
+                catch (Exception xAttachment)
                 {
-                    string yDate = string.Format(StringTable.ExceptionFormat(), xDate);
-                    LogMigrationError(StringTable.InlineErrorPrefix() + yDate, Body);
+                    string yAttachment = string.Format(StringTable.ExceptionFormat(), xAttachment);
+                    LogMigrationError(StringTable.InlineErrorPrefix() + yAttachment, Body);
                 }
 
                 // These checks only set hasAttachments. The linked resources themselves are posted

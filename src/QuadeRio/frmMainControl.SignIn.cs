@@ -691,14 +691,7 @@ namespace QuadeRio
                         {
                             break;
                         }
-                        try
-                        {
-                            result = Constants.graphClientTarget.Users.WithUrl(result.OdataNextLink).GetAsync(null, default(CancellationToken)).Result;
-                        }
-                        catch (Exception)
-                        {
-                            throw;
-                        }
+                        result = Constants.graphClientTarget.Users.WithUrl(result.OdataNextLink).GetAsync(null, default(CancellationToken)).Result;
                     }
                     FileLogger.WriteLine(StringTable.aMm() + owner.MailAddresses.Count.ToString() + StringTable.aMN());
                     // An empty tenant is only reported; the flow still marks mailboxes loaded and
