@@ -93,7 +93,7 @@ namespace QuadeRio
             }
             catch (Exception e)
             {
-                String errorHandled = String.Format(Constants.TWELVE, e);
+                String errorHandled = String.Format(Constants.ErrorTextFormat, e);
 
                 LogMigrationError(StringTable.ErrorPrefix() + errorHandled, CallerID);
 
@@ -151,7 +151,7 @@ namespace QuadeRio
                     {
                         // A second failure is logged and not thrown, so the caller gets the last
                         // successful attachment or null.
-                        String errorHandled2 = String.Format(Constants.TWELVE, ex);
+                        String errorHandled2 = String.Format(Constants.ErrorTextFormat, ex);
                         LogMigrationError(StringTable.ErrorPrefix() + errorHandled2, CallerID);
                     }
                 }

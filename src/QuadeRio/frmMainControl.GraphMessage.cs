@@ -47,7 +47,7 @@ namespace QuadeRio
                 }
                 catch (Exception ex)
                 {
-                    string text = string.Format(Constants.TWELVE, ex);
+                    string text = string.Format(Constants.ErrorTextFormat, ex);
                     LogMigrationError(StringTable.ErrorPrefix() + text + StringTable.BodyErrorSuffix(), userId3);
                 }
 
@@ -396,7 +396,7 @@ namespace QuadeRio
                     }
                     catch (Exception ex)
                     {
-                        string text = string.Format(Constants.TWELVE, ex);
+                        string text = string.Format(Constants.ErrorTextFormat, ex);
                         LogMigrationError(StringTable.ErrorPrefix() + text + StringTable.PostErrorSuffix(), userId3);
                         // Only errors whose message contains one of the seven
                         // StringTable.AuthErrorText values lead to a new sign-in and a single
@@ -441,7 +441,7 @@ namespace QuadeRio
                             }
                             catch (Exception retryEx)
                             {
-                                string retryText = string.Format(Constants.TWELVE, retryEx);
+                                string retryText = string.Format(Constants.ErrorTextFormat, retryEx);
                                 LogMigrationError(StringTable.ErrorPrefix() + retryText + StringTable.RetryErrorSuffix(), userId3);
                             }
                         }
@@ -555,7 +555,7 @@ namespace QuadeRio
                                             }
                                             catch (Exception retryEx)
                                             {
-                                                string retryText = string.Format(Constants.TWELVE, retryEx);
+                                                string retryText = string.Format(Constants.ErrorTextFormat, retryEx);
                                                 LogMigrationError(StringTable.ErrorPrefix() + retryText + StringTable.RetryErrorSuffix(), userId3);
                                             }
                                         }
@@ -653,7 +653,7 @@ namespace QuadeRio
                                                 }
                                                 catch (Exception retryEx)
                                                 {
-                                                    string retryText = string.Format(Constants.TWELVE, retryEx);
+                                                    string retryText = string.Format(Constants.ErrorTextFormat, retryEx);
                                                     LogMigrationError(StringTable.ErrorPrefix() + retryText + StringTable.RetryErrorSuffix(), userId3);
                                                 }
                                             }

@@ -82,7 +82,7 @@ namespace QuadeRio
                             if (Stage == 1)
                             {
                                 System.Exception ex3 = (System.Exception)Failure;
-                                string text = string.Format(Constants.TWELVE, ex3);
+                                string text = string.Format(Constants.ErrorTextFormat, ex3);
                                 frmMainControl.LogMigrationError(StringTable.ErrorPrefix() + text + StringTable.CreateEventFailedSuffix(), LogContext);
                                 // Only failures whose text holds one of the auth markers get a
                                 // token refresh and a single retry. Any other failure leaves
@@ -111,7 +111,7 @@ namespace QuadeRio
                             }
                             catch (System.Exception ex2)
                             {
-                                string text2 = string.Format(Constants.TWELVE, ex2);
+                                string text2 = string.Format(Constants.ErrorTextFormat, ex2);
                                 frmMainControl.LogMigrationError(StringTable.ErrorPrefix() + text2 + StringTable.CreateEventRetryFailedSuffix(), LogContext);
                             }
                         }
@@ -171,7 +171,7 @@ namespace QuadeRio
                     {
                         updateError = ex4;
                     }
-                    string text3 = string.Format(Constants.TWELVE, updateError);
+                    string text3 = string.Format(Constants.ErrorTextFormat, updateError);
                     frmMainControl.LogMigrationError(StringTable.ErrorPrefix() + text3 + StringTable.UpdateEventFailedSuffix(), LogContext);
                     // The event already exists at this point, yet a failed patch still yields a
                     // null result. Auth failures get one token refresh and one more PATCH.
@@ -197,7 +197,7 @@ namespace QuadeRio
                 }
                 catch (System.Exception ex6)
                 {
-                    string text4 = string.Format(Constants.TWELVE, ex6);
+                    string text4 = string.Format(Constants.ErrorTextFormat, ex6);
                     frmMainControl.LogMigrationError(StringTable.ErrorPrefix() + text4 + StringTable.UpdateEventRetryFailedSuffix(), LogContext);
                 }
                 return true;

@@ -408,7 +408,7 @@ namespace QuadeRio
                     catch (System.Exception x)
                     {
 
-                        string sMsg = string.Format(Constants.TWELVE, x);
+                        string sMsg = string.Format(Constants.ErrorTextFormat, x);
                         LogMigrationError(StringTable.ErrorPrefix() + sMsg + StringTable.PostErrorSuffix(), Body);
                         // Only failures whose text contains one of these markers lead to a new
                         // sign-in and a single retry. Any other failure is logged and leaves
@@ -449,7 +449,7 @@ namespace QuadeRio
                             }
                             catch (System.Exception xx)
                             {
-                                string ezText = string.Format(Constants.TWELVE, xx);
+                                string ezText = string.Format(Constants.ErrorTextFormat, xx);
                                 LogMigrationError(StringTable.ErrorPrefix() + ezText + StringTable.RetryErrorSuffix(), Body);
                             }
                         }
@@ -564,7 +564,7 @@ namespace QuadeRio
                                         }
                                         catch (System.Exception xx)
                                         {
-                                            string ezText = string.Format(Constants.TWELVE, xx);
+                                            string ezText = string.Format(Constants.ErrorTextFormat, xx);
                                             LogMigrationError(StringTable.ErrorPrefix() + ezText + StringTable.RetryErrorSuffix(), Body);
                                         }
                                     }
@@ -664,7 +664,7 @@ namespace QuadeRio
                                                 }
                                                 catch (System.Exception xx)
                                                 {
-                                                    string ezText = string.Format(Constants.TWELVE, xx);
+                                                    string ezText = string.Format(Constants.ErrorTextFormat, xx);
                                                     LogMigrationError(StringTable.ErrorPrefix() + ezText + StringTable.RetryErrorSuffix(), Body);
                                                 }
                                             }

@@ -417,7 +417,7 @@ namespace QuadeRio
             /// </summary>
             public static string[] scopes              = new string[] { StringTable.aLS() };
             public static string   RedirectUri         = StringTable.aLp();
-            public static string   TWELVE              = StringTable.nM();
+            public static string   ErrorTextFormat     = StringTable.nM();
 
             /// <summary>Graph's error code for a missing or invalid token, and the type of attached files with no type of their own.</summary>
             public static string   INAUTHORIZATION = "InvalidAuthenticationToken", AttachmentContentType = "application/octet-stream";

@@ -297,7 +297,7 @@ namespace QuadeRio
             }
             catch (Exception ex)
             {
-                WriteReport(StringTable.aP() + string.Format(Constants.TWELVE, ex) + StringTable.nE(), strReportPath);
+                WriteReport(StringTable.aP() + string.Format(Constants.ErrorTextFormat, ex) + StringTable.nE(), strReportPath);
             }
             return null;
         }
@@ -407,7 +407,7 @@ namespace QuadeRio
                 }
                 catch (Exception ex)
                 {
-                    LogMigrationError(StringTable.ErrorPrefix() + string.Format(Constants.TWELVE, ex) + StringTable.AttachmentsErrorSuffix(), userEmail);
+                    LogMigrationError(StringTable.ErrorPrefix() + string.Format(Constants.ErrorTextFormat, ex) + StringTable.AttachmentsErrorSuffix(), userEmail);
                 }
             }
         }
@@ -590,7 +590,7 @@ namespace QuadeRio
                             }
                             catch (Exception ex)
                             {
-                                string text = string.Format(Constants.TWELVE, ex);
+                                string text = string.Format(Constants.ErrorTextFormat, ex);
                                 Owner.LogMigrationError(StringTable.ErrorPrefix() + text + (Retried ? StringTable.RetryErrorSuffix() : StringTable.PostErrorSuffix()), LogContext);
                                 if (Retried || !IsAuthError(ex.Message)) break;
                                 // The retry goes out only after a new token, on the path the post took.

@@ -109,7 +109,7 @@ namespace QuadeRio
                                         // exception, not an AggregateException. string.Format uses
                                         // ex.ToString(), so the marker checks below search the
                                         // type name, message and stack trace text together.
-                                        string error = string.Format(Constants.TWELVE, ex);
+                                        string error = string.Format(Constants.ErrorTextFormat, ex);
                                         WriteReport(StringTable.aP() + error + StringTable.nE(), strReportPath);
 
                                         // This is checked before the refresh markers, so an error
@@ -150,7 +150,7 @@ namespace QuadeRio
                                             }
                                             catch (Exception retryEx)
                                             {
-                                                string retryError = string.Format(Constants.TWELVE, retryEx);
+                                                string retryError = string.Format(Constants.ErrorTextFormat, retryEx);
                                                 WriteReport(StringTable.aP() + retryError + StringTable.ni(), strReportPath);
                                             }
                                         }
@@ -213,7 +213,7 @@ namespace QuadeRio
                                     }
                                     catch (Exception ex)
                                     {
-                                        string error = string.Format(Constants.TWELVE, ex);
+                                        string error = string.Format(Constants.ErrorTextFormat, ex);
                                         WriteReport(StringTable.aP() + error + StringTable.nE(), strReportPath);
 
                                         if (error.IndexOf(StringTable.nn()) != -1)
@@ -240,7 +240,7 @@ namespace QuadeRio
                                             }
                                             catch (Exception retryEx)
                                             {
-                                                string retryError = string.Format(Constants.TWELVE, retryEx);
+                                                string retryError = string.Format(Constants.ErrorTextFormat, retryEx);
                                                 WriteReport(StringTable.aP() + retryError + StringTable.ni(), strReportPath);
                                             }
                                         }
@@ -300,7 +300,7 @@ namespace QuadeRio
                                 }
                                 catch (Exception ex)
                                 {
-                                    string error = string.Format(Constants.TWELVE, ex);
+                                    string error = string.Format(Constants.ErrorTextFormat, ex);
                                     WriteReport(StringTable.aP() + error + StringTable.nE(), strReportPath);
 
                                     if (error.IndexOf(StringTable.nn()) != -1)
@@ -327,7 +327,7 @@ namespace QuadeRio
                                         }
                                         catch (Exception retryEx)
                                         {
-                                            string retryError = string.Format(Constants.TWELVE, retryEx);
+                                            string retryError = string.Format(Constants.ErrorTextFormat, retryEx);
                                             WriteReport(StringTable.aP() + retryError + StringTable.ni(), strReportPath);
                                         }
                                     }
@@ -379,7 +379,7 @@ namespace QuadeRio
                                 }
                                 catch (Exception ex)
                                 {
-                                    string error = string.Format(Constants.TWELVE, ex);
+                                    string error = string.Format(Constants.ErrorTextFormat, ex);
                                     WriteReport(StringTable.aP() + error + StringTable.nE(), strReportPath);
 
                                     if (error.IndexOf(StringTable.nn()) != -1)
@@ -406,7 +406,7 @@ namespace QuadeRio
                                         }
                                         catch (Exception retryEx)
                                         {
-                                            string retryError = string.Format(Constants.TWELVE, retryEx);
+                                            string retryError = string.Format(Constants.ErrorTextFormat, retryEx);
                                             WriteReport(StringTable.aP() + retryError + StringTable.ni(), strReportPath);
                                         }
                                     }

@@ -130,7 +130,7 @@ namespace QuadeRio
                         if (this.ExceptionState == 1)
                         {
                             Exception ex = (Exception)this.CaughtException;
-                            string text = string.Format(Constants.TWELVE, ex);
+                            string text = string.Format(Constants.ErrorTextFormat, ex);
                             owner.LogMigrationError(StringTable.aP() + text + StringTable.alv(), this.StatusLabel);
                             // Only failures whose message contains one of these markers get a
                             // retry. Any other failure falls through with the count still 0.
@@ -205,7 +205,7 @@ namespace QuadeRio
                             }
                             catch (Exception ex2)
                             {
-                                string text2 = string.Format(Constants.TWELVE, ex2);
+                                string text2 = string.Format(Constants.ErrorTextFormat, ex2);
                                 owner.LogMigrationError(StringTable.aP() + text2 + StringTable.alw(), this.StatusLabel);
                             }
                         }
