@@ -346,10 +346,13 @@ public partial class Wizard : Form
 					{
 						if (fileNode != null)
 						{
-							fileNode.Nodes.Clear();
 							// A placeholder child makes the node expandable before its contents
-							// are loaded.
-							fileNode.Nodes.Add(StringTable.CachedString3189(), StringTable.CachedString3266());
+							// are loaded. The tree is changed on the UI thread, as Add1 is.
+							treeViewLeftMenu.Invoke(new MethodInvoker(delegate
+							{
+								fileNode.Nodes.Clear();
+								fileNode.Nodes.Add(StringTable.CachedString3189(), StringTable.CachedString3266());
+							}));
 						}
 					}
 					catch
@@ -648,8 +651,11 @@ public partial class Wizard : Form
 							{
 								if (fileNode != null)
 								{
-									fileNode.Nodes.Clear();
-									fileNode.Nodes.Add(StringTable.CachedString3189(), StringTable.CachedString3266());
+									treeViewLeftMenu.Invoke(new MethodInvoker(delegate
+									{
+										fileNode.Nodes.Clear();
+										fileNode.Nodes.Add(StringTable.CachedString3189(), StringTable.CachedString3266());
+									}));
 								}
 							}
 							catch

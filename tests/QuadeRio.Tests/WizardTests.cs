@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -59,12 +60,23 @@ namespace QuadeRio.Tests
             Assert.True(seen);
         }
 
-        /// <summary>Adds the sample the way the worker behind "add files" does.</summary>
+        /// <summary>
+        /// Adds the sample through the worker behind "add files", with the cross-thread check that
+        /// .NET makes under a debugger, so a tree change off the windows thread fails.
+        /// </summary>
         private TreeNode AddSample()
         {
             Get<OpenFileDialog>("openFileDialog").FileName = Sample;
             typeof(Wizard).GetField("isComplete", Members).SetValue(wizard, true);
-            Call("FillTree");
+            BackgroundWorker worker = Get<BackgroundWorker>("scanWorker");
+            bool check = Control.CheckForIllegalCrossThreadCalls;
+            Control.CheckForIllegalCrossThreadCalls = true;
+            try
+            {
+                worker.RunWorkerAsync();
+                for (int i = 0; i < 400 && worker.IsBusy; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(25); }
+            }
+            finally { Control.CheckForIllegalCrossThreadCalls = check; }
             return Get<TreeView>("treeViewLeftMenu").Nodes[0];
         }
 
