@@ -173,8 +173,9 @@ namespace QuadeRio
                     }
                     string text3 = string.Format(Constants.ErrorTextFormat, updateError);
                     frmMainControl.LogMigrationError(StringTable.ErrorPrefix() + text3 + StringTable.UpdateEventFailedSuffix(), LogContext);
-                    // The event already exists at this point, yet a failed patch still yields a
-                    // null result. Auth failures get one token refresh and one more PATCH.
+                    // The event already exists at this point, so a failed patch yields the created
+                    // event. Auth failures get one token refresh and one more PATCH.
+                    result = CreatedEvent;
                     if (!IsAuthError(text3))
                     {
                         return true;
@@ -199,6 +200,7 @@ namespace QuadeRio
                 {
                     string text4 = string.Format(Constants.ErrorTextFormat, ex6);
                     frmMainControl.LogMigrationError(StringTable.ErrorPrefix() + text4 + StringTable.UpdateEventRetryFailedSuffix(), LogContext);
+                    result = CreatedEvent;
                 }
                 return true;
             }
