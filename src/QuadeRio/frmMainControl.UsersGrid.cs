@@ -753,6 +753,8 @@ namespace QuadeRio
                 }
                 catch { }
 
+                string prefixAddress = null;
+                int prefixLength = -1;
                 foreach (DataGridViewRow row in mailboxesGrid.Rows)
                 {
                     if (row.Cells[0].Value == null || row.Cells[1].Value == null) continue;
@@ -760,12 +762,17 @@ namespace QuadeRio
                     string address = row.Cells[1].Value.ToString();
                     if (address == StringTable.aK() || address.Length == 0) continue;
                     // A row matches when its user name equals the key or is a prefix of it,
-                    // ignoring case. Rows are scanned in grid order, so the first matching row
-                    // wins.
-                    if (string.Compare(userName, key, StringComparison.OrdinalIgnoreCase) == 0
-                        || key.StartsWith(userName, StringComparison.OrdinalIgnoreCase))
+                    // ignoring case. An equal name wins at once; among prefixes the longest
+                    // wins, so "bob" does not take the key "bobby" from the row "bobby".
+                    if (string.Compare(userName, key, StringComparison.OrdinalIgnoreCase) == 0)
                         return address;
+                    if (key.StartsWith(userName, StringComparison.OrdinalIgnoreCase) && userName.Length > prefixLength)
+                    {
+                        prefixAddress = address;
+                        prefixLength = userName.Length;
+                    }
                 }
+                return prefixAddress;
             }
             catch { }
             return null;
