@@ -990,10 +990,12 @@ namespace QuadeRio
                         // of the two decoding steps in LoadSettingsFile.
                         plainText = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(plainText));
                         System.IO.File.WriteAllBytes(filePath, System.Text.Encoding.UTF8.GetBytes(plainText));
+                        MessageBox.Show(StringTable.SettingsSavedText(), strMessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     }
-                    catch { }
-
-                    MessageBox.Show(StringTable.SettingsSavedText(), strMessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(ex.Message, strMessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }
                 }
             }
             catch { }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -31,14 +32,22 @@ namespace QuadeRio.Tests
         private static object Call(object o, string name, params object[] args) =>
             o.GetType().GetMethods(All).First(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(o, args);
 
-        /// <summary>Answers each modal dialog the handlers open: file dialogs accept, message boxes close.</summary>
-        private static Timer AnswerDialogs()
+        /// <summary>
+        /// Answers each modal dialog the handlers open: file dialogs accept, message boxes close
+        /// and their texts go to shown.
+        /// </summary>
+        private static Timer AnswerDialogs(List<string> shown = null)
         {
             Timer timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
                 foreach (Form form in Application.OpenForms)
-                    if (form.Modal) { if (form.AcceptButton != null) form.AcceptButton.PerformClick(); else form.Close(); break; }
+                    if (form.Modal)
+                    {
+                        if (form.GetType().Name == "MessageBoxForm") shown?.Add((string)Get(form, "msgbox_text"));
+                        if (form.AcceptButton != null) form.AcceptButton.PerformClick(); else form.Close();
+                        break;
+                    }
             };
             timer.Start();
             return timer;
@@ -62,16 +71,19 @@ namespace QuadeRio.Tests
             DateTime from = new DateTime(2023, 5, 6, 8, 15, 0), to = new DateTime(2024, 8, 16, 18, 5, 56);
             try
             {
+                List<string> shown = new List<string>();
                 using (frmMainControl form = new frmMainControl())
-                using (AnswerDialogs())
+                using (AnswerDialogs(shown))
                 {
                     for (int i = 0; i < flags.Length; i++) Get<CheckBox>(form, flags[i]).Checked = saved[i];
                     for (int i = 0; i < texts.Length; i++) Get<Control>(form, texts[i]).Text = values[i];
                     Get<DateTimePicker>(form, "startDatePicker").Value = from;
                     Get<DateTimePicker>(form, "endDatePicker").Value = to;
-                    Get<FileDialog>(form, "settingsSaveFileDialog").InitialDirectory = dir;
+                    SaveFileDialog save = Get<SaveFileDialog>(form, "settingsSaveFileDialog");
+                    save.InitialDirectory = dir;
                     Call(form, "SaveSettingsFile", null, EventArgs.Empty);
                     string file = Directory.GetFiles(dir).Single();
+                    Assert.Equal(new[] { StringTable.SettingsSavedText() }, shown);
 
                     for (int i = 0; i < flags.Length; i++) Get<CheckBox>(form, flags[i]).Checked = !saved[i];
                     for (int i = 0; i < texts.Length; i++) Get<Control>(form, texts[i]).Text = "x";
@@ -83,6 +95,13 @@ namespace QuadeRio.Tests
                     for (int i = 0; i < texts.Length; i++) Assert.Equal(values[i], Get<Control>(form, texts[i]).Text);
                     Assert.Equal(from, Get<DateTimePicker>(form, "startDatePicker").Value);
                     Assert.Equal(to, Get<DateTimePicker>(form, "endDatePicker").Value);
+
+                    // A save onto a file that another program holds open is not reported as saved.
+                    save.OverwritePrompt = false;
+                    shown.Clear();
+                    using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.None))
+                        Call(form, "SaveSettingsFile", null, EventArgs.Empty);
+                    Assert.NotEqual(StringTable.SettingsSavedText(), Assert.Single(shown));
                 }
             }
             finally { Directory.Delete(dir, true); }
@@ -114,6 +133,23 @@ namespace QuadeRio.Tests
             {
                 Directory.Delete(dir, true);
                 if (report != null && Directory.Exists(report)) Directory.Delete(report, true);
+            }
+        }
+
+        /// <summary>
+        /// With several sources, the report titles each file with the address of the grid user
+        /// whose name the file name starts with; a longer such name wins over a shorter one above.
+        /// </summary>
+        [Fact]
+        public void SourceFileIsTitledWithItsOwnUsersAddress()
+        {
+            using (frmMainControl form = new frmMainControl())
+            {
+                DataGridView grid = Get<DataGridView>(form, "mailboxesGrid");
+                grid.Rows.Add("bob", "bob@example.com");
+                grid.Rows.Add("bobby", "bobby@example.com");
+                Set(form, "multiSourceMode", true);
+                Assert.Equal("bobby@example.com", Call(form, "ResolveFileTitle", "/mail/bobby_2023.nsf"));
             }
         }
 
